@@ -1,0 +1,10 @@
+namespace DalleMex.CatsApplication
+{
+    /// <summary>
+    /// Declares no members of its own.
+    /// </summary>
+    public class AcceptApplicationPostRequest : BackendRequest
+    {
+
+    }
+}

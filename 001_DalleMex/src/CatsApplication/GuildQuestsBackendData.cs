@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+
+namespace DalleMex.CatsApplication
+{
+    /// <summary>
+    /// One squad slot in a guild quest; fields use PascalCase JSON keys.
+    /// </summary>
+    [Serializable]
+    public class QuestSquadSlot
+    {
+        public int Id;
+        public int HeroInstId;
+        public int HeroDefId;
+        public int HeroLevel;
+        public int PlayerId;
+    }
+
+    /// <summary>
+    /// Guild quest state; field names must match the JSON keys exactly.
+    /// </summary>
+    [Serializable]
+    public class GuildQuestBackendData
+    {
+        public int QuestId;
+        /// <summary>
+        /// JsonUtility fills neither nullable nor DateTime fields.
+        /// </summary>
+        public DateTime? StartedAt;
+        public int DonationLevel;
+        public bool Locked;
+        public List<QuestSquadSlot> Squad;
+    }
+
+    /// <summary>
+    /// Response wrapper holding quests under "data" plus a reset time.
+    /// </summary>
+    [Serializable]
+    public class GuildQuestsBackendData
+    {
+        public List<GuildQuestBackendData> data;
+        /// <summary>
+        /// JsonUtility does not fill DateTime, so this is read as its default.
+        /// </summary>
+        public DateTime ResetAt;
+        public bool success;
+    }
+}

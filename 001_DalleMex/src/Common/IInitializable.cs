@@ -1,0 +1,7 @@
+namespace DalleMex.Common
+{
+	public interface IInitializable
+	{
+		void Init();
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace DalleMex.FightCore {
+    [Serializable]
+    public class BasicAttackSkillData : SkillData {
+        public int ActionTime;
+        public int FinishTime;
+        public string Targeting;
+        public string Target;
+    }
+}

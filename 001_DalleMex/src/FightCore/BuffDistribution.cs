@@ -1,0 +1,10 @@
+namespace DalleMex.FightCore
+{
+	public enum BuffDistribution
+	{
+		None,
+		All,
+		OneRandom,
+		Random
+	}
+}

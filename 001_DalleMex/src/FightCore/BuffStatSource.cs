@@ -1,0 +1,9 @@
+namespace DalleMex.FightCore
+{
+	public enum BuffStatSource
+	{
+		None,
+		Caster,
+		Target
+	}
+}

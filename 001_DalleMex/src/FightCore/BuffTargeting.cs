@@ -1,0 +1,10 @@
+namespace DalleMex.FightCore
+{
+	public enum BuffTargeting
+	{
+		None,
+		Nearest,
+		HighestDps,
+		LowestHpPercentage
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace DalleMex.FightCore {
+    [Serializable]
+    public class EmptySkillData : SkillData {
+        
+    }
+}

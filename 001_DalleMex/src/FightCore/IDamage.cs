@@ -1,0 +1,7 @@
+namespace DalleMex.FightCore
+{
+	public interface IDamage
+	{
+		int GetDamage();
+	}
+}

@@ -1,0 +1,7 @@
+namespace DalleMex.FightCore
+{
+	public interface IStats
+	{
+		Stats Stats { get; }
+	}
+}

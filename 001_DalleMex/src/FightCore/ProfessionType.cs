@@ -1,0 +1,11 @@
+namespace DalleMex.FightCore
+{
+	public enum ProfessionType
+	{
+		None,
+		Warrior,
+		Ranger,
+		Mage,
+		Support
+	}
+}

@@ -1,0 +1,10 @@
+namespace DalleMex.FightCore
+{
+	public enum Targeting
+	{
+		None,
+		Nearest,
+		HighestDps,
+		LowestHpPercentage
+	}
+}

@@ -1,0 +1,9 @@
+namespace DalleMex.Game
+{
+	public enum ElementIconType
+	{
+		Background,
+		Icon,
+		Full
+	}
+}

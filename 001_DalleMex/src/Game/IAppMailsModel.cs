@@ -1,0 +1,7 @@
+namespace DalleMex.Game
+{
+	public interface IAppMailsModel
+	{
+		bool HasNewMails();
+	}
+}

@@ -1,0 +1,7 @@
+namespace DalleMex.Game
+{
+	public interface IConversationsModel
+	{
+		bool HasNewMails();
+	}
+}

@@ -1,0 +1,9 @@
+namespace DalleMex.Game
+{
+	public interface IRewardsModel
+	{
+		string GetRewardIcon(Reward reward);
+
+		int GetRewardDefId(RewardType rewardType, string itemId);
+	}
+}

@@ -1,0 +1,7 @@
+namespace DalleMex.Game{	public enum SquadSlotType
+	{
+		Basic,
+		Leader,
+		Disabled
+	}
+}

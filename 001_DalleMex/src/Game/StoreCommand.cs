@@ -1,0 +1,37 @@
+using Telrovex.Common;
+using DalleMex.Common;
+using UnityEngine;
+
+namespace DalleMex.Game
+{
+    public struct StoreCommandInputData : ICommandInputData
+    {
+        public ModelsEnvelope data;
+
+        public string GetCommandName()
+        {
+            return "BasicStore:store";
+        }
+    }
+
+    public class StoreCommandOutputData : CommandOutputData
+    {
+    }
+
+    /// <summary>
+    /// Builds the progress envelope for saving.
+    /// </summary>
+    public class StoreCommand : GameCommand
+    {
+        public override ICommandOutputData ExecuteInputData(GameContext gameContext, ICommandInputData actionData)
+        {
+
+            StoreCommandInputData inputData = (StoreCommandInputData)actionData;
+            StoreCommandOutputData outputData = new StoreCommandOutputData();
+            // The envelope is only assigned to a local copy of the input struct, and the returned
+            // output stays empty.
+            inputData.data = gameContext.GameModelsParser.GetProgressEnvelope();
+            return outputData;
+        }
+    }
+}

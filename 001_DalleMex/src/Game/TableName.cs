@@ -1,0 +1,6 @@
+namespace DalleMex.Game{	public enum TableName
+	{
+		hero_disassemble,
+		hero_disassemble_bonus,
+	}
+}

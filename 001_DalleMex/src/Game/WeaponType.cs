@@ -1,0 +1,9 @@
+namespace DalleMex.Game{	public enum WeaponType
+	{
+		None,
+		Warrior,
+		Ranger,
+		Mage,
+		Support
+	}
+}

@@ -1,0 +1,8 @@
+namespace DalleMex.GameSettings{	public enum Store
+	{
+		None,
+		GooglePlay,
+		Amazon,
+		AppleStore
+	}
+}

@@ -1,0 +1,8 @@
+namespace DalleMex.Multiplayer{	public enum GuildRole
+	{
+		Member,
+		Officier,
+		CoLeader,
+		Leader
+	}
+}

@@ -1,0 +1,12 @@
+using DalleMex.FightCore;
+
+namespace DalleMex.Presentation
+{
+    /// <summary>
+    /// Data-only view that holds the effect prefab.
+    /// </summary>
+    public class DamageBasedOnStatAndBuffSkillView : SkillView
+    {
+        public FightEffect ReceivingEffectPrefab;
+    }
+}

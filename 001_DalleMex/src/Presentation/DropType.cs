@@ -1,0 +1,7 @@
+namespace DalleMex.Presentation{	public enum DropType
+	{
+		None,
+		Fill,
+		Swap
+	}
+}

@@ -1,0 +1,12 @@
+namespace DalleMex.Presentation
+{
+	using Common;
+
+	/// <summary>
+	/// A request to end the fight, separate from FightEndedEvent.
+	/// </summary>
+	public struct FightEndRequestedEvent : IEvent
+	{
+		public CoreLoop CoreLoop;
+	}
+}

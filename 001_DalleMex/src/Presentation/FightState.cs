@@ -1,0 +1,23 @@
+namespace DalleMex.Presentation{	public enum FightState
+	{
+		None,
+		Invalid,
+		Start,
+		SpawnBg,
+		SpawnUnits,
+		FadeIn,
+		MoveUnitsToFightStartPosition,
+		StartWaveState,
+		Fight,
+		FightWon,
+		FightLost,
+		WaveWon,
+		WaveLost,
+		StageFinishInstant,
+		StageWon,
+		StageLost,
+		FadeOut,
+		End,
+		CampaignRestartStage
+	}
+}

@@ -1,0 +1,10 @@
+namespace DalleMex.Presentation
+{
+/// <summary>
+/// Shared base for the headquarters tabs.
+/// </summary>
+public class HeadquartersTabBehaviour : TabBehaviour
+{
+    
+}
+}

@@ -1,0 +1,11 @@
+namespace DalleMex.Presentation{	public enum HeroIconType
+	{
+		Generic,
+		Squad,
+		Evolve,
+		AltarList,
+		TrainingCamp,
+		SquadList,
+		AltarSlot
+	}
+}

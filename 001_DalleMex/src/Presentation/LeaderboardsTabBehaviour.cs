@@ -1,0 +1,10 @@
+namespace DalleMex.Presentation
+{
+/// <summary>
+/// Headquarters tab for leaderboards.
+/// </summary>
+public class LeaderboardsTabBehaviour : HeadquartersTabBehaviour
+{
+    
+}
+}

@@ -1,0 +1,12 @@
+namespace DalleMex.Presentation
+{
+	using Common;
+
+	/// <summary>
+	/// Raised when the loop has finished opening.
+	/// </summary>
+	public struct OnLoopOpenCompletedEvent : IEvent
+	{
+		public CoreLoop CoreLoop;
+	}
+}

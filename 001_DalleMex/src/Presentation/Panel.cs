@@ -1,0 +1,7 @@
+namespace DalleMex.Presentation{	public enum Panel
+	{
+		None,
+		CurrenciesUI,
+		FlyingTexts
+	}
+}

@@ -1,0 +1,8 @@
+namespace DalleMex.Presentation{	public enum PopupState
+	{
+		Unactive,
+		Active,
+		Opening,
+		Closing
+	}
+}

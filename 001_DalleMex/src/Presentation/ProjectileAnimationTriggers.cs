@@ -1,0 +1,11 @@
+namespace DalleMex.Presentation
+{
+	/// <summary>
+	/// Member names stay lowercase; ToString yields exactly that spelling.
+	/// </summary>
+	public enum ProjectileAnimationTriggers
+	{
+		trail,
+		impact
+	}
+}

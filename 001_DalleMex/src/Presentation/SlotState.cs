@@ -1,0 +1,6 @@
+namespace DalleMex.Presentation{	public enum SlotState
+	{
+		Unlocked,
+		Locked
+	}
+}

@@ -1,0 +1,6 @@
+namespace DalleMex.Presentation{	public enum StorageType
+	{
+		Heroes,
+		Weapons
+	}
+}

@@ -1,0 +1,7 @@
+namespace DalleMex.Presentation{	public enum SummonOption
+	{
+		Free,
+		One,
+		Ten
+	}
+}

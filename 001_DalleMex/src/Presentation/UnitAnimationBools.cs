@@ -1,0 +1,10 @@
+namespace DalleMex.Presentation
+{
+	/// <summary>
+	/// Member names stay lowercase; ToString yields exactly that spelling.
+	/// </summary>
+	public enum UnitAnimationBools
+	{
+		isWalking,
+	}
+}

@@ -1,0 +1,14 @@
+namespace DalleMex.Presentation
+{
+	/// <summary>
+	/// Member names stay lowercase; ToString yields exactly that spelling.
+	/// </summary>
+	public enum UnitAnimationTriggers
+	{
+		gotHit,
+		basicAttack,
+		specialAttack,
+		dead,
+		resurrect,
+	}
+}
