@@ -4,6 +4,32 @@ using UnityEngine.Purchasing;
 
 namespace DalleMex.Libraries.Payments
 {
+    public delegate void PurchaseCompletedEventHandler(ProductDefinition product, Receipt receipt);
+
+    public delegate void PurchaseFailedEventHandler(ProductDefinition product);
+
+    /// <summary>
+    /// The store's purchase flow: products set up by Init, bought by id, and confirmed once the
+    /// server has verified them.
+    /// </summary>
+    public interface IPurchasesManager
+    {
+        event PurchaseCompletedEventHandler PurchaseCompleted;
+        event PurchaseFailedEventHandler PurchaseFailed;
+
+        void Init(PurchasesSettings settings);
+
+        void Dispose();
+
+        void PurchaseWithId(string productId);
+
+        ProductInfo GetProductInfo(string productId);
+
+        void ConfirmPendingPurchase(string productId);
+
+        ProductDefinition GetIAPProductById(string productId);
+    }
+
     /// <summary>
     ///     The IAP Product definition. Used to create a list of products which can be sold through in-app purchases.
     /// </summary>

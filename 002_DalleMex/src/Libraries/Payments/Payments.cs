@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DalleMex.Libraries.Payments.samples;
 using UnityEngine;
 
 

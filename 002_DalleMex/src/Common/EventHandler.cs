@@ -1,0 +1,4 @@
+namespace DalleMex.Common
+{
+    public delegate void EventHandler<in T>(T evt) where T : IEvent;
+}

@@ -1,0 +1,11 @@
+namespace DalleMex.Libraries.Backend
+{
+    public interface IDeviceIdStorage
+    {
+        void Init();
+
+        string GetDeviceId();
+
+        void SaveDeviceId(string deviceId);
+    }
+}

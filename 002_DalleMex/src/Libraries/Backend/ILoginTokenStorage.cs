@@ -1,0 +1,13 @@
+namespace DalleMex.Libraries.Backend
+{
+    public interface ILoginTokenStorage
+    {
+        void Init();
+
+        string GetLoginToken();
+
+        void SaveLoginToken(string loginToken);
+
+        void ExpireLoginToken();
+    }
+}

@@ -1,0 +1,9 @@
+namespace DalleMex.Libraries.Backend
+{
+    public enum RequestType
+    {
+        GET,
+        POST,
+        POST_FORM
+    }
+}

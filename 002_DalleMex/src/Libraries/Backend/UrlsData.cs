@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace DalleMex.Libraries.Backend
+{
+    [Serializable]
+    public class UrlsData
+    {
+        public List<UrlData> Urls;
+    }
+}

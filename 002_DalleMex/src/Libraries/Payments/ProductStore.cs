@@ -1,0 +1,12 @@
+namespace DalleMex.Libraries.Payments
+{
+    public enum ProductStore
+    {
+        GooglePlay,
+        AmazonAppStore,
+        AppleAppStore,
+        MacAppStore,
+        SamsungApps,
+        WindowsStore
+    }
+}

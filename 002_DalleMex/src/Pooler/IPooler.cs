@@ -1,0 +1,8 @@
+using System;
+
+namespace DalleMex.Pooler
+{
+    public interface IPooler : IDisposable
+    {
+    }
+}

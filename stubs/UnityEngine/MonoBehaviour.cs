@@ -1,0 +1,243 @@
+// Stand-in for the Unity engine: MonoBehaviour, coroutines and the yield instructions they wait on.
+using System;
+using System.Collections;
+
+namespace UnityEngine
+{
+    public class MonoBehaviour : Component
+    {
+        internal bool _awoken;
+        internal bool _started;
+        private bool _enabled = true;
+
+        public bool enabled
+        {
+            get { return _enabled; }
+            set { _enabled = value; }
+        }
+
+        public bool isActiveAndEnabled => _enabled && gameObject != null && gameObject.activeInHierarchy;
+
+        public bool useGUILayout { get; set; } = true;
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            return Runtime.StartCoroutine(this, routine);
+        }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            routine?.Stop();
+        }
+
+        public void StopAllCoroutines()
+        {
+            Runtime.StopCoroutines(this);
+        }
+
+        public void Invoke(string methodName, float time)
+        {
+            Runtime.StartCoroutine(this, InvokeLater(methodName, time));
+        }
+
+        private IEnumerator InvokeLater(string methodName, float time)
+        {
+            yield return new WaitForSeconds(time);
+            Runtime.Invoke(this, methodName, null);
+        }
+
+        public static void print(object message)
+        {
+            Debug.Log(message);
+        }
+    }
+
+    public class YieldInstruction
+    {
+        /// <summary>True while the coroutine that yielded this must wait.</summary>
+        internal virtual bool Waiting => false;
+    }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        private readonly System.Collections.Generic.Stack<IEnumerator> _stack = new System.Collections.Generic.Stack<IEnumerator>();
+        internal readonly MonoBehaviour Owner;
+        private object _waitingOn;
+        internal bool Done;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            Owner = owner;
+            _stack.Push(routine);
+        }
+
+        internal override bool Waiting => !Done;
+
+        internal void Stop()
+        {
+            Done = true;
+        }
+
+        /// <summary>Runs the routine until it yields something that is still pending.</summary>
+        internal void Step()
+        {
+            while (!Done)
+            {
+                if (Object.IsNull(Owner))
+                {
+                    Done = true;
+                    return;
+                }
+                if (_waitingOn != null)
+                {
+                    if (IsPending(_waitingOn))
+                    {
+                        return;
+                    }
+                    _waitingOn = null;
+                }
+                if (_stack.Count == 0)
+                {
+                    Done = true;
+                    return;
+                }
+                IEnumerator top = _stack.Peek();
+                if (!top.MoveNext())
+                {
+                    _stack.Pop();
+                    continue;
+                }
+                object current = top.Current;
+                if (current is IEnumerator nested)
+                {
+                    _stack.Push(nested);
+                    continue;
+                }
+                if (current == null || current is WaitForEndOfFrame || current is WaitForFixedUpdate)
+                {
+                    // Resume on the next frame.
+                    _waitingOn = NextFrame.Create();
+                    return;
+                }
+                _waitingOn = current;
+            }
+        }
+
+        private static bool IsPending(object instruction)
+        {
+            switch (instruction)
+            {
+                case YieldInstruction yieldInstruction:
+                    return yieldInstruction.Waiting;
+                case CustomYieldInstruction custom:
+                    return custom.keepWaiting;
+                default:
+                    return false;
+            }
+        }
+
+        private sealed class NextFrame : YieldInstruction
+        {
+            private int _frame;
+
+            internal static NextFrame Create()
+            {
+                return new NextFrame { _frame = Time.frameCount };
+            }
+
+            internal override bool Waiting => Time.frameCount == _frame;
+        }
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        private readonly float _until;
+
+        public WaitForSeconds(float seconds)
+        {
+            _until = Time.time + seconds;
+        }
+
+        internal override bool Waiting => Time.time < _until;
+    }
+
+    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        private readonly float _until;
+
+        public WaitForSecondsRealtime(float seconds)
+        {
+            _until = Time.realtimeSinceStartup + seconds;
+        }
+
+        public override bool keepWaiting => Time.realtimeSinceStartup < _until;
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction
+    {
+    }
+
+    public sealed class WaitForFixedUpdate : YieldInstruction
+    {
+    }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+
+        public object Current => null;
+
+        public bool MoveNext() => keepWaiting;
+
+        public virtual void Reset()
+        {
+        }
+    }
+
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        private readonly Func<bool> _predicate;
+
+        public WaitUntil(Func<bool> predicate)
+        {
+            _predicate = predicate;
+        }
+
+        public override bool keepWaiting => !_predicate();
+    }
+
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        private readonly Func<bool> _predicate;
+
+        public WaitWhile(Func<bool> predicate)
+        {
+            _predicate = predicate;
+        }
+
+        public override bool keepWaiting => _predicate();
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        private bool _isDone;
+
+        public event Action<AsyncOperation> completed;
+
+        public virtual bool isDone => _isDone;
+
+        public float progress => isDone ? 1f : 0f;
+
+        public bool allowSceneActivation { get; set; } = true;
+
+        public int priority { get; set; }
+
+        internal override bool Waiting => !isDone;
+
+        internal void Complete()
+        {
+            _isDone = true;
+            completed?.Invoke(this);
+        }
+    }
+}
