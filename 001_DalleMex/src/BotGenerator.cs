@@ -6,6 +6,7 @@ using DalleMex.Game;
 using DalleMex.Presentation;
 using UnityEngine;
 using Random = UnityEngine.Random;
+using ProfessionType = DalleMex.Game.ProfessionType;
 
 /// <summary>
 /// Builds totalCombinations random teams from the BotCombinator blueprint and dispatches the list

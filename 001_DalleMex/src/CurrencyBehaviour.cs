@@ -1,10 +1,10 @@
 using DalleMex.Common;
 using DalleMex.Game;
 using DalleMex.Presentation;
-using DalleMex.Utils;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Utils;
 
 
 public partial class CurrencyBehaviour : DalleMex.Presentation.Behaviour

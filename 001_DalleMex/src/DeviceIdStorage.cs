@@ -1,4 +1,5 @@
 using DalleMex.Common;
+using DalleMex.Libraries.Backend;
 using UnityEngine;
 
 /// <summary>

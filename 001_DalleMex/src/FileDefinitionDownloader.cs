@@ -1,11 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using DalleMex.CatsApplication;
-using DalleMex.Dictionary;
 using UnityEngine;
 using UnityEngine.Networking;
 using System.Diagnostics;
-using DalleMex.Libraries.Google;
 using System.IO;
 
 /// <summary>

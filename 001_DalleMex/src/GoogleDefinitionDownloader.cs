@@ -1,11 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using DalleMex.CatsApplication;
-using DalleMex.Dictionary;
 using UnityEngine;
 using UnityEngine.Networking;
 using System.Diagnostics;
-using DalleMex.Libraries.Google;
 
 /// <summary>
 /// Fetches each sheet as JSON from a web service, with one coroutine per sheet running in parallel.

@@ -3,6 +3,7 @@ using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.Multiplayer;
 using DalleMex.Common;
 using DalleMex.CatsApplication;
+using DalleMex.Libraries.Backend;
 using System;
 using System.Collections;
 using UnityEngine;

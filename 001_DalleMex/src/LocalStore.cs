@@ -4,7 +4,6 @@ using System.IO;
 using System.Threading;
 using System.Runtime.Serialization.Formatters.Binary;
 using DalleMex.Libraries.Backend;
-using DalleMex.Libraries.Loading;
 using DalleMex.Common;
 
 /// <summary>

@@ -4,7 +4,6 @@ using DalleMex.CatsApplication;
 using DalleMex.GameSettings;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Log = DalleMex.CatsApplication.Log;
 // ReSharper disable SuspiciousType
 // ReSharper disable InconsistentNaming
 

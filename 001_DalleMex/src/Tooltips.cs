@@ -1,5 +1,4 @@
 using DalleMex.Common;
-using DalleMex.Config;
 using DalleMex.Game;
 using DalleMex.Presentation;
 using UnityEngine;

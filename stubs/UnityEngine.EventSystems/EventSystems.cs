@@ -17,8 +17,22 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
+        public enum InputButton
+        {
+            Left,
+            Right,
+            Middle
+        }
+
+        public PointerEventData(EventSystem eventSystem)
+        {
+        }
+
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
+        public InputButton button { get; set; }
+        public int clickCount { get; set; }
+        public Camera pressEventCamera { get; set; }
     }
 
     public interface IEventSystemHandler

@@ -149,6 +149,13 @@ namespace UnityEngine.UI
 
     public class LayoutGroup : UIBehaviour
     {
+        [SerializeField] private TextAnchor m_ChildAlignment = TextAnchor.UpperLeft;
+
+        public TextAnchor childAlignment
+        {
+            get { return m_ChildAlignment; }
+            set { m_ChildAlignment = value; }
+        }
     }
 
     public class GridLayoutGroup : LayoutGroup

@@ -72,6 +72,11 @@ namespace UnityEngine
 
         public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
 
+        /// <summary>Pauses the editor; a player ignores it.</summary>
+        public static void Break()
+        {
+        }
+
         public static void LogException(Exception exception) => Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace);
 
         public static void Assert(bool condition)
@@ -140,6 +145,14 @@ namespace UnityEngine
             QuitRequested = true;
         }
 
+        public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
+
+        /// <summary>This player has no advertising id: returns false and never calls back, as on an unsupported platform.</summary>
+        public static bool RequestAdvertisingIdentifierAsync(AdvertisingIdentifierCallback delegateMethod)
+        {
+            return false;
+        }
+
         public static void OpenURL(string url)
         {
             Debug.Log("OpenURL " + url);
@@ -170,5 +183,7 @@ namespace UnityEngine
         public static string deviceUniqueIdentifier { get; set; } = Environment.MachineName;
         public static string deviceModel => "StandIn";
         public static string operatingSystem => Environment.OSVersion.ToString();
+        public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
+        public static int graphicsMemorySize => 0;
     }
 }

@@ -64,13 +64,23 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
+        public Type m_Type0;
+
+        /// <summary>AddComponent adds a component of this type first when the object has none.</summary>
         public RequireComponent(Type type)
         {
+            m_Type0 = type;
         }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class DisallowMultipleComponent : Attribute
+    {
+    }
+
+    /// <summary>Marks the object that the editor selects first; it does nothing at run time.</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class SelectionBaseAttribute : Attribute
     {
     }
 

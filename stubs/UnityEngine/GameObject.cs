@@ -41,6 +41,16 @@ namespace UnityEngine
 
         public int layer { get; set; }
 
+        /// <summary>The scene of the object's root; objects kept with DontDestroyOnLoad are in "DontDestroyOnLoad".</summary>
+        public SceneManagement.Scene scene
+        {
+            get
+            {
+                GameObject root = transform.root.gameObject;
+                return new SceneManagement.Scene(root._dontDestroyOnLoad ? "DontDestroyOnLoad" : root._sceneName);
+            }
+        }
+
         public bool activeSelf => _activeSelf;
 
         public bool activeInHierarchy
@@ -84,6 +94,13 @@ namespace UnityEngine
             if (componentType == typeof(Transform) && _components.Count > 0)
             {
                 return _components[0];
+            }
+            foreach (RequireComponent required in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                if (required.m_Type0 != null && GetComponent(required.m_Type0) == null)
+                {
+                    AddComponentInternal(required.m_Type0, deferAwake);
+                }
             }
             Component component = (Component)Activator.CreateInstance(componentType, true);
             component._gameObject = this;
@@ -218,7 +235,10 @@ namespace UnityEngine
 
         internal override void OnDestroyed()
         {
-            foreach (Transform child in transform._children.ToArray())
+            // The transform is destroyed with the other components, so it is kept aside to
+            // detach the object from its parent afterwards.
+            Transform ownTransform = transform;
+            foreach (Transform child in ownTransform._children.ToArray())
             {
                 Runtime.DestroyNow(child.gameObject);
             }
@@ -229,7 +249,8 @@ namespace UnityEngine
                     Runtime.DestroyNow(c);
                 }
             }
-            transform.SetParent(null);
+            ownTransform._parent?._children.Remove(ownTransform);
+            ownTransform._parent = null;
             Runtime.Unregister(this);
         }
     }

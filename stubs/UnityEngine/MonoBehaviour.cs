@@ -222,11 +222,28 @@ namespace UnityEngine
     {
         private bool _isDone;
 
-        public event Action<AsyncOperation> completed;
+        private Action<AsyncOperation> _completed;
+
+        /// <summary>A handler added after the operation is done is called at once, as in the engine.</summary>
+        public event Action<AsyncOperation> completed
+        {
+            add
+            {
+                if (isDone)
+                {
+                    value?.Invoke(this);
+                    return;
+                }
+                _completed += value;
+            }
+            remove { _completed -= value; }
+        }
 
         public virtual bool isDone => _isDone;
 
-        public float progress => isDone ? 1f : 0f;
+        internal float _progress;
+
+        public float progress => isDone ? 1f : _progress;
 
         public bool allowSceneActivation { get; set; } = true;
 
@@ -237,7 +254,7 @@ namespace UnityEngine
         internal void Complete()
         {
             _isDone = true;
-            completed?.Invoke(this);
+            _completed?.Invoke(this);
         }
     }
 }

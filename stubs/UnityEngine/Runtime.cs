@@ -16,6 +16,9 @@ namespace UnityEngine
         private static readonly List<KeyValuePair<Object, float>> _pendingDestroy = new List<KeyValuePair<Object, float>>();
         private static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> _methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
 
+        /// <summary>Work of the engine's own systems (scene loads, tweens), done at the start of each frame.</summary>
+        internal static event Action FrameStarting;
+
         /// <summary>Name of the scene that new game objects join.</summary>
         public static string ActiveSceneName { get; set; } = string.Empty;
 
@@ -158,6 +161,7 @@ namespace UnityEngine
         public static void Step(float deltaTime)
         {
             Time.Advance(deltaTime);
+            FrameStarting?.Invoke();
             MonoBehaviour[] behaviours = _behaviours.ToArray();
             foreach (MonoBehaviour b in behaviours)
             {

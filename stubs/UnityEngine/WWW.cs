@@ -37,6 +37,10 @@ namespace UnityEngine
             _operation = _request.SendWebRequest();
         }
 
+        public WWW(string url, byte[] postData) : this(url, postData, new Dictionary<string, string>())
+        {
+        }
+
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             _request = new UnityWebRequest(url, "POST")
@@ -50,6 +54,8 @@ namespace UnityEngine
             }
             _operation = _request.SendWebRequest();
         }
+
+        public string url => _request.url;
 
         public bool isDone => _operation.isDone;
 

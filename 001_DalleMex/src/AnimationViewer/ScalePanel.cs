@@ -1,6 +1,7 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using DalleMex.Presentation;
 // ReSharper disable once CheckNamespace
 
 namespace DalleMex.AnimationViewer
@@ -31,7 +32,7 @@ namespace DalleMex.AnimationViewer
         {
             float scale = Slider.value * StepSize;
             Text.text = "Scale: " + scale;
-            SlotSelector.SelectedHeroUiContainer.SetScale(scale);
+            SlotSelector.SelectedHeroUiContainer.SetScale(scale, 0f);
         }
 
         private void OnSlotSelected(HeroUIContainer heroUiContainer)

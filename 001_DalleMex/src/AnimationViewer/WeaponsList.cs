@@ -32,7 +32,7 @@ namespace DalleMex.AnimationViewer
         private void OnButtonClicked(string weaponId)
         {
             // The weapon goes onto whichever slot is selected at click time.
-            SlotSelector.SelectedHeroUiContainer.EquipWeapon(weaponId);
+            SlotSelector.SelectedHeroUiContainer.EquipWeapon(weaponId, null);
         }
         /// <summary>
         /// Detaches every child, sorts the list by name, and reattaches them, which rebuilds the

@@ -2,7 +2,6 @@ using System;
 using DalleMex.CatsApplication;
 using DalleMex.Libraries.Backend;
 using DalleMex.Libraries.Logging;
-using DalleMex.Rpc;
 using UnityEngine;
 namespace DalleMex.CatsApplication
 {

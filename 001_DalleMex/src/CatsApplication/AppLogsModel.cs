@@ -156,7 +156,7 @@ namespace DalleMex.CatsApplication
 			}
 			
 			RequestData requestData = new RequestData(url);
-			requestData.RequestType = RequestType.FORM;
+			requestData.RequestType = RequestType.POST_FORM;
 
 			// The payload is one form field, "LOG", holding the JSON of AppLogData.
 			requestData.AddFormData("LOG", JsonUtility.ToJson(data));

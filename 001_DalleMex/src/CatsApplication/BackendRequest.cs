@@ -1,10 +1,7 @@
 using DalleMex.Common;
 using DalleMex.Libraries.Backend;
-using DalleMex.Libraries.Integration.DeviceInfo;
 using System;
-using CBS.CommonData;
 using DalleMex.SQLite;
-using DalleMex.UserProfile;
 
 namespace DalleMex.CatsApplication
 {
@@ -23,7 +20,7 @@ namespace DalleMex.CatsApplication
             _eventAggregator = eventAggregator;
         }
 
-        public virtual void SendPostCommand(IPostCommandInputData data = null, EventHandler<PostCommandRespondedEventArgs> onPostCommandRespondedHandler = null)
+        public virtual void SendPostCommand(IPostCommandInputData data = null, System.EventHandler<PostCommandRespondedEventArgs> onPostCommandRespondedHandler = null)
         {            
             // When the caller passes no handler, the response goes to this request's
             // ResponseCallback.

@@ -1,12 +1,9 @@
 using DalleMex.Common;
 using DalleMex.Libraries.Backend;
-using DalleMex.Libraries.Integration.DeviceInfo;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using CBS.CommonData;
 using DalleMex.SQLite;
-using DalleMex.UserProfile;
 
 namespace DalleMex.CatsApplication
 {
@@ -35,7 +32,7 @@ namespace DalleMex.CatsApplication
             _map.Add(typeof(T), backendRequest);
         }
 
-        public void SendPostCommand<T>(IPostCommandInputData data = null, EventHandler<PostCommandRespondedEventArgs> onPostCommandRespondedHandler = null) where T : BackendRequest
+        public void SendPostCommand<T>(IPostCommandInputData data = null, System.EventHandler<PostCommandRespondedEventArgs> onPostCommandRespondedHandler = null) where T : BackendRequest
         {
             var type = typeof(T);
             // Lookup uses the exact type argument. A base type or an unregistered type only logs

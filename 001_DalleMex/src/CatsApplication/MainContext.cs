@@ -7,9 +7,7 @@ using DalleMex.FightCore;
 using DalleMex.Libraries.Backend;
 using DalleMex.Libraries.Logging;
 using DalleMex.Libraries.Logging.Writers;
-using Plugins.DalleMex.Libraries.ErrorHandling;
 using DalleMex.GameSettings;
-using DalleMex.Rpc;
 
 namespace DalleMex.CatsApplication
 {    

@@ -33,8 +33,11 @@ namespace DalleMex.FightCore
                     var damage = Unit.GetTotalStatValue(StatName.Dps) * Value;
                     bonusDamage.Dispatch(damage);
                     // Removes itself during the event dispatch, which also unsubscribes this
-                    // handler.
-                    Unit.BuffManager.RemoveOneStack(this);
+                    // handler; a test-only damage preview shows the bonus without using the charge.
+                    if (!damageParameters.IsTestOnly)
+                    {
+                        Unit.BuffManager.RemoveOneStack(this);
+                    }
                 }
             }
         }

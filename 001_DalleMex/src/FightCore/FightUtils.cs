@@ -1,8 +1,6 @@
 using System;
 using DalleMex.FightCore;
 using DalleMex.Game;
-using DalleMex.Presentation;
-using Shared.Fight;
 using Shared.Utils;
 
 namespace DalleMex.FightCore

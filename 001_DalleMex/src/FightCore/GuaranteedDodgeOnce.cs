@@ -23,7 +23,11 @@ namespace DalleMex.FightCore
             {
                 // Applies to any hit, including ones marked as unable to be dodged.
                 damageParameters.ForceDodge = true;
-                Unit.BuffManager.RemoveOneStack(this);
+                // A test-only damage preview shows the dodge without using the buff up.
+                if (!damageParameters.IsTestOnly)
+                {
+                    Unit.BuffManager.RemoveOneStack(this);
+                }
             }
         }
     }

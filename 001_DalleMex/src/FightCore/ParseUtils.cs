@@ -150,7 +150,7 @@ namespace DalleMex.FightCore
         /// <summary>
         /// Each value goes through ToEnum, so the exact-name rules apply. Duplicates collapse.
         /// </summary>
-        public static HashSet<T> GetHashSetFromCommaString<T>(string s)
+        public static HashSet<T> GetHashSetFromCommaString<T>(this string s)
         {
             if (s == null)
             {

@@ -2,6 +2,7 @@ namespace DalleMex.FightCore
 {
 	public enum Threshold
 	{
-		HealthUnderPercentage
+		HealthUnderPercentage,
+		HP = HealthUnderPercentage
 	}
 }

@@ -10,6 +10,12 @@ namespace DalleMex.FightCore
         public override void Update(double deltaTime)
         {
             base.Update(deltaTime);
+            // base.Update removes an expired buff, which clears Unit.
+            if (Unit == null)
+            {
+                return;
+            }
+
             // The first Update after adding ticks at once, because _ticksLeft starts at 0.
             if (_ticksLeft <= 0d)
             {

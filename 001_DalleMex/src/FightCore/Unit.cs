@@ -1,5 +1,4 @@
 using System;
-using Telrovex.Common;
 using DalleMex.Game;
 using UnityEngine;
 using Constants = DalleMex.Game.Constants;

@@ -103,6 +103,54 @@ namespace DalleMex.FightCore
 
 
         /// <summary>
+        /// A new UnitData with the same values, so one definition can join several fights; the
+        /// skill and item lists are new lists holding the same entries.
+        /// </summary>
+        public UnitData Copy()
+        {
+            var copy = new UnitData(Id)
+            {
+                DefId = DefId,
+                SquadPositionIndex = SquadPositionIndex,
+                Level = Level,
+                StarCoef = StarCoef,
+                Stars = Stars,
+                AdvanceCoef = AdvanceCoef,
+                Energy = Energy,
+                Hp = Hp,
+                Dps = Dps,
+                HpMax = HpMax,
+                Armor = Armor,
+                CritChance = CritChance,
+                CritCoef = CritCoef,
+                Element = Element,
+                Profession = Profession,
+                CCResist = CCResist,
+                HitChance = HitChance,
+                DodgeChance = DodgeChance,
+                MoveSpeed = MoveSpeed,
+                BasicAttackProjectileSpeed = BasicAttackProjectileSpeed,
+                SpecialAttackProjectileSpeed = SpecialAttackProjectileSpeed,
+                EnergyPerBasicAttack = EnergyPerBasicAttack,
+                GettingHitEnergyGain = GettingHitEnergyGain,
+                Range = Range,
+                AttackSpeed = AttackSpeed,
+                IsBoss = IsBoss,
+                DamageDealt = DamageDealt,
+                HealingDealt = HealingDealt,
+                Team = Team,
+                Line = Line,
+                X = X,
+                IsLookingLeft = IsLookingLeft,
+                Sprite = Sprite
+            };
+            copy.Skills.AddRange(Skills);
+            copy.Items.AddRange(Items);
+            return copy;
+        }
+
+
+        /// <summary>
         /// Restores full Hp and starting energy and clears per-fight totals; base stats and the
         /// skill and item lists stay.
         /// </summary>

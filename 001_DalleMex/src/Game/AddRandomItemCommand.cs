@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using DalleMex.Analytics;
 using DalleMex.Common;
-using DalleMex.Common.DefinitionData;
-using DalleMex.Utils;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -1,3 +1,5 @@
+using Shared.Utils;
+
 namespace DalleMex.Game
 {
 	using SQLite4Unity3d;

@@ -1,7 +1,5 @@
 using DalleMex.Common;
 using DalleMex.Game;
-using DalleMex.Common.DefinitionData;
-using DalleMex.Utils;
 
 namespace DalleMex.Game
 {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using DalleMex.Common;
-using DalleMex.Common.DefinitionData;
-using DalleMex.Utils;
 
 namespace DalleMex.Game
 {

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using DalleMex.Common;
-using DalleMex.Common.DefinitionData;
 
 namespace DalleMex.Game
 {

@@ -1,5 +1,4 @@
 using DalleMex.Common;
-using DalleMex.Common.DefinitionData;
 
 namespace DalleMex.Game
 {

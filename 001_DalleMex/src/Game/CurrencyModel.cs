@@ -131,12 +131,12 @@ namespace DalleMex.Game
 
         /// <summary>
         /// Builds a detached CurrencyData with its own session object, so it never changes the
-        /// stored balance. The fallback lookup may still return null, and the def.id access below
-        /// would then throw.
+        /// stored balance. A missing definition logs only a warning; the lookup then returns null,
+        /// and the def.id access below would throw.
         /// </summary>
         public CurrencyData CreateNewCurrencyData(int currencyId, long amount)
         {
-            var def = _currencyDefModel.GetDefinition(currencyId, fallback:true);
+            var def = _currencyDefModel.GetDefinition(currencyId, onlyWarnOnMiss: true);
             if (def == null)
             {
                 Log.Warning("CurrencyModel: missing currency definition: [" + currencyId + "]");

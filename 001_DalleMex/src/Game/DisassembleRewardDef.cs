@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using DalleMex.CatsApplication;
 using DalleMex.Common;
-using DalleMex.EngineCore.Rewards;
-using DalleMex.EngineCore.Utils.DeepLoad;
 using DalleMex.FightCore;
 using SQLite4Unity3d;
 using UnityEngine;

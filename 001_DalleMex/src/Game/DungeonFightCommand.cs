@@ -1,7 +1,4 @@
-using DalleMex.Analytics;
 using DalleMex.Common;
-using DalleMex.Common.DefinitionData;
-using DalleMex.Utils;
 
 namespace DalleMex.Game
 {

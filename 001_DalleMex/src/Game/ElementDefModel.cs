@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DalleMex.CatsApplication;
-using DalleMex.Game.Shared.Utils;
+using Shared.Utils;
 
 namespace DalleMex.Game
 {

@@ -154,7 +154,7 @@ namespace DalleMex.Game {
             {
                 if (i < typeArray.Count && i < amountArray.Count && !string.IsNullOrEmpty(rewardArray[i]))
                 {
-                    RewardType rewardType = typeArray[i].ToEnum<RewardType>();
+                    RewardType rewardType = FightUtils.ToEnum<RewardType>(typeArray[i]);
                     int typeId = RewardsModel.GetRewardDefId(rewardType, rewardArray[i]);
 
                     // Reward names that do not resolve to a type id are dropped.
@@ -188,7 +188,7 @@ namespace DalleMex.Game {
             {
                 if (i < typeArray.Count && i < amountArray.Count && !string.IsNullOrEmpty(rewardArray[i]))
                 {
-                    RewardType rewardType = typeArray[i].ToEnum<RewardType>();
+                    RewardType rewardType = FightUtils.ToEnum<RewardType>(typeArray[i]);
                     int typeId = RewardsModel.GetRewardDefId(rewardType, rewardArray[i]);
                     
                     if (typeId != 0)

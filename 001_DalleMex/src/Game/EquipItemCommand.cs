@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using DalleMex.Analytics;
 using DalleMex.Common;
 
 namespace DalleMex.Game

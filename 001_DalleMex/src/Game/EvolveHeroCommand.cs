@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using DalleMex.Common;
-using DalleMex.Common.DefinitionData;
 
 namespace DalleMex.Game
 {

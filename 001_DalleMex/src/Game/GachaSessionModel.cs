@@ -1,6 +1,5 @@
 using DalleMex.CatsApplication;
 using DalleMex.Common;
-using Assert = UnityEngine.Assertions.Assert;
 
 namespace DalleMex.Game
 {

@@ -2,8 +2,7 @@ using DalleMex.CatsApplication;
 using DalleMex.CatsApplication.ApplicationFlow;
 using DalleMex.Common;
 using DalleMex.GameSettings;
-using DalleMex.Preloader.LoginToBackend;
-using DalleMex.ThirdPartyApi.Libraries.NotificationPrefsLib;
+using static DalleMex.Preloader.LoginToBackend;
 using System;
 using System.Collections.Generic;
 
@@ -334,7 +333,7 @@ namespace DalleMex.Game
                     Id = productDefData.google_id,
                     Name = productDefData.google_id,
                     Price = productDefData.price_eur.ToString(),
-                    Type = Libraries.Payments.ProductType.Consumable,
+                    Type = UnityEngine.Purchasing.ProductType.Consumable,
                     
                 };
                 

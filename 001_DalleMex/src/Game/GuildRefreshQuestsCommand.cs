@@ -1,6 +1,5 @@
 using System;
 using DalleMex.Common;
-using DalleMex.Common.DefinitionData;
 
 namespace DalleMex.Game
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using DalleMex.CatsApplication;
 using DalleMex.FightCore;
-using Shared.Utils;
+using Stats = DalleMex.FightCore.Stats;
 
 namespace DalleMex.Game
 {

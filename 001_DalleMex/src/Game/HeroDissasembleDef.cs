@@ -2,7 +2,6 @@ using System;
 using SQLite4Unity3d;
 using DalleMex.CatsApplication;
 using DalleMex.Common;
-using DalleMex.EngineCore.Utils.DeepLoad;
 using System.Collections.Generic;
 
 namespace DalleMex.Game

@@ -831,10 +831,10 @@ namespace DalleMex.Game
         {
             HeroData heroData = GetHeroById(heroInstId);
             List<int> items = new List<int>();
-            // Default is not a real slot and is skipped.
+            // None is not a real slot and is skipped.
             foreach (ItemType value in System.Enum.GetValues(typeof(ItemType)))
             {
-                if (value != ItemType.Default)
+                if (value != ItemType.None)
                 {
                     int itemId = heroData.GetEquippedItemId(value);
                     if (itemId != 0)
@@ -858,7 +858,7 @@ namespace DalleMex.Game
 
             foreach (ItemType value in System.Enum.GetValues(typeof(ItemType)))
             {
-                if (value != ItemType.Default)
+                if (value != ItemType.None)
                 {
                     int itemId = heroData.GetEquippedItemId(value);
                     if (itemId != 0)
@@ -884,7 +884,7 @@ namespace DalleMex.Game
             UnEquipWeapon(hero);
             foreach (ItemType value in System.Enum.GetValues(typeof(ItemType)))
             {
-                if (value != ItemType.Default)
+                if (value != ItemType.None)
                 {
                     int itemDefId = UnEquipItem(hero, value);
                     if (itemDefId != 0)

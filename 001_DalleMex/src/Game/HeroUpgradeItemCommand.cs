@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using DalleMex.Common;
-using DalleMex.Common.DefinitionData;
 
 namespace DalleMex.Game
 {

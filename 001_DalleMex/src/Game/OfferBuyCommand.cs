@@ -1,5 +1,5 @@
 using DalleMex.Common;
-using DalleMex.Game.Utils;
+using Utils;
 
 namespace DalleMex.Game
 {
@@ -37,9 +37,9 @@ namespace DalleMex.Game
             {
                 var offerReward = gameContext.OffersModel.GetOfferReward(offerDefId);
 
-                if (offerReward.TypeId == (int) Currency.Coins ||
-                    offerReward.TypeId == (int) Currency.Gems ||
-                    offerReward.TypeId == (int) Currency.Talents)
+                if (offerReward.TypeId == (int) GameCurrency.Gold ||
+                    offerReward.TypeId == (int) GameCurrency.HeroStone ||
+                    offerReward.TypeId == (int) GameCurrency.Prestige)
                 {
                     offerReward.Amount = CurrencyShopBetaAmount.GetBetaAmount(offerReward.TypeId, offerReward.Amount, gameContext);
                 }

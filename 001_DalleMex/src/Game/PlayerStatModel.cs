@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using DalleMex.Game;
 using DalleMex.CatsApplication;
 using DalleMex.Common;
-using DalleMex.Shared.Utils;
+using Shared.Utils;
 
 namespace DalleMex.Game
 {

@@ -1,8 +1,5 @@
 using Newtonsoft.Json;
-using DalleMex.Analytics;
 using DalleMex.Common;
-using DalleMex.Common.DefinitionData;
-using DalleMex.Utils;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DalleMex.Shared.Utils;
+using Shared.Utils;
 
 namespace DalleMex.Game
 {

@@ -54,7 +54,7 @@ namespace DalleMex.Game {
         /// </summary>
         public bool IsSquadFull() {
             foreach (SquadSlot squadSlot in SquadSlots) {
-                if (squadSlot.HeroData == null && squadSlot.SlotDefinition.SquadHeroType == SquadHeroType.Player) {
+                if (squadSlot.HeroData == null && squadSlot.SlotDefinition.SquadHeroType == SquadHeroType.Hero) {
                     return false;
                 }
             }

@@ -1,8 +1,7 @@
 using DalleMex.CatsApplication;
 using System;
 using System.Collections.Generic;
-using DalleMex.FightCore;
-using DalleMex.Shared.Utils;
+using Shared.Utils;
 
 namespace DalleMex.Game
 {

@@ -1,4 +1,3 @@
-using Telrovex.Common;
 using DalleMex.Common;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DalleMex.Common;
-using Shared.Log;
 using Shared.Utils;
 
 namespace DalleMex.Game

@@ -1,5 +1,4 @@
 using Shared;
-using Shared.Balance;
 using DalleMex.Common;
 using DalleMex.FightCore;
 using System.Collections.Generic;

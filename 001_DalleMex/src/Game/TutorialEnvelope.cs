@@ -1,5 +1,4 @@
 using System;
-using DalleMex.ServerCommunication;
 using DalleMex.CatsApplication;
 
 namespace DalleMex.Game

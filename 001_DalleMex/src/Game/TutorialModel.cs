@@ -1,8 +1,6 @@
-using DalleMex.ServerCommunication;
 using System.Collections.Generic;
 using DalleMex.FightCore;
 using DalleMex.CatsApplication;
-using DalleMex.Game.ServerData;
 using DalleMex.Presentation;
 
 namespace DalleMex.Game
@@ -131,7 +129,7 @@ namespace DalleMex.Game
                     InstId = Presentation.FightUtils.WEAPON_INSTANCE_ID++,
                     Level = introFightDef.weapons_level
                 };
-                WeaponData weaponData = _gameContext.WeaponModel.CreateEnemyWeaponData(weaponDef, weaponSessionData) as WeaponData;
+                WeaponData weaponData = _gameContext.WeaponModel.CreateEnemyWeaponData(weaponDef, weaponSessionData, true) as WeaponData;
                 HeroDefData heroData = _gameContext.DefinitionsModel.HeroDefModel.GetDefinition(heroId);
                 HeroSessionData heroSessionData = new HeroSessionData
                 {

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System;
 using Shared.Utils;
-using Assets.Scripts.Gamecore.Common;
 using DalleMex.Common;
 using DalleMex.CatsApplication;
 using DalleMex.FightCore;
+using Stats = DalleMex.FightCore.Stats;
 
 namespace DalleMex.Game {
 

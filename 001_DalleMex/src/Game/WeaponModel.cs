@@ -2,7 +2,6 @@ using DalleMex.Common;
 using System.Collections.Generic;
 using Shared.Utils;
 using System;
-using Assets.Scripts.Gamecore.Common;
 using DalleMex.CatsApplication;
 using DalleMex.FightCore;
 
@@ -12,6 +11,12 @@ namespace DalleMex.Game {
     /// and raises weapon events.
     /// </summary>
     public class WeaponModel : GameModel, IWeaponModel {
+
+        /// <summary>
+        /// The weapon storage capacity was set.
+        /// </summary>
+        public struct OnStorageCapacityChangedEvent : IEvent {
+        }
 
         public struct OnWeaponAddedEvent : IEvent {
             public WeaponData WeaponData;

@@ -25,14 +25,14 @@ namespace DalleMex.Game
         }
 
         /// <summary>
-        /// "WithoutDefault" means weapons of Normal quality are left out.
+        /// "WithoutDefault" means weapons of Default quality are left out.
         /// </summary>
         public List<WeaponDefData> GetDefinitionsWithoutDefault()
         {
             List<WeaponDefData> weapons = new List<WeaponDefData>();
             foreach (WeaponDefData weaponDefData in _table.Weapons)
             {
-                if (weaponDefData.QualityType != FightCore.QualityType.Normal)
+                if (weaponDefData.QualityType != QualityType.Default)
                 {
                     weapons.Add(weaponDefData);
                 }
@@ -64,7 +64,7 @@ namespace DalleMex.Game
             List<WeaponDefData> weapons = new List<WeaponDefData>();
             foreach (WeaponDefData weaponDefData in _table.Weapons)
             {
-                if (weaponDefData.QualityType != FightCore.QualityType.Normal)
+                if (weaponDefData.QualityType != QualityType.Default)
                 {
                     // Quality is matched against the enum name, not the raw quality text.
                     if (string.IsNullOrEmpty(quality) || quality == weaponDefData.QualityType.ToString())

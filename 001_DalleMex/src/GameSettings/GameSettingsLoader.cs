@@ -1,4 +1,4 @@
-using DalleMex.Shared.Utils;
+using Shared.Utils;
 using UnityEngine;
 
 namespace DalleMex.GameSettings

@@ -5,6 +5,7 @@ namespace DalleMex.GameSettings{
     public enum LoginType
     {
         DeviceID,
-        GPGS
+        GPGS,
+        Username
     }
 }

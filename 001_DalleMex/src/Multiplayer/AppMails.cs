@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DalleMex.CatsApplication;
 using DalleMex.Common;
 using DalleMex.Game;
-using DalleMex.Presentation;
 using Shared.Utils;
 
 namespace DalleMex.Multiplayer

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using DalleMex.Libraries.Backend;
-using DalleMex.Libraries.Multiplayer;
 
 namespace DalleMex.Multiplayer
 {

@@ -1,5 +1,6 @@
 using System;
 using DalleMex.CatsApplication;
+using DalleMex.CatsApplication.ApplicationFlow;
 using DalleMex.Common;
 using DalleMex.Game;
 using DalleMex.Libraries.Backend;

@@ -45,7 +45,7 @@ namespace DalleMex.Multiplayer
             _guilData.JoinPolicy = joinPolicy;
             _guilData.JoinRequirement = joinRequirement;
             _guilData.RequirementLevel = requiremenetLevel;
-            _guilData.RequirementPower = requiremenetPower;
+            _guilData.RequirementPower = (int)requiremenetPower;
 
             // The event carries the same shared GuildData, not a copy.
             Context.EventAggregator.Trigger(

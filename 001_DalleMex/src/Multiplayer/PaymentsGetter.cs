@@ -1,6 +1,5 @@
 using DalleMex.CatsApplication;
 using DalleMex.Common;
-using DalleMex.EnduranceGame;
 using DalleMex.Game;
 using DalleMex.Presentation;
 
@@ -21,7 +20,7 @@ namespace DalleMex.Multiplayer
         public void OnNewPayments()
         {
             Context.EventAggregator.RegisterOnce<PaymentsGetRequest.PaymentsObtainedEvent>(OnPaymentsObtained, HandlerPriority.BEFORE_NORMAL);
-            Context.BackendRequestsModel.SendGetRequest<PaymentsGetRequest>(TaskPriority.Immediate);
+            Context.BackendRequestsModel.SendGetRequest<PaymentsGetRequest>((int)TaskPriority.Immediate);
         }
 
         public override void Dispose()

@@ -1,3 +1,4 @@
+using DalleMex.CatsApplication;
 using DalleMex.Libraries.Backend;
 using System;
 using System.Collections.Generic;

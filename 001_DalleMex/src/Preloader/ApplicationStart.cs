@@ -4,7 +4,6 @@ using DalleMex.CatsApplication;
 using DalleMex.CatsApplication.ApplicationFlow;
 using DalleMex.Common;
 using DalleMex.GameSettings;
-using DalleMex.Utils;
 
 namespace DalleMex.Preloader
 {

@@ -30,7 +30,7 @@ namespace DalleMex.Preloader {
         /// </summary>
         public void DownloadAll(ICoroutineStarter coroutineStarter, string[] definitionsToDownload) {
             var factory = new RequestFactory(coroutineStarter);
-            _requestMessage = new RequestData(_settings.DefinitionsUrl) {RequestType = RequestType.Get};
+            _requestMessage = new RequestData(_settings.DefinitionsUrl) {RequestType = RequestType.GET};
             // Arguments: 10-second limit and 1 attempt for the request.
             _requestSender = new RequestSender(factory, 10f, 1);
             _requestSender.SendRequest(_requestMessage, OnRequestRespondedHandler, null);

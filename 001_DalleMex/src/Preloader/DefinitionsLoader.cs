@@ -1,8 +1,6 @@
 using UnityEngine;
 using DalleMex.CatsApplication;
 using DalleMex.GameSettings;
-using DalleMex.Libraries.Facebook;
-using DalleMex.Libraries.Google;
 
 namespace DalleMex.Preloader {
     /// <summary>

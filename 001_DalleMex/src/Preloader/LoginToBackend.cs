@@ -3,7 +3,6 @@ namespace DalleMex.Preloader
     using System;
     using Common;
     using CatsApplication;
-    using GameSettings;
     using Libraries.Backend;
     using Shared.Utils;
 

@@ -3,7 +3,7 @@ namespace DalleMex.Preloader
     using System;
     using Common;
     using CatsApplication;
-    using GameSettings;
+    using ApplicationFlow = DalleMex.CatsApplication.ApplicationFlow;
     using Libraries.Backend;
 
     /// <summary>

@@ -16,7 +16,7 @@ namespace DalleMex.Preloader
 
 	    DefinitionStorage _definitionStorage;
 	    ICoroutineStarter _coroutineStarter;
-	    readonly IDefinitionDownloader _definitionsDownloader;
+	    readonly SQLiteDefinitionDownloader _definitionsDownloader;
 
 		/// <summary>
 		/// This list is consumed as sheets arrive, so it is empty after a successful load.
@@ -91,7 +91,7 @@ namespace DalleMex.Preloader
 
 	    void OnDownloaded(string sheetId, string data)
 	    {
-	        _definitionStorage.LoadFromSqlite(sheetId, _definitionsDownloader as SQLiteDefinitionDownloader);
+	        _definitionStorage.LoadFromSqlite(sheetId, _definitionsDownloader);
 			
 			// Removal is the completion record. Once the last sheet is removed, completion is
 			// raised here, not by the downloader.

@@ -20,7 +20,7 @@ namespace DalleMex.Presentation
         #region SlotsLogic
         private HeroSlotBehaviour GetFreeSlot()
         {
-            foreach (var heroSlot in SlotsList)
+            foreach (HeroSlotBehaviour heroSlot in SlotsList)
             {
                 if (heroSlot.IsEmpty)
                 {
@@ -79,7 +79,7 @@ namespace DalleMex.Presentation
         public void Empty()
         {
             _numberOfUsedSlots = 0;
-            foreach (var heroSlot in SlotsList)
+            foreach (HeroSlotBehaviour heroSlot in SlotsList)
             {
                 if (!heroSlot.IsEmpty)
                 {
@@ -95,7 +95,7 @@ namespace DalleMex.Presentation
         public List<IHeroDataReadOnly> SelectedHeroes()
         {
             var heroDatas = new List<IHeroDataReadOnly>();
-            foreach (var heroSlot in SlotsList)
+            foreach (HeroSlotBehaviour heroSlot in SlotsList)
             {
                 if (!heroSlot.IsEmpty)
                 {

@@ -84,6 +84,10 @@ namespace DalleMex.Presentation
         #endregion
 
         #region Events
+        public struct OnHideRequestedEvent : IEvent
+        {
+        }
+
         public struct OnShowRequestedEvent : IEvent
         {
             public List<AppMailData> Mails;

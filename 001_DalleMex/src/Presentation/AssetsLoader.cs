@@ -1,5 +1,6 @@
 using System;
 using DalleMex.CatsApplication;
+using ApplicationFlow = DalleMex.CatsApplication.ApplicationFlow;
 using DalleMex.Common;
 using DalleMex.GameSettings;
 using DalleMex.Preloader;

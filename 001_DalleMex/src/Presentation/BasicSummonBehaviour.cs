@@ -5,9 +5,9 @@ namespace DalleMex.Presentation
     using DalleMex.Common;
     using DalleMex.CatsApplication;
     using DalleMex.Game;
-    using DalleMex.Game.CurrencyModel;
-    using DalleMex.Game.GachasModel;
-    using DalleMex.Game.HeroModel;
+    using static DalleMex.Game.CurrencyModel;
+    using static DalleMex.Game.GachasModel;
+    using static DalleMex.Game.HeroModel;
     using TMPro;
     using UnityEngine;
     using UnityEngine.UI;

@@ -1,9 +1,5 @@
-using Framework.Dependecy;
 using DalleMex.Common;
 using DalleMex.Game;
-using DalleMex.Game.Utils;
-using Shared.FastList.Utils;
-using Shared.Utils.Constants;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

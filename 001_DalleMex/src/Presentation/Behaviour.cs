@@ -1,6 +1,5 @@
 using DalleMex.Common;
 using DalleMex.Game;
-using DalleMex.Game.Extensions;
 using DalleMex.Multiplayer;
 using UnityEngine;
 

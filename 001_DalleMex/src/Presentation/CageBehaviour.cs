@@ -4,7 +4,7 @@ namespace DalleMex.Presentation
     using DalleMex.Common;
     using DalleMex.CatsApplication;
     using DalleMex.Game;
-    using DalleMex.Game.CurrencyModel;
+    using static DalleMex.Game.CurrencyModel;
     using UnityEngine;
     using UnityEngine.UI;
 

@@ -1,8 +1,6 @@
 using DG.Tweening;
 using DalleMex.Common;
-using DalleMex.Common.EventHandlers;
 using DalleMex.Game;
-using DalleMex.Game.Utils;
 using UnityEngine;
 
 namespace DalleMex.Presentation

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using FightCore;
 using DalleMex.Common;
 using DalleMex.FightCore;
-using DalleMex.FightCore.Input.Commands;
 using DalleMex.Game;
 using UnityEngine;
 

@@ -2,7 +2,7 @@ using Anima2D;
 using DG.Tweening;
 using DalleMex.Common;
 using DalleMex.Game;
-using DalleMex.Game.PlayerModel;
+using static DalleMex.Game.PlayerModel;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -87,6 +87,10 @@ namespace DalleMex.Presentation
         #endregion
 
         #region Events
+        public struct OnHideRequestedEvent : IEvent
+        {
+        }
+
         public struct OnShowRequestedEvent : IEvent
         {
             public List<MailData> Mails;

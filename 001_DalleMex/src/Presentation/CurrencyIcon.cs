@@ -4,7 +4,6 @@ using DalleMex.Common;
 using DalleMex.CatsApplication;
 using DalleMex.Game;
 using DalleMex.Pooler;
-using DalleMex.Game.Utils;
 
 namespace DalleMex.Presentation
 {

@@ -110,26 +110,26 @@ namespace DalleMex.Presentation
             switch (_shopType)
             {
                 case CurrencyShop.Gems:
-                    immutableShowPrice.Add(new Price { Id = (int)GameCurrency.Gems, Type = PriceType.Currencies});
+                    immutableShowPrice.Add(new Price { Id = (int)GameCurrency.Gem, Type = PriceType.Currencies});
                     break;
                 case CurrencyShop.BasicKeys:
-                    immutableShowPrice.Add(new Price { Id = (int)GameCurrency.Gems, Type = PriceType.Currencies });
-                    immutableShowPrice.Add(new Price { Id = (int)GameCurrency.KeysBasic, Type = PriceType.Currencies });
+                    immutableShowPrice.Add(new Price { Id = (int)GameCurrency.Gem, Type = PriceType.Currencies });
+                    immutableShowPrice.Add(new Price { Id = (int)GameCurrency.BasicKey, Type = PriceType.Currencies });
                     break;
                 case CurrencyShop.GoldenKeys:
-                    immutableShowPrice.Add(new Price { Id = (int)GameCurrency.Gems, Type = PriceType.Currencies });
-                    immutableShowPrice.Add(new Price { Id = (int)GameCurrency.KeysGolden, Type = PriceType.Currencies });
+                    immutableShowPrice.Add(new Price { Id = (int)GameCurrency.Gem, Type = PriceType.Currencies });
+                    immutableShowPrice.Add(new Price { Id = (int)GameCurrency.GoldenKey, Type = PriceType.Currencies });
                     break;
                 case CurrencyShop.Gold:
-                    immutableShowPrice.Add(new Price { Id = (int)GameCurrency.Gems, Type = PriceType.Currencies });
-                    immutableShowPrice.Add(new Price { Id = (int)GameCurrency.Coins, Type = PriceType.Currencies });
+                    immutableShowPrice.Add(new Price { Id = (int)GameCurrency.Gem, Type = PriceType.Currencies });
+                    immutableShowPrice.Add(new Price { Id = (int)GameCurrency.Gold, Type = PriceType.Currencies });
                     break;
                 case CurrencyShop.HeroStone:
-                    immutableShowPrice.Add(new Price { Id = (int)GameCurrency.Gems, Type = PriceType.Currencies });
-                    immutableShowPrice.Add(new Price { Id = (int)GameCurrency.HeroDust, Type = PriceType.Currencies });
+                    immutableShowPrice.Add(new Price { Id = (int)GameCurrency.Gem, Type = PriceType.Currencies });
+                    immutableShowPrice.Add(new Price { Id = (int)GameCurrency.HeroStone, Type = PriceType.Currencies });
                     break;
                 case CurrencyShop.Prestige:
-                    immutableShowPrice.Add(new Price { Id = (int)GameCurrency.Gems, Type = PriceType.Currencies });
+                    immutableShowPrice.Add(new Price { Id = (int)GameCurrency.Gem, Type = PriceType.Currencies });
                     immutableShowPrice.Add(new Price { Id = (int)GameCurrency.Prestige, Type = PriceType.Currencies });
                     break;
             }

@@ -40,9 +40,9 @@ namespace DalleMex.Presentation
             _price = GameContext.OffersModelReadOnly.GetOfferPrice(_definition.id);
             _reward = GameContext.OffersModelReadOnly.GetOfferReward(_definition.id);
 
-            // Coins, HeroDust and Prestige rewards have their shown amount replaced by
+            // Gold, HeroStone and Prestige rewards have their shown amount replaced by
             // GetBetaAmount before display.
-            if (_reward.TypeId == (int) GameCurrency.Coins || _reward.TypeId == (int) GameCurrency.HeroDust || _reward.TypeId == (int) GameCurrency.Prestige)
+            if (_reward.TypeId == (int) GameCurrency.Gold || _reward.TypeId == (int) GameCurrency.HeroStone || _reward.TypeId == (int) GameCurrency.Prestige)
             {
                 _reward.Amount = Utils.CurrencyShopBetaAmount.GetBetaAmount(_reward.TypeId, _reward.Amount, GameContext);
             }

@@ -1,10 +1,10 @@
 using DalleMex.CatsApplication;
 using DalleMex.CatsApplication.ApplicationFlow;
-using DalleMex.CatsApplication.DeviceConsole;
+using static DalleMex.CatsApplication.DeviceConsole;
 using DalleMex.Common;
 using DalleMex.Game;
 using DalleMex.Libraries.Backend;
-using DalleMex.Preloader.LoginToBackend;
+using static DalleMex.Preloader.LoginToBackend;
 using UnityEngine;
 using UnityEngine.UI;
 

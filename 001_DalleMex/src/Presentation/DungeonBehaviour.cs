@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using DalleMex.Common;
-using DalleMex.Common.Log;
 using DalleMex.CatsApplication;
 using DalleMex.FightCore;
 using DalleMex.Game;
 using DalleMex.Pooler;
-using Shared.Utils.Constants;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

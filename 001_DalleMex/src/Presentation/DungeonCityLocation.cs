@@ -1,6 +1,6 @@
 using DalleMex.Common;
 using DalleMex.Game;
-using DalleMex.Game.DungeonModel;
+using static DalleMex.Game.DungeonModel;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -43,7 +43,7 @@ namespace DalleMex.Presentation
 
 		private void HandleDungeonElement(ElementType elementType)
 		{
-			if (elementType == ElementType.NONE)
+			if (elementType == ElementType.None)
 			{
 				Lock("No dungeon active now");
 			}

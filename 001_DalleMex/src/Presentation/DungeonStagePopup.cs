@@ -1,6 +1,5 @@
 using DalleMex.Common;
 using DalleMex.Game;
-using DalleMex.Game.Utils;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -106,9 +106,9 @@ namespace DalleMex.Presentation
         private void CreateSlots()
         {
             Slots = new Dictionary<int, EquipmentSlotBehaviour>();
-            Slots[(int)ItemType.Foot] = BootsSlot;
-            Slots[(int)ItemType.Hands] = GlovesSlot;
-            Slots[(int)ItemType.Chest] = ArmorSlot;
+            Slots[(int)ItemType.Boots] = BootsSlot;
+            Slots[(int)ItemType.Gloves] = GlovesSlot;
+            Slots[(int)ItemType.Armor] = ArmorSlot;
             Slots[(int)ItemType.Jewerly] = JewerlySlot;
         }
 

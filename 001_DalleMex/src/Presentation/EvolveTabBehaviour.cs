@@ -130,7 +130,7 @@ namespace DalleMex.Presentation
 
                 EvolveButton.DrawPrice(_evolvePrice);
 
-                HeroAdvancingData heroAdvancingDefData = _context.GameContext.DefinitionsModel.HeroAdvancingDefModel.GetDefinition(_heroData.GetLevel() + 1, true, stars + 1);
+                HeroAdvancingData heroAdvancingDefData = _context.GameContext.DefinitionsModel.HeroAdvancingDefModel.GetDefinition(_heroData.GetLevel() + 1, true, stars + 1, false);
                 LevelCapText.text = heroAdvancingDefData.max_level.ToString();
 
                 float starCoef = _context.GameContext.DefinitionsModel.ConstantDefModel.Constants.star_coef;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using DalleMex.Common;
 using DalleMex.Game;
 using TMPro;
 using UnityEngine;
@@ -59,7 +60,7 @@ namespace DalleMex.Presentation
 
             TitleText.text = "Level " + evt.NewLevel;
 
-            ActivateView();
+            ActivateView(new PopupProperties());
         }
 
         private void UpdateIcons(Reward reward)

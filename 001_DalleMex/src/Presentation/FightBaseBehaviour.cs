@@ -4,7 +4,6 @@ using DalleMex.CatsApplication;
 using DalleMex.Common;
 using DalleMex.FightCore;
 using DalleMex.Game;
-using DalleMex.Sound;
 using Unity.Profiling;
 using UnityEngine;
 using UnityEngine.Profiling;

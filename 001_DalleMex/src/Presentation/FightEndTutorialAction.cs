@@ -1,4 +1,3 @@
-using DalleMex.Framework;
 using DalleMex.FightCore;
 
 namespace DalleMex.Presentation
@@ -19,7 +18,7 @@ namespace DalleMex.Presentation
             base.ParseParameters(id, parameters);
 
             // The step id is read as the loop name, so it must match a CoreLoop member.
-            _coreLoop = FightUtils.ToEnum<CoreLoop>(id);
+            _coreLoop = FightCore.FightUtils.ToEnum<CoreLoop>(id);
         }
 
         protected override void Execute()

@@ -1,4 +1,3 @@
-using DalleMex.Framework;
 using Shared.Utils;
 
 namespace DalleMex.Presentation

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using DalleMex.Shared.Utils;
+using Shared.Utils;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using DalleMex.Framework;
 using DalleMex.FightCore;
 
 namespace DalleMex.Presentation
@@ -15,7 +14,7 @@ namespace DalleMex.Presentation
         {
             base.ParseParameters(id, parameters);
 
-            _coreLoop = FightUtils.ToEnum<CoreLoop>(id);
+            _coreLoop = FightCore.FightUtils.ToEnum<CoreLoop>(id);
         }
 
         protected override void Execute()

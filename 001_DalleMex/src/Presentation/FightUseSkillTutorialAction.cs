@@ -1,5 +1,4 @@
 using DalleMex.Common;
-using DalleMex.Framework;
 using DalleMex.FightCore;
 using DalleMex.Presentation;
 using Shared.Utils;
@@ -26,7 +25,7 @@ namespace DalleMex.Presentation
 
             // Parameter order after the loop id: caster slot, caster side, skill id, target slot,
             // target side, trigger name.
-            _coreLoop = FightUtils.ToEnum<CoreLoop>(id);
+            _coreLoop = FightCore.FightUtils.ToEnum<CoreLoop>(id);
             _slot = GetNextInt();
             _isLeftTeam = GetNextBool();
             _skillId = GetNextString();

@@ -1,6 +1,7 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using DalleMex.CatsApplication;
 using DalleMex.Common;
 using DalleMex.Multiplayer;
 using System.Collections.Generic;

@@ -1,4 +1,5 @@
 using DG.Tweening;
+using DalleMex.CatsApplication;
 using DalleMex.Game;
 using DalleMex.Pooler;
 using TMPro;

@@ -1,5 +1,4 @@
-using DalleMex.Framework;
-using GachaOverrider;
+using static DalleMex.Presentation.GachaOverrider;
 using DalleMex.Common;
 using DalleMex.Game;
 using DalleMex.FightCore;
@@ -20,7 +19,7 @@ namespace DalleMex.Presentation
             base.ParseParameters(id, parameters);
 
             // The id must match a Gacha member name.
-            _gacha = FightUtils.ToEnum<Gacha>(id);
+            _gacha = FightCore.FightUtils.ToEnum<Gacha>(id);
         }
 
         protected override void Execute()

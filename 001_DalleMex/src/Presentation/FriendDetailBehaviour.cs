@@ -1,7 +1,9 @@
+using DalleMex.CatsApplication;
 using DalleMex.Libraries.Backend;
 using DalleMex.Multiplayer;
 using TMPro;
 using UnityEngine;
+using Utils;
 
 namespace DalleMex.Presentation
 {

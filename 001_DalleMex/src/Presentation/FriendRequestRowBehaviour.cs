@@ -3,6 +3,7 @@ using DalleMex.Multiplayer;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Utils;
 
 namespace DalleMex.Presentation
 {

@@ -1,8 +1,9 @@
 using System.Collections.Generic;
+using DalleMex.CatsApplication;
 using DalleMex.Common;
 using DalleMex.Libraries.Backend;
 using DalleMex.Multiplayer;
-using DalleMex.Multiplayer.FriendRequests;
+using static DalleMex.Multiplayer.FriendRequests;
 using UnityEngine.UI;
 
 namespace DalleMex.Presentation

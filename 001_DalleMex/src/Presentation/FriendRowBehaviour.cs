@@ -4,6 +4,7 @@ using DalleMex.Multiplayer;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Utils;
 
 namespace DalleMex.Presentation
 {

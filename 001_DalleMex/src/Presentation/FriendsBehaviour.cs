@@ -1,10 +1,11 @@
 using System;
 using System.Collections.Generic;
+using DalleMex.CatsApplication;
 using DalleMex.Common;
 using DalleMex.Game;
 using DalleMex.Multiplayer;
-using DalleMex.Multiplayer.Friends;
-using DalleMex.Multiplayer.FriendRequests;
+using static DalleMex.Multiplayer.Friends;
+using static DalleMex.Multiplayer.FriendRequests;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -152,7 +153,7 @@ namespace DalleMex.Presentation
 					Type =  PriceType.Currencies
 				}
 			};
-			ShowCurrenciesFromPrice(prices, variation:CurrencyBarBehaviour.Variation.Gold);
+			ShowCurrenciesFromPrice(prices);
 
 			// The badge counts unseen incoming requests, not unseen friends.
 			RefreshFriendsNotifications();

@@ -5,8 +5,8 @@ namespace DalleMex.Presentation
     using DalleMex.Common;
     using DalleMex.CatsApplication;    
     using DalleMex.Game;
-    using DalleMex.Game.CurrencyModel;
-    using DalleMex.Game.HeroModel;
+    using static DalleMex.Game.CurrencyModel;
+    using static DalleMex.Game.HeroModel;
 
     using UnityEngine;
 

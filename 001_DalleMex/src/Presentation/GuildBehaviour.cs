@@ -3,6 +3,7 @@ namespace DalleMex.Presentation
     using Common;
     using Multiplayer;
     using UnityEngine;
+    using DalleMex.CatsApplication;
 
     /// <summary>
     /// Guild hub screen. It loads the player's guild and then its donations, and blocks interaction

@@ -1,4 +1,5 @@
 using System;
+using DalleMex.CatsApplication;
 using DalleMex.Game;
 using DalleMex.Multiplayer;
 using TMPro;
@@ -118,7 +119,7 @@ namespace DalleMex.Presentation
 
 		public void OnRankingClicked()
 		{
-			Context.PopupModel.OpenPopup(Popup.GuildDonationRanking);
+			Context.PopupModel.OpenPopup<PopupProperties>(Popup.GuildDonationRanking);
 		}
 
 		/// <summary>

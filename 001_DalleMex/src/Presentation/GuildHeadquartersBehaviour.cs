@@ -76,11 +76,11 @@ namespace DalleMex.Presentation
       // An empty guild means the player has none, so the create tab is shown instead of My Guild.
       if (_guild.IsEmpty)
       {
-        TabsElement.ShowCreateGuild();
+        TabsElement.ShowCreateGuild(1);
       }
       else
       {
-        TabsElement.ShowMyGuild();
+        TabsElement.ShowMyGuild(1);
       }
     }
 

@@ -1,16 +1,10 @@
-using Controllers.Dungeon;
 using DG.Tweening;
 using ECM.Misc;
-using Examples.Others;
-using Libraries.Backend;
 using DalleMex.Common;
 using DalleMex.CatsApplication;
 using DalleMex.FightCore;
 using DalleMex.Game;
-using DalleMex.Libraries.UI;
 using DalleMex.Multiplayer;
-using DalleMex.Persistence;
-using Shared.Utils;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,6 +12,8 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.UI;
+using ElementType = DalleMex.Game.ElementType;
+using ProfessionType = DalleMex.Game.ProfessionType;
 using Utils;
 
 namespace DalleMex.Presentation

@@ -1,4 +1,5 @@
 using UnityEngine.UI;
+using DalleMex.CatsApplication;
 using DalleMex.Game;
 using DalleMex.Multiplayer;
 using DalleMex.Common;

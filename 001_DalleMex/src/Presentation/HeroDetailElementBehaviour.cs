@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using TMPro;
 
 using DalleMex.Game;
-using DalleMex.Presentation.Shared.Utils;
 
 namespace DalleMex.Presentation {
 /// <summary>

@@ -1,10 +1,10 @@
 using DalleMex.Common;
 using DalleMex.Game;
-using DalleMex.Presentation.Utils;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Utils;
 
 namespace DalleMex.Presentation
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DalleMex.Presentation.Utils;
 using UnityEngine;
 
 namespace DalleMex.Presentation

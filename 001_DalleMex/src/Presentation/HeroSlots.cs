@@ -21,7 +21,7 @@ namespace DalleMex.Presentation
 
         protected HeroSlotBehaviour GetSlotByHero(IHeroDataReadOnly heroData)
         {
-            foreach (var heroSlot in SlotsList)
+            foreach (HeroSlotBehaviour heroSlot in SlotsList)
             {
                 if (heroSlot.HasHeroData(heroData))
                 {

@@ -187,8 +187,8 @@ namespace DalleMex.Presentation
             filteredList.Clear();
             foreach (var item in list)
             {
-                // HeroElement.Element acts as the "all elements" filter value.
-                if (Filters.FilterType == HeroElement.Element || Filters.FilterType == item.GetElement())
+                // ElementType.None acts as the "all elements" filter value.
+                if (Filters.FilterType == ElementType.None || Filters.FilterType == item.GetElement())
                     filteredList.Add(item);
             }
 
@@ -212,6 +212,14 @@ namespace DalleMex.Presentation
         
 
         #region EVENT CLASSES
+        public struct OnActivateParentCompletedEvent : IEvent
+        {
+        }
+
+        public struct OnDeactivateParentEvent : IEvent
+        {
+        }
+
         public struct OnHeroListShowRequestedEvent : IEvent
         {
             public Squad Squad;

@@ -1,4 +1,3 @@
-using Assets.Scripts.Game;
 using DalleMex.FightCore;
 using DalleMex.Game;
 using System;

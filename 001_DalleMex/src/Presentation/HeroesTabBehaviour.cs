@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using DalleMex.Common;
 using DalleMex.Game;
-using DalleMex.Presentation.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,4 @@
-using DalleMex.CatsApplication.Stats;
+using static DalleMex.CatsApplication.Stats;
 using DalleMex.Common;
 using DalleMex.Game;
 using DalleMex.Multiplayer;

@@ -1,9 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DalleMex.Multiplayer.AppMails;
-using DalleMex.Multiplayer.Conversations;
-using DalleMex.Multiplayer.Friends;
-using DalleMex.Multiplayer.FriendRequests;
+using static DalleMex.Multiplayer.AppMails;
+using static DalleMex.Multiplayer.Conversations;
+using static DalleMex.Multiplayer.Friends;
+using static DalleMex.Multiplayer.FriendRequests;
 
 namespace DalleMex.Presentation
 {

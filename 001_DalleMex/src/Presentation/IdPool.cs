@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FirstScripts.Presentation.Common;
 using DalleMex.Pooler;
 using UnityEngine;
 

@@ -40,11 +40,11 @@ namespace DalleMex.Presentation
                     ShowWarningText = false,
                     AvailableHeroes =
                         new System.Collections.Generic.List<IHeroDataReadOnly>(1)
-                        {DataContext.GameContext.TutorialModelReadOnly.IntroFightHeroToEquip},
+                        {GameContext.TutorialModelReadOnly.IntroFightHeroToEquip},
                     SignalClosed = null,
                     HideSlotLocks = true,
                     SignalSquadChosen = signalSquadChosen,
-                    Squad = DataContext.GameContext.TutorialModelReadOnly.IntroSquad
+                    Squad = GameContext.TutorialModelReadOnly.IntroSquad
                 };
         }
 
@@ -104,12 +104,12 @@ namespace DalleMex.Presentation
 
             foreach (var slotData in squadSlotDatas)
             {
-                IHeroDataReadOnly hero = DataContext.GameContext.TutorialModelReadOnly.IntroSquad.GetHeroByInstanceId(slotData.HeroInstId);
+                IHeroDataReadOnly hero = GameContext.TutorialModelReadOnly.IntroSquad.GetHeroByInstanceId(slotData.HeroInstId);
 				// The hero to equip is not in IntroSquad, so it is matched by instance id
 				// separately.
-				if (hero == null && slotData.HeroInstId == DataContext.GameContext.TutorialModelReadOnly.IntroFightHeroToEquip.InstId)
+				if (hero == null && slotData.HeroInstId == GameContext.TutorialModelReadOnly.IntroFightHeroToEquip.InstId)
 				{
-					hero = DataContext.GameContext.TutorialModelReadOnly.IntroFightHeroToEquip;
+					hero = GameContext.TutorialModelReadOnly.IntroFightHeroToEquip;
 				}
                 string heroId = null;
                 if (hero == null)

@@ -294,7 +294,7 @@ namespace DalleMex.Presentation
             {
                 ItemIcon itemIcon = evt.ItemIcon;
                 DalleMex.Game.IItemDataReadOnly itemsById = GameContext.ItemModelReadOnly.GetItemsById(itemIcon.GetItemDefId());
-                if (itemIcon.IconType == ItemIconType.Default)
+                if (itemIcon.IconType == ItemIconType.None)
                 {
                     long remainingAmount = this.GetRemainingAmount(itemsById.def_id);
                     if (remainingAmount == 0L)

@@ -3,7 +3,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using DalleMex.Game;
-using DalleMex.Game.UI;
 using DalleMex.Presentation;
 
 namespace DalleMex.Presentation

@@ -4,9 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DalleMex.CatsApplication;
 using DalleMex.Common;
-using DalleMex.CatsApplication.Shared.Utils;
 using DalleMex.Game;
-using DalleMex.Game.Update;
 using DalleMex.Presentation;
 using Utils;
 

@@ -2,9 +2,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using DalleMex.Common;
-using DalleMex.CatsApplication.Shared.Utils;
 using DalleMex.Game;
-using DalleMex.Herography;
 using DalleMex.Pooler;
 using Shared.Utils;
 using Utils;
@@ -260,7 +258,7 @@ namespace DalleMex.Presentation
             var hero = GameContext.HeroModelReadOnly.CreateNewHeroData(heroDefId, 1);
 
             _heroIcon = PresentationContext.Pools.Acquire<HeroIcon>(ItemIconContainer);
-            _heroIcon.SetHeroData(hero);
+            _heroIcon.SetHeroData(hero, Popup.None);
             _heroIcon.transform.localPosition = Vector3.zero;
             _iconGameObject = _heroIcon.gameObject;
         }
@@ -271,7 +269,7 @@ namespace DalleMex.Presentation
             var weapon = GameContext.WeaponModelReadOnly.CreateNewWeaponData(weaponDefId, 1);
 
             _weaponIcon = PresentationContext.Pools.Acquire<WeaponIcon>(ItemIconContainer);
-            _weaponIcon.SetWeaponData(weapon);
+            _weaponIcon.SetWeaponData(weapon, Popup.None);
             _weaponIcon.transform.localPosition = Vector3.zero;
             _iconGameObject = _weaponIcon.gameObject;
         }
@@ -282,7 +280,7 @@ namespace DalleMex.Presentation
             var item = GameContext.ItemModelReadOnly.CreateNewItemData(itemDefId, 1);
 
             _itemIcon = PresentationContext.Pools.Acquire<ItemIcon>(ItemIconContainer);
-            _itemIcon.SetItemData(item);
+            _itemIcon.SetItemData(item, Popup.None);
             _itemIcon.transform.localPosition = Vector3.zero;
             _iconGameObject = _itemIcon.gameObject;
         }
@@ -293,7 +291,7 @@ namespace DalleMex.Presentation
             var shard = GameContext.ShardModelReadOnly.CreateNewShardData(shardDefId, 1);
 
             _shardIcon = PresentationContext.Pools.Acquire<ShardIcon>(ItemIconContainer);
-            _shardIcon.SetShardData(shard);
+            _shardIcon.SetShardData(shard, Popup.None);
             // Amount is hidden because CountText already shows it.
             _shardIcon.HideAmount();
 			_shardIcon.transform.localPosition = Vector3.zero;

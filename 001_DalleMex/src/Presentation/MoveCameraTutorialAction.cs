@@ -1,5 +1,4 @@
 using DG.Tweening;
-using DalleMex.Framework;
 using Shared.Utils;
 
 namespace DalleMex.Presentation

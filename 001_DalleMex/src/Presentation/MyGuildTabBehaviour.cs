@@ -59,7 +59,7 @@ public partial class MyGuildTabBehaviour : HeadquartersTabBehaviour
             return;
         }
 
-        Context.PopupModel.OpenPopup(Popup.GuildEdit);
+        Context.PopupModel.OpenPopup<PopupProperties>(Popup.GuildEdit);
     }
     
     public void OnMembersClicked()
@@ -91,7 +91,7 @@ public partial class MyGuildTabBehaviour : HeadquartersTabBehaviour
         {
             return;
         }
-        Context.PopupModel.OpenPopup(Popup.GuildApplications);
+        Context.PopupModel.OpenPopup<PopupProperties>(Popup.GuildApplications);
     }
 }
 }

@@ -14,7 +14,7 @@ namespace DalleMex.Presentation
         {
             base.ParseParameters(id, parameters);
 
-            _popup = FightUtils.ToEnum<Popup>(id);
+            _popup = FightCore.FightUtils.ToEnum<Popup>(id);
             // Kept as the whole list, not read in order, so every parameter reaches the popup.
             _parameters = parameters;
         }

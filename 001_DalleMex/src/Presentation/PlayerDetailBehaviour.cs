@@ -1,8 +1,9 @@
+using DalleMex.CatsApplication;
 using DalleMex.Game;
 using DalleMex.Multiplayer;
 using DalleMex.Libraries.Backend;
-using DalleMex.Utils;
 using TMPro;
+using Utils;
 
 namespace DalleMex.Presentation
 {

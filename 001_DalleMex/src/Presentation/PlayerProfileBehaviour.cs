@@ -4,11 +4,10 @@ using DG.Tweening;
 using DalleMex.Common;
 using DalleMex.Game;
 using DalleMex.Presentation;
-using DalleMex.Services;
-using DalleMex.Utils;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Utils;
 
 namespace DalleMex.Presentation
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using FirstScripts.Presentation.Common;
 using DalleMex.Pooler;
 using UnityEngine;
 

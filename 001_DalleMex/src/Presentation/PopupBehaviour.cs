@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using DalleMex.Common;
 using DalleMex.Game;
-using DalleMex.Services;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -274,7 +273,7 @@ namespace DalleMex.Presentation
       List<GameCurrency> currencies = new List<GameCurrency>();
       foreach (var reward in rewardList)
       {
-        if (reward.RewardType == RewardType.Currency)
+        if (reward.RewardType == RewardType.Currencies)
         {
           currencies.Add((GameCurrency) reward.TypeId);
         }

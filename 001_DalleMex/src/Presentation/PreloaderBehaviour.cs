@@ -1,6 +1,7 @@
 namespace DalleMex.Presentation
 {
     using CatsApplication;
+    using ApplicationFlow = CatsApplication.ApplicationFlow;
     using Common;
     using DG.Tweening;
     using Libraries.Backend;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DalleMex.AssetBundles;
 using DalleMex.Common;
 using DalleMex.CatsApplication;
 using DalleMex.Game;

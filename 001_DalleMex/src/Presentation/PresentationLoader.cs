@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using DG.Tweening;
 using DalleMex.CatsApplication;
 using DalleMex.Common;
-using DalleMex.Preloader.ApplicationStart;
+using static DalleMex.Preloader.ApplicationStart;
 
 namespace DalleMex.Presentation
 {

@@ -81,6 +81,18 @@ namespace DalleMex.Presentation
         }
 
 
+        public struct OnShowRequestedEvent : IEvent
+        {
+        }
+
+        public struct OnActivateParentCompletedEvent : IEvent
+        {
+        }
+
+        public struct OnDeactivateParentEvent : IEvent
+        {
+        }
+
         public struct OnAddHeroRequestedEvent : IEvent
         {
             // data relevant for the event
@@ -168,8 +180,8 @@ namespace DalleMex.Presentation
 
             foreach (IHeroDataReadOnly data in dataList)
             {
-                // GameElement.None means no filter: every hero passes.
-                if (Filters.FilterType == GameElement.None || Filters.FilterType == data.GetElement())
+                // ElementType.None means no filter: every hero passes.
+                if (Filters.FilterType == ElementType.None || Filters.FilterType == data.GetElement())
                 {
                     resultList.Add(data);
                 }

@@ -1,8 +1,8 @@
 using DalleMex.Common;
 using DalleMex.Multiplayer;
-using DalleMex.Utils;
 using TMPro;
 using UnityEngine.UI;
+using Utils;
 
 namespace DalleMex.Presentation
 {

@@ -1,10 +1,11 @@
 using DalleMex.Libraries.Backend;
 using DalleMex.Multiplayer;
-using DalleMex.Multiplayer.FriendRequests;
-using DalleMex.Multiplayer.Friends;
+using static DalleMex.Multiplayer.FriendRequests;
+using static DalleMex.Multiplayer.Friends;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Utils;
 using Com = DalleMex.Common;
 
 namespace DalleMex.Presentation

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using DalleMex.CatsApplication;
 using DalleMex.Multiplayer;
 using UnityEngine;
 

@@ -1,3 +1,4 @@
+using DalleMex.CatsApplication;
 using DalleMex.Common;
 using DalleMex.Multiplayer;
 using UnityEngine.UI;

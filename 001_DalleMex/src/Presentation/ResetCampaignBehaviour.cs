@@ -5,11 +5,8 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using DalleMex.CatsApplication;
-using DalleMex.CatsApplication.Game.Model;
 using DalleMex.Common;
 using DalleMex.Game;
-using DalleMex.Game.UI;
-using DalleMex.Game.UI.ModelBehaviours;
 using DalleMex.Presentation;
 
 namespace DalleMex.Presentation
@@ -87,8 +84,8 @@ namespace DalleMex.Presentation
         GameContext.CurrencyModelReadOnly.GetCurrencyData(GameCurrency.RawPrestige);
 			PrestigePanel.SetCurrencyData(GameContext.CurrencyModelReadOnly.GetCurrencyData(GameCurrency.RawPrestige));
 
-			var rewardData = GameContext.CampaignModelReadOnly.GetResetReward();
-			CurrencyData currencyData = GameContext.CurrencyModelReadOnly.CreateNewCurrencyData(GameCurrency.Gems, rewardData.Amount);
+			var rewardData = GameContext.CampaignModelReadOnly.GetResetReward(false);
+			CurrencyData currencyData = GameContext.CurrencyModelReadOnly.CreateNewCurrencyData((int)GameCurrency.Gem, rewardData.Amount);
 			RewardPanel.SetCurrencyData(currencyData);
 
 			InvalidateButtons();
@@ -100,7 +97,7 @@ namespace DalleMex.Presentation
 			currencies.Add(new Price() { Id = priceAmount.GetId(), Type = PriceType.Currencies });
 			
 			// income from this and all next resets
-			currencies.Add(new Price() { Id = (int)GameCurrency.Gems, Type = PriceType.Currencies });
+			currencies.Add(new Price() { Id = (int)GameCurrency.Gem, Type = PriceType.Currencies });
 
 			ShowCurrenciesFromPrice(currencies);
 

@@ -1,6 +1,6 @@
 using DalleMex.Common;
-using DalleMex.Game.HeroModel;
-using DalleMex.Game.WeaponModel;
+using static DalleMex.Game.HeroModel;
+using static DalleMex.Game.WeaponModel;
 
 namespace DalleMex.Presentation
 {

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using DalleMex.Common;
 using DalleMex.Game;
-using DalleMex.Game.UI;
 using DalleMex.Presentation;
 
 namespace DalleMex.Presentation

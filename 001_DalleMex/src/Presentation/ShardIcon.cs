@@ -1,7 +1,7 @@
 using DalleMex.Common;
 using DalleMex.Game;
 using DalleMex.Pooler;
-using DalleMex.Shared.Utils;
+using Shared.Utils;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

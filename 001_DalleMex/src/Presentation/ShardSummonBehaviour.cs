@@ -84,7 +84,7 @@ namespace DalleMex.Presentation
             ShardIcon.RefreshAmount();
 
             // maž koliko maksimalno moguće množinu
-            int multiplicty = (int)System.Math.Floor(_shardData.GetAmount() / _shardData.SummonAmount);
+            int multiplicty = (int)System.Math.Floor((double)_shardData.GetAmount() / _shardData.SummonAmount);
 
             // The maximum is the number of whole summons the current amount can pay for. For
             // example, 25 shards with SummonAmount 10 gives 2. The input is also preset to that

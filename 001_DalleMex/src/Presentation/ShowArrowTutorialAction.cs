@@ -54,7 +54,7 @@ namespace DalleMex.Presentation
             _delay = GetNextFloat();
             // The offset is read as two floats, X then Y; Z stays zero.
             _offset = new Vector3(GetNextFloat(), GetNextFloat());
-            _type = FightUtils.ToEnum<Type>(GetNextString());
+            _type = FightCore.FightUtils.ToEnum<Type>(GetNextString());
             _parentCount = GetNextInt();
         }
 

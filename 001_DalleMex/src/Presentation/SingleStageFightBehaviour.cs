@@ -1,8 +1,5 @@
 using DalleMex.Common;
-using DalleMex.FightCore.Balancing.Data;
 using DalleMex.Game;
-using DalleMex.Game.Backgrounds;
-using DalleMex.Managers;
 using UnityEngine;
 
 namespace DalleMex.Presentation

@@ -1,4 +1,3 @@
-using DalleMex.Framework;
 using DalleMex.FightCore;
 
 namespace DalleMex.Presentation
@@ -19,7 +18,7 @@ namespace DalleMex.Presentation
             base.ParseParameters(id, parameters);
 
             // Parameters after the loop id: slot, left-team flag, text, and display duration.
-            _coreLoop = FightUtils.ToEnum<CoreLoop>(id);
+            _coreLoop = FightCore.FightUtils.ToEnum<CoreLoop>(id);
             _slot = GetNextInt();
             _isLeftTeam = GetNextBool();
             _text = GetNextString();

@@ -124,7 +124,7 @@ namespace DalleMex.Presentation
 			foreach (var slot in GameContext.CampaignModelReadOnly.Squad.SquadSlots) {
 				if (slot.HeroData == null &&
 				    slot.SlotDefinition.SquadSlotType != SquadSlotType.Disabled &&
-				    slot.SlotDefinition.SquadHeroType == SquadHeroType.Default &&
+				    slot.SlotDefinition.SquadHeroType == SquadHeroType.Hero &&
 				    currentStage >= slot.SlotDefinition.UnlockLevel &&
 				    !IsSlotLocked (slot.SlotDefinition.Id)) {
 					

@@ -4,13 +4,12 @@ using System.Linq;
 using DG.Tweening;
 using DalleMex.Common;
 using DalleMex.Game;
-using DalleMex.UIModel;
-using DalleMex.Utils;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Utils;
 
 namespace DalleMex.Presentation
 {
@@ -104,7 +103,7 @@ namespace DalleMex.Presentation
             base.OnGameContextReady();
             ConfirmUnsavedChanges.SetActive(false);
             
-            foreach (var slot in Slots.SlotsList)
+            foreach (SquadIconBehaviour slot in Slots.SlotsList)
             {
                 slot.SetDefinition(GameContext.DefinitionsModel.CampaignDefModel.GetSquadSlotDefinition(slot.SlotId));
             }
@@ -173,7 +172,7 @@ namespace DalleMex.Presentation
         /// </summary>
         private int GetNextFreeSlotPosition(SquadHeroType type)
         {
-            foreach (var slot in Slots.SlotsList)
+            foreach (SquadIconBehaviour slot in Slots.SlotsList)
             {
                 if (slot.IsEmpty && !slot.IsLocked && slot.IsEnabled && slot.SquadHeroType == type)
                 {
@@ -287,7 +286,7 @@ namespace DalleMex.Presentation
         {
             // Only open, empty slots take part in selection. Tapping the selected slot again
             // clears the selection.
-            if (evt.SquadIconBehaviour.State == State.Open && evt.SquadIconBehaviour.IsEmpty)
+            if (evt.SquadIconBehaviour.State == SlotState.Unlocked && evt.SquadIconBehaviour.IsEmpty)
             {
                 if (_selectedSlot == evt.SquadIconBehaviour)
                 {
@@ -491,7 +490,7 @@ namespace DalleMex.Presentation
 
         private void Empty(int position)
         {
-            foreach (var slot in Slots.SlotsList)
+            foreach (SquadIconBehaviour slot in Slots.SlotsList)
             {
                 if (slot.SlotId == position)
                 {

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using DalleMex.Campaign;
 using DalleMex.Game;
 using DalleMex.FightCore;
 using TMPro;

@@ -1,7 +1,7 @@
 using DalleMex.CatsApplication;
 using DalleMex.Common;
 using DalleMex.Game;
-using DalleMex.Preloader.ApplicationStart;
+using static DalleMex.Preloader.ApplicationStart;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;

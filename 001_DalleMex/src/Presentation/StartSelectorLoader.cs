@@ -1,5 +1,5 @@
 using DalleMex.CatsApplication;
-using DalleMex.Preloader.ApplicationStart;
+using static DalleMex.Preloader.ApplicationStart;
 using Utils;
 
 namespace DalleMex.Presentation

@@ -1,7 +1,5 @@
 using DalleMex.Game;
 using DG.Tweening;
-using DalleMex.Tasks;
-using Services.Interface.Auth;
 using UnityEngine;
 
 namespace DalleMex.Presentation

@@ -71,7 +71,7 @@ namespace DalleMex.Presentation
 
       var prices = new List<Price>()
       {
-        new Price() { Id = (int)GameCurrency.Stones, Type = PriceType.Currencies },
+        new Price() { Id = (int)GameCurrency.HeroStone, Type = PriceType.Currencies },
         new Price() { Id = (int)GameCurrency.Gold, Type = PriceType.Currencies },
         new Price() { Id = (int)GameCurrency.GoldenKey, Type = PriceType.Currencies },
       };

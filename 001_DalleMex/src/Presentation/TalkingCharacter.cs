@@ -1,4 +1,3 @@
-using Game;
 using DalleMex.Common;
 using TMPro;
 using UnityEngine;
@@ -65,7 +64,7 @@ namespace DalleMex.Presentation
                 Left.gameObject.SetActive(true);
                 Right.gameObject.SetActive(false);
                 CharacterContainerLeft.ShowHero(characterPrefabId, weaponId, null, isMindcontrolled);
-                CharacterContainerLeft.SetScale(scale);
+                CharacterContainerLeft.SetScale(scale, 0f);
             }
             else
             {
@@ -75,7 +74,7 @@ namespace DalleMex.Presentation
                 Right.gameObject.SetActive(true);
                 Left.gameObject.SetActive(false);
                 CharacterContainerRight.ShowHero(characterPrefabId, weaponId, null, isMindcontrolled);
-                CharacterContainerRight.SetScale(scale);
+                CharacterContainerRight.SetScale(scale, 0f);
             }
 
             // Picks the smallest bubble that fits the text. Option 0 is used if one line fits in

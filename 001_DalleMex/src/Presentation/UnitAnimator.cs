@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using MightAndMagicBattle.Views;
 using Utils;
-using Utils.app.presentation.view;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Rendering;
@@ -13,28 +11,6 @@ using DalleMex.Pooler;
 
 namespace DalleMex.Presentation
 {
-    /// <summary>
-    /// Names must match the Animator Controller trigger parameters exactly, because ToString() of
-    /// each value is sent to SetTrigger and ResetTrigger.
-    /// </summary>
-    public enum UnitAnimationTriggers
-    {
-        gotHit,
-        basicAttack,
-        specialAttack,
-        dead,
-        resurrect,
-    }
-
-    /// <summary>
-    /// Names must match the Animator Controller bool parameters exactly, because ToString() of each
-    /// value is sent to SetBool.
-    /// </summary>
-    public enum UnitAnimationBools
-    {
-        isWalking,
-    }
-
     [SelectionBase]
     public class UnitAnimator : Behaviour, IPoolState
     {

@@ -7,6 +7,7 @@ using DalleMex.Pooler;
 using Surge;
 using UnityEngine;
 using Random = UnityEngine.Random;
+using ProfessionType = DalleMex.Game.ProfessionType;
 
 namespace DalleMex.Presentation
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using DG.Tweening;
 using DalleMex.FightCore;
-using DalleMex.FightCore.Actions;
 using DalleMex.Game;
 using DalleMex.CatsApplication;
 using DalleMex.Common;

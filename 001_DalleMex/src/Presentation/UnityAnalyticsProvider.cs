@@ -17,6 +17,11 @@ namespace DalleMex.Presentation {
             Analytics.CustomEvent("level_start", _stageStartParams);   
         }
 
+        public void PlayerLevelUp(int id) {
+            _levelUpParams["level_index"] = id;
+            Analytics.CustomEvent("level_up", _levelUpParams);
+        }
+
         private readonly Dictionary<string, object> _stageStartParams = new Dictionary<string, object>();
         private readonly Dictionary<string, object> _levelUpParams = new Dictionary<string, object>();
     }

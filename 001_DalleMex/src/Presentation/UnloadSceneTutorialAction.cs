@@ -1,5 +1,4 @@
 using DG.Tweening;
-using DalleMex.Framework;
 
 namespace DalleMex.Presentation
 {

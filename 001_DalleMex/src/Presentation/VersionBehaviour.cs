@@ -1,4 +1,4 @@
-using DalleMex.Preloader.LoginToBackend;
+using static DalleMex.Preloader.LoginToBackend;
 using TMPro;
 
 namespace DalleMex.Presentation

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using DalleMex.Common;
 using DalleMex.CatsApplication;
-using DalleMex.Utils;
+using Utils;
 using UnityEngine;
 
 namespace DalleMex.Presentation

@@ -1,4 +1,3 @@
-using DalleMex.Common.Log;
 using UnityEngine;
 
 namespace DalleMex.Presentation

@@ -4,7 +4,6 @@ using DalleMex.Presentation;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Noob;
 using DalleMex.Common;
 
 namespace DalleMex.Presentation

@@ -2,12 +2,12 @@ namespace DalleMex.Presentation
 {
     using DalleMex.Common;
     using DalleMex.Game;
-    using DalleMex.Game.WeaponModel;
+    using static DalleMex.Game.WeaponModel;
     using DalleMex.Pooler;
-    using DalleMex.Utils;
     using TMPro;
     using UnityEngine;
     using UnityEngine.UI;
+    using Utils;
 
     /// <summary>
     /// Single summoned weapon from x10 summon scene UI object.

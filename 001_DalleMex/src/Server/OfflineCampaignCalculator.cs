@@ -154,7 +154,7 @@ namespace DalleMex.Server
             return duration;
         }
 
-        private bool CalculateStage(int stageId, FightTeam playerFightTeam, out List<FightData> results)
+        private bool CalculateStage(int stageId, FightTeam playerFightTeam, out List<DalleMex.FightCore.FightData> results)
         {
             var definition = _gameContext.DefinitionsModel.CampaignDefModel.GetDefinition(stageId, false, true);
             var enemyFightTeam = FightUtils.GetCampaignEnemies(stageId.ToString());

@@ -2,6 +2,7 @@ using System;
 using DalleMex.FightCore;
 using DalleMex.Game;
 using DalleMex.Presentation;
+using FightUtils = DalleMex.Presentation.FightUtils;
 using UnityEngine;
 
 namespace DalleMex.Server

@@ -2,7 +2,6 @@ using System;
 using DG.Tweening;
 using DalleMex.Common;
 using DalleMex.Game;
-using DalleMex.UI.Common;
 using Newtonsoft.Json;
 using DalleMex.Presentation;
 using TMPro;

@@ -3,7 +3,6 @@ using DalleMex.Presentation;
 using TMPro;
 using UnityEngine;
 using DalleMex.Common;
-using DalleMex.UI.Common;
 using Newtonsoft.Json;
 using UnityEngine.Rendering;
 using DG.Tweening;
@@ -29,7 +28,7 @@ namespace DalleMex.Server
 
         private ServerLogger _logger;
         private ServerInputProcessor _inputProcessor;
-        private FightUtils _fightUtils;
+        private DalleMex.Presentation.FightUtils _fightUtils;
         private IServerFightCalculator _calculator;
         private DateTime _startTime;
         private bool _isRunning;

@@ -1,6 +1,7 @@
 using DalleMex.FightCore;
 using DalleMex.Game;
 using DalleMex.Presentation;
+using FightUtils = DalleMex.Presentation.FightUtils;
 using System;
 using UnityEngine;
 

@@ -31,13 +31,13 @@ namespace DalleMex.Tests.Library
             var tokens = new LoginTokenStorage(_storage);
             tokens.Init();
             tokens.SaveLoginToken("token-1");
-            var devices = new DeviceIdStorage(_storage);
+            var devices = new DalleMex.Libraries.Backend.DeviceIdStorage(_storage);
             devices.Init();
             devices.SaveDeviceId("device-1");
 
             var tokensAfterRestart = new LoginTokenStorage(_storage);
             tokensAfterRestart.Init();
-            var devicesAfterRestart = new DeviceIdStorage(_storage);
+            var devicesAfterRestart = new DalleMex.Libraries.Backend.DeviceIdStorage(_storage);
             devicesAfterRestart.Init();
             string token = tokensAfterRestart.GetLoginToken();
             tokensAfterRestart.ExpireLoginToken();

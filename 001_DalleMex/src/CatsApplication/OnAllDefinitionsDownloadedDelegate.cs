@@ -1,0 +1,7 @@
+namespace DalleMex.CatsApplication
+{
+    /// <summary>
+    /// Every requested sheet has arrived.
+    /// </summary>
+    public delegate void OnAllDefinitionsDownloadedDelegate();
+}

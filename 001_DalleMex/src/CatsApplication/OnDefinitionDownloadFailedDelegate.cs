@@ -1,0 +1,7 @@
+namespace DalleMex.CatsApplication
+{
+    /// <summary>
+    /// A download failed; the loader decides whether to retry.
+    /// </summary>
+    public delegate void OnDefinitionDownloadFailedDelegate();
+}

@@ -1,0 +1,8 @@
+using DalleMex.CatsApplication;
+
+namespace DalleMex.Game
+{
+    public class LoopsDefModel : DefModel<LoopsDefData, LoopDefData>
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace DalleMex.Server
+{
+    /// <summary>
+    /// Marker for an input that the server reads from its command line.
+    /// </summary>
+    public interface IServerInput
+    {
+    }
+}

@@ -1,0 +1,59 @@
+// Stand-in for the Unity engine's UnityEngine.Events: the UnityAction delegates and UnityEvents
+// that invoke their listeners in the order they were added.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+
+    public abstract class UnityEventBase
+    {
+        public abstract void RemoveAllListeners();
+    }
+
+    [System.Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        private readonly List<UnityAction> _listeners = new List<UnityAction>();
+
+        public void AddListener(UnityAction call) => _listeners.Add(call);
+
+        public void RemoveListener(UnityAction call) => _listeners.Remove(call);
+
+        public override void RemoveAllListeners() => _listeners.Clear();
+
+        public void Invoke()
+        {
+            foreach (UnityAction listener in _listeners.ToArray())
+            {
+                listener();
+            }
+        }
+    }
+
+    [System.Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        private readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call) => _listeners.Add(call);
+
+        public void RemoveListener(UnityAction<T0> call) => _listeners.Remove(call);
+
+        public override void RemoveAllListeners() => _listeners.Clear();
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> listener in _listeners.ToArray())
+            {
+                listener(arg0);
+            }
+        }
+    }
+}
