@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's scene management. No scene files exist: loading a scene makes
-// an empty scene holding only the root objects that the player registered for that name. Loads
+// an empty scene holding only the root objects that the player registered for that name (none
+// for a name it did not register). Loads
 // and unloads happen at the start of the next frame; an async load waits at 0.9 while scene
 // activation is not allowed, then completes.
 using System;
@@ -150,11 +151,6 @@ namespace UnityEngine.SceneManagement
 
         private static SceneOperation Queue(string sceneName, LoadSceneMode mode, bool unload)
         {
-            if (!unload && IndexOf(sceneName) < 0)
-            {
-                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it is not registered.");
-                return null;
-            }
             SceneOperation operation = new SceneOperation { SceneName = sceneName, Mode = mode, Unload = unload };
             _pending.Add(operation);
             return operation;
@@ -197,7 +193,8 @@ namespace UnityEngine.SceneManagement
             _loaded.Add(sceneName);
             Runtime.ActiveSceneName = sceneName;
             List<GameObject> roots = new List<GameObject>();
-            foreach (SceneObject description in _registered[IndexOf(sceneName)].Value)
+            int index = IndexOf(sceneName);
+            foreach (SceneObject description in index < 0 ? new SceneObject[0] : _registered[index].Value)
             {
                 roots.Add(description.Build(null));
             }

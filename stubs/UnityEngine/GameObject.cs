@@ -11,6 +11,8 @@ namespace UnityEngine
         internal readonly List<Component> _components = new List<Component>();
         internal bool _activeSelf = true;
         internal bool _dontDestroyOnLoad;
+        /// <summary>Stands for a reference a scene file would fill: like an asset, it never wakes; its copies do.</summary>
+        internal bool _placeholder;
         internal string _sceneName;
 
         public GameObject() : this("New Game Object")

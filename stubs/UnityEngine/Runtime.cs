@@ -75,7 +75,7 @@ namespace UnityEngine
 
         internal static void SendAwake(Component component)
         {
-            if (component is MonoBehaviour behaviour && !behaviour._awoken && !behaviour._destroyed)
+            if (component is MonoBehaviour behaviour && !behaviour._awoken && !behaviour._destroyed && !component.gameObject._placeholder)
             {
                 behaviour._awoken = true;
                 _behaviours.Add(behaviour);

@@ -71,6 +71,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
+                FillEmptyValues(component);
                 foreach (FieldInfo field in Cloner.SerializedFields(component.GetType()))
                 {
                     if (!typeof(Object).IsAssignableFrom(field.FieldType) || !Object.IsNull(field.GetValue(component) as Object))
@@ -84,6 +85,32 @@ namespace UnityEngine
                     }
                 }
             }
+        }
+
+        /// <summary>The engine's deserializer leaves no list, array, string or serializable class null.</summary>
+        private static void FillEmptyValues(Component component)
+        {
+            foreach (FieldInfo field in Cloner.SerializedFields(component.GetType()))
+            {
+                if (field.GetValue(component) == null && !typeof(Object).IsAssignableFrom(field.FieldType))
+                {
+                    field.SetValue(component, EmptyValue(field.FieldType));
+                }
+            }
+        }
+
+        private static object EmptyValue(Type type)
+        {
+            if (type == typeof(string))
+            {
+                return string.Empty;
+            }
+            if (type.IsArray)
+            {
+                return Array.CreateInstance(type.GetElementType(), 0);
+            }
+            bool serializable = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) || type.IsDefined(typeof(SerializableAttribute), false);
+            return serializable && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(type) : null;
         }
 
         /// <summary>Parents without waking anything: the hierarchy wakes as a whole once built.</summary>
@@ -110,13 +137,15 @@ namespace UnityEngine
             }
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                GameObject child = new GameObject(name);
+                GameObject child = new GameObject(name) { _placeholder = true };
                 Attach(child.transform, owner.transform);
                 if (type == typeof(GameObject))
                 {
                     return child;
                 }
-                return child.AddComponentInternal(type, true);
+                Component placeholder = child.AddComponentInternal(type, true);
+                FillEmptyValues(placeholder);
+                return placeholder;
             }
             if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
             {

@@ -1,0 +1,59 @@
+// The host's part of the Unity player for this game: registers the root objects of the scenes that
+// start a mode (no scene files exist), loads scene 0 and runs frames at a fixed 1/30 s of game time,
+// as fast as it can, until the game quits or the frame limit (DALLEMEX_FRAMES, default 30000) is
+// reached. The command line passes through: GetCommandLineArgs()[1] is the program's first argument.
+// Exits with 1 when the game logged an exception.
+using System;
+using System.IO;
+using DalleMex.CatsApplication;
+using DalleMex.Presentation;
+using DalleMex.Server;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Program
+{
+    private const float FrameTime = 1f / 30f;
+
+    public static int Main(string[] args)
+    {
+        Application.persistentDataPath = Path.Combine(AppContext.BaseDirectory, "PersistentData");
+        Application.dataPath = AppContext.BaseDirectory;
+        Directory.CreateDirectory(Application.persistentDataPath);
+
+        bool exceptionLogged = false;
+        Application.logMessageReceived += (condition, stackTrace, type) =>
+        {
+            if (type == LogType.Exception)
+            {
+                exceptionLogged = true;
+                Console.Error.WriteLine(stackTrace);
+            }
+        };
+
+        RegisterScenes();
+        int frames = int.TryParse(Environment.GetEnvironmentVariable("DALLEMEX_FRAMES"), out int limit) ? limit : 30000;
+        SceneManager.LoadScene(0);
+        for (int frame = 0; frame < frames && !Application.QuitRequested; frame++)
+        {
+            Runtime.Step(FrameTime);
+        }
+        return exceptionLogged ? 1 : 0;
+    }
+
+    /// <summary>The root objects of the scenes that start a mode; SplashScene is scene 0.</summary>
+    public static void RegisterScenes()
+    {
+        SceneManager.RegisterScene("SplashScene",
+            new SceneObject("ApplicationContext", typeof(ApplicationContextComponent))
+                .WithChildren(new SceneObject("Pools", typeof(PoolsBehaviour))),
+            new SceneObject("Splash", typeof(SplashBehaviour)));
+        SceneManager.RegisterScene("PreloaderScene", new SceneObject("Preloader", typeof(PreloaderBehaviour)));
+        SceneManager.RegisterScene("PreloaderSceneFast", new SceneObject("Preloader", typeof(PreloaderBehaviourFast)));
+        SceneManager.RegisterScene("StartSelector", new SceneObject("StartSelector", typeof(StartSelectorBehaviour)));
+        SceneManager.RegisterScene("Server", new SceneObject("Server", typeof(ServerBehaviour)));
+        SceneManager.RegisterScene("VisualOfflineProgress", new SceneObject("Server", typeof(ServerBehaviourVisual)));
+        SceneManager.RegisterScene("Bot", new SceneObject("Bot", typeof(Bot)));
+        SceneManager.RegisterScene("FightTest", new SceneObject("FightTest", typeof(TestFightBehaviour)));
+    }
+}
