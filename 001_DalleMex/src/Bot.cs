@@ -74,7 +74,7 @@ public class Bot : Behaviour
         // Reads the file one level above the Assets data folder, next to the project or build.
         string path = Application.dataPath+"/../BotSettings.json";
 
-        var www = new WWW( path );
+        var www = new WWW( "file://" + path );
         
         while ( !www.isDone )
         {

@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine's UnityWebRequest family, over HttpClient: real HTTP. A coroutine
-// that yields the send operation resumes once the answer is in, before the game clock moves on.
+// Stand-in for the Unity engine's UnityWebRequest family, over HttpClient: real HTTP, and file://
+// addresses read from the disk. A coroutine that yields the send operation resumes once the answer
+// is in, before the game clock moves on.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -82,6 +83,13 @@ namespace UnityEngine.Networking
             }
             try
             {
+                if (url.StartsWith("file://"))
+                {
+                    // The engine reads file:// addresses from the disk.
+                    downloadHandler?.Receive(System.IO.File.ReadAllBytes(Uri.UnescapeDataString(url.Substring("file://".Length))));
+                    responseCode = 200;
+                    return;
+                }
                 using (HttpResponseMessage response = await Client.SendAsync(message).ConfigureAwait(false))
                 {
                     responseCode = (long)response.StatusCode;
@@ -108,6 +116,7 @@ namespace UnityEngine.Networking
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
         private readonly Task _task;
+        private readonly int _sentInFrame = Time.frameCount;
 
         internal UnityWebRequestAsyncOperation(UnityWebRequest request, Task task)
         {
@@ -117,13 +126,20 @@ namespace UnityEngine.Networking
 
         public UnityWebRequest webRequest { get; }
 
-        /// <summary>The first look waits for the answer, so the request ends within one frame.</summary>
+        /// <summary>
+        /// Not done in the frame it was sent, as in the engine; the first look after that waits
+        /// for the answer, so the request ends within one frame.
+        /// </summary>
         public override bool isDone
         {
             get
             {
                 if (!base.isDone)
                 {
+                    if (Time.frameCount == _sentInFrame)
+                    {
+                        return false;
+                    }
                     _task.Wait();
                     Complete();
                 }

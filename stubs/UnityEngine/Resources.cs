@@ -29,7 +29,8 @@ namespace UnityEngine
 
         public static Object Load(string path, Type systemTypeInstance)
         {
-            string key = systemTypeInstance.FullName + "|" + path;
+            // Keyed by the folder too: a test that points Root elsewhere gets that build's assets.
+            string key = Root + "|" + systemTypeInstance.FullName + "|" + path;
             if (_loaded.TryGetValue(key, out Object cached) && !Object.IsNull(cached))
             {
                 return cached;
@@ -50,7 +51,14 @@ namespace UnityEngine
         public static ResourceRequest LoadAsync(string path, Type type)
         {
             ResourceRequest request = new ResourceRequest(Load(path, type));
-            request.Complete();
+            // As in the engine, the request is done on a later frame, never on the call itself.
+            Action complete = null;
+            complete = () =>
+            {
+                Runtime.FrameStarting -= complete;
+                request.Complete();
+            };
+            Runtime.FrameStarting += complete;
             return request;
         }
 

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's player loop: keeps the live objects, sends the messages that the
-// engine finds by name (Awake, Start, Update, LateUpdate, OnDestroy, OnApplicationPause,
-// OnApplicationFocus), steps coroutines and ends destroyed objects at the end of each frame.
+// engine finds by name (Awake, Start, FixedUpdate, Update, LateUpdate, OnDestroy,
+// OnApplicationPause, OnApplicationFocus), steps coroutines and ends destroyed objects at the end
+// of each frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,6 +16,7 @@ namespace UnityEngine
         private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
         private static readonly List<KeyValuePair<Object, float>> _pendingDestroy = new List<KeyValuePair<Object, float>>();
         private static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> _methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
+        private static float _fixedTimeLeft;
 
         /// <summary>Work of the engine's own systems (scene loads, tweens), done at the start of each frame.</summary>
         internal static event Action FrameStarting;
@@ -157,7 +159,7 @@ namespace UnityEngine
 
         private static bool Runs(MonoBehaviour b) => !b._destroyed && b.enabled && b.gameObject.activeInHierarchy;
 
-        /// <summary>One frame of the player loop: Start, Update, coroutines, LateUpdate, then the destroys due.</summary>
+        /// <summary>One frame of the player loop: Start, FixedUpdate, Update, coroutines, LateUpdate, then the destroys due.</summary>
         public static void Step(float deltaTime)
         {
             Time.Advance(deltaTime);
@@ -169,6 +171,17 @@ namespace UnityEngine
                 {
                     b._started = true;
                     Invoke(b, "Start", null);
+                }
+            }
+            // FixedUpdate runs once for each whole fixed step of scaled time that has passed.
+            for (_fixedTimeLeft += Time.deltaTime; _fixedTimeLeft >= Time.fixedDeltaTime; _fixedTimeLeft -= Time.fixedDeltaTime)
+            {
+                foreach (MonoBehaviour b in behaviours)
+                {
+                    if (b._started && Runs(b))
+                    {
+                        Invoke(b, "FixedUpdate", null);
+                    }
                 }
             }
             foreach (MonoBehaviour b in behaviours)

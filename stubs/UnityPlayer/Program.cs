@@ -5,11 +5,14 @@
 // Exits with 1 when the game logged an exception.
 using System;
 using System.IO;
+using DalleMex.AnimationViewer;
 using DalleMex.CatsApplication;
 using DalleMex.Presentation;
 using DalleMex.Server;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 public static class Program
 {
@@ -46,14 +49,33 @@ public static class Program
     {
         SceneManager.RegisterScene("SplashScene",
             new SceneObject("ApplicationContext", typeof(ApplicationContextComponent))
-                .WithChildren(new SceneObject("Pools", typeof(PoolsBehaviour))),
+                .WithChildren(new SceneObject("Pools", typeof(PoolsBehaviour), typeof(CatsPool), typeof(FightEffectsPool), typeof(SkillViewPool),
+                        typeof(ProjectileViewPool), typeof(WeaponViewPool), typeof(FlyingTextPool), typeof(DungeonMapStripPool))
+                    .WithPrefabs("CatPrefabs", "Cats").WithPrefabs("WeaponViewPrefabs", "Weapons").WithPrefabs("FlyingTextPrefabs", "FlyingTexts")),
             new SceneObject("Splash", typeof(SplashBehaviour)));
         SceneManager.RegisterScene("PreloaderScene", new SceneObject("Preloader", typeof(PreloaderBehaviour)));
         SceneManager.RegisterScene("PreloaderSceneFast", new SceneObject("Preloader", typeof(PreloaderBehaviourFast)));
-        SceneManager.RegisterScene("StartSelector", new SceneObject("StartSelector", typeof(StartSelectorBehaviour)));
+        SceneManager.RegisterScene("StartSelector",
+            new SceneObject("StartSelector", typeof(StartSelectorBehaviour)).WithChildren(
+                new SceneObject("StartButton", typeof(Button)).WithChildren(new SceneObject("Text", typeof(TextMeshProUGUI)))));
         SceneManager.RegisterScene("Server", new SceneObject("Server", typeof(ServerBehaviour)));
-        SceneManager.RegisterScene("VisualOfflineProgress", new SceneObject("Server", typeof(ServerBehaviourVisual)));
+        SceneManager.RegisterScene("VisualOfflineProgress", new SceneObject("Server", typeof(ServerBehaviourVisual)).WithChildren(
+            new SceneObject("Fight", typeof(SingleStageFightBehaviour)).WithChildren(
+                new SceneObject("Units", typeof(UnitsComponent)), new SceneObject("FightComponent", typeof(FightComponent)),
+                new SceneObject("Projectiles", typeof(ProjectilesComponent)), new SceneObject("Stage", typeof(StageComponent)),
+                new SceneObject("FlyingTexts", typeof(FlyingTextComponent), typeof(FlyingTextsBehaviour)))));
         SceneManager.RegisterScene("Bot", new SceneObject("Bot", typeof(Bot)));
-        SceneManager.RegisterScene("FightTest", new SceneObject("FightTest", typeof(TestFightBehaviour)));
+        SceneManager.RegisterScene("FightTest",
+            new SceneObject("FightTest", typeof(TestFightBehaviour)).WithChildren(
+                new SceneObject("Units", typeof(UnitsComponent)), new SceneObject("FightComponent", typeof(FightComponent)),
+                new SceneObject("Projectiles", typeof(ProjectilesComponent)), new SceneObject("Stage", typeof(StageComponent)),
+                new SceneObject("FlyingTexts", typeof(FlyingTextComponent), typeof(FlyingTextsBehaviour))));
+        SceneManager.RegisterScene("AnimationViewer", new SceneObject("AnimationViewer", typeof(Canvas)).WithChildren(
+            new SceneObject("CatsList", typeof(CatsList)), new SceneObject("WeaponsList", typeof(WeaponsList)),
+            new SceneObject("SlotSelector", typeof(SlotSelector)).WithSceneList("HeroUiContainers").WithChildren(
+                new SceneObject("Slot1", typeof(HeroUIContainer)), new SceneObject("Slot2", typeof(HeroUIContainer))),
+            new SceneObject("ScalePanel", typeof(ScalePanel)), new SceneObject("AnimationPanel", typeof(AnimationPanel)),
+            new SceneObject("CatsPool", typeof(CatsPool)).WithPrefabs("CatPrefabs", "Cats"),
+            new SceneObject("WeaponViewPool", typeof(WeaponViewPool)).WithPrefabs("WeaponViewPrefabs", "Weapons")));
     }
 }

@@ -155,7 +155,10 @@ namespace DalleMex.Game
             // the hero model sees every removal and then the new additions.
             foreach (var slot in Squad.SquadSlots)
             {
-                _heroModel.OnHeroRemovedFromSquad(slot.HeroData.InstId, Loop.Dungeon);
+                if (slot.HeroData != null)
+                {
+                    _heroModel.OnHeroRemovedFromSquad(slot.HeroData.InstId, Loop.Dungeon);
+                }
             }
 
             Squad.Clear();

@@ -92,9 +92,11 @@ public class ProductsSessionModel : ISessionModel
     public void RemovePayment(int paymentId)
     {
         int paymentIdx = -1;
-        for (int counter = 0; counter < _sessionData.Payments.Count; counter++)
+        // Through GetData, as an offline game has no unclaimed payments loaded.
+        List<ProductSessionData> payments = GetData().Payments;
+        for (int counter = 0; counter < payments.Count; counter++)
         {
-            if (_sessionData.Payments[counter].Id == paymentId)
+            if (payments[counter].Id == paymentId)
             {
                 paymentIdx = counter;
                 break;
@@ -103,7 +105,7 @@ public class ProductsSessionModel : ISessionModel
 
         if (paymentIdx != -1)
         {
-            _sessionData.Payments.RemoveAt(paymentIdx);
+            payments.RemoveAt(paymentIdx);
         }
     }
 }

@@ -66,8 +66,9 @@ namespace DalleMex.Multiplayer {
             DefineBackendRequests();
             DefineBackendCommands();
             // The mail checks in Start read GameContext models, which are only ready once the
-            // start event fires; RegisterOnce means a second trigger does not repeat them.
-            EventAggregator.RegisterOnce<StartMainAndGameContextRequestedEvent>(OnCanStartMainAndGameContext);
+            // start event fires on the main context's aggregator, where the preloader raises it;
+            // RegisterOnce means a second trigger does not repeat them.
+            _mainContext.EventAggregator.RegisterOnce<StartMainAndGameContextRequestedEvent>(OnCanStartMainAndGameContext);
         }
 
         /// <summary>
@@ -170,7 +171,7 @@ namespace DalleMex.Multiplayer {
         /// the backend from calling into a disposed executor.
         /// </summary>
         public override void Dispose() {
-            EventAggregator.Unregister<StartMainAndGameContextRequestedEvent>(OnCanStartMainAndGameContext);
+            _mainContext.EventAggregator.Unregister<StartMainAndGameContextRequestedEvent>(OnCanStartMainAndGameContext);
             _mainContext.Backend.CommandsReceived -= _commandsExecutor.OnCommandsReceived;
         }
 

@@ -37,7 +37,7 @@ namespace DalleMex.Presentation
             // folder.
             string path = Application.dataPath + "/../TestSettings.json";
 
-            var www = new WWW(path);
+            var www = new WWW("file://" + path);
 
             System.Diagnostics.Stopwatch watch = new System.Diagnostics.Stopwatch();
             watch.Reset();
@@ -162,10 +162,10 @@ namespace DalleMex.Presentation
 
         private void SaveFightResult(FightData fightData, int wave)
         {
-            // The file name is the test id and the wave, such as "12_0.json". The TestResults
-            // folder has to exist already.
+            // The file name is the test id and the wave, such as "12_0.json".
             string path = Application.dataPath + "/../TestResults/" + _currentTestDefData.id + "_" + wave + ".json";
             string json = JsonUtility.ToJson(fightData);
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
 
             if (!System.IO.File.Exists(path))
             {

@@ -1,3 +1,4 @@
+using DalleMex.Common;
 using DalleMex.Game;
 using DalleMex.Presentation;
 using System.Collections.Generic;
@@ -38,7 +39,6 @@ namespace DalleMex.Server
 
         public void Calculate()
         {
-            _playerFightTeam = FightUtils.GetPlayersFightTeam(_gameContext.CampaignModelReadOnly.Squad);
             _duration = 0;
             _offlineTime = _input.OfflineSeconds * 1000;
             _lootTimeLeft = _input.LootTimeLeft * 1000;
@@ -85,6 +85,8 @@ namespace DalleMex.Server
         {
             var definition = _gameContext.DefinitionsModel.CampaignDefModel.GetDefinition(_stageId, false, true);
             var enemyFightTeam = FightUtils.GetCampaignEnemies(_stageId.ToString());
+            // A new team each stage: the fight view takes fallen heroes out of the team it shows.
+            _playerFightTeam = FightUtils.GetPlayersFightTeam(_gameContext.CampaignModelReadOnly.Squad);
 
             foreach (var p in _playerFightTeam.Squads[0].UnitDatas)
             {
@@ -94,8 +96,9 @@ namespace DalleMex.Server
             _fightBehaviour.StartStage(_stageId.ToString(), new string[]{ string.Empty }, _playerFightTeam, enemyFightTeam, definition.fights_offsets_id);
             _isRunningStage = true;
             
-            // Registers a handler each time a stage starts.
-            _fightBehaviour.Context.EventAggregator.Register<StageEndedEvent>(OnStageEnded);   
+            // Registers a handler each time a stage starts, ahead of the fight component, which
+            // clears the stage's fight datas when the stage ends.
+            _fightBehaviour.Context.EventAggregator.Register<StageEndedEvent>(OnStageEnded, HandlerPriority.High);
         }
         
         private void OnStageEnded(StageEndedEvent evt)

@@ -105,6 +105,12 @@ namespace DalleMex.Server
 
         private void Calculate()
         {
+            // The fight view has its data only once the presentation context has started.
+            if (FightBehaviour.FightViewDataProvider == null)
+            {
+                DelayedCall.To(Calculate, 0.1f);
+                return;
+            }
             _isRunning = true;
             _calculator.Calculate();
         }

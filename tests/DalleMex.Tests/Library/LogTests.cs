@@ -30,6 +30,8 @@ namespace DalleMex.Tests.Library
         [Fact]
         public void MessagesReachTheWritersWhoseLevelHoldsThem()
         {
+            // A game started with EnabledUnityLogger off takes the Unity writer out of the process's logger.
+            Log.Logger.AddWriter(Log.Logger.DefaultUnityWriter);
             var errors = new ListWriter { LogLevel = LogLevel.ERROR };
             var all = new ListWriter { LogLevel = LogLevel.Debug };
             Log.Logger.AddWriter(errors);

@@ -92,6 +92,9 @@ namespace DalleMex.Libraries.Backend
                 // per receiver.
                 _parseMapping.Add(pair.Key, pair.Value);
             }
+            // The sender parses each reply before handing it here, so the shared converter must
+            // know the map from the start.
+            CommandDataConverter.SetMap(_parseMapping);
         }
 
         /// <summary>

@@ -77,14 +77,20 @@ namespace DalleMex.Libraries.Logging
             Error(WithChannel(message, channel));
         }
 
+        /// <summary>
+        /// Ends the writers that were added, as an application that restarts adds its own again;
+        /// the default Unity writer stays, so the process keeps logging.
+        /// </summary>
         public void Dispose()
         {
-            Application.logMessageReceived -= OnLogMessageReceived;
             foreach (IWriter writer in _writers.ToArray())
             {
-                writer.Dispose();
+                if (writer != DefaultUnityWriter)
+                {
+                    writer.Dispose();
+                    _writers.Remove(writer);
+                }
             }
-            _writers.Clear();
         }
 
         private void OnLogMessageReceived(string condition, string stackTrace, LogType type)

@@ -186,7 +186,7 @@ namespace DalleMex.Libraries.Payments
                 byte[] requestBody = Encoding.ASCII.GetBytes(json.ToCharArray());
                 WWW www = new WWW(_config.ApiUrl, requestBody, headers);
 
-                _coroutineStarter.StartCoroutine(PostRoutine(www, callback));
+                _coroutineStarter.StartCoroutine(PostRoutine(www, requestBody, headers, callback));
             }
             catch (UnityException e)
             {
@@ -194,7 +194,7 @@ namespace DalleMex.Libraries.Payments
             }
         }
 
-        private IEnumerator PostRoutine(WWW www, Action<string> callback)
+        private IEnumerator PostRoutine(WWW www, byte[] requestBody, Dictionary<string, string> headers, Action<string> callback)
         {
             int sendCount = 0;
             string error = String.Empty;
@@ -215,6 +215,8 @@ namespace DalleMex.Libraries.Payments
                 if (++sendCount <= _config.MaxRetryCount)
                 {
                     yield return new WaitForSeconds(_config.RetryWaitSeconds);
+                    // A finished WWW only repeats its answer, so each attempt sends a new one.
+                    www = new WWW(_config.ApiUrl, requestBody, headers);
                 }
             }
 
