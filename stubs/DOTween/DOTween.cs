@@ -1,5 +1,5 @@
 // Stand-in for DOTween (DG.Tweening): tweens run on the engine stand-in's clock, stepped at the
-// start of each frame. Delays, eases, loops (Restart and Yoyo), OnComplete/OnUpdate/OnKill, Kill,
+// start of each frame. Delays, eases, loops (Restart and Yoyo), OnComplete/OnUpdate, Kill,
 // DOKill and sequences (Append, AppendInterval, AppendCallback) work; a finished tween sets its
 // exact end value. A tween whose target object was destroyed is killed, as in safe mode.
 using System;
@@ -16,16 +16,13 @@ namespace DG.Tweening
 
     public enum LogBehaviour
     {
-        Default,
-        Verbose,
         ErrorsOnly
     }
 
     public enum LoopType
     {
         Restart,
-        Yoyo,
-        Incremental
+        Yoyo
     }
 
     public interface IDOTweenInit
@@ -71,17 +68,6 @@ namespace DG.Tweening
             _tweens.Clear();
         }
 
-        public static int KillAll(bool complete = false)
-        {
-            int count = 0;
-            foreach (Tween tween in _tweens.ToArray())
-            {
-                tween.Kill(complete);
-                count++;
-            }
-            return count;
-        }
-
         /// <summary>Kills the tweens whose target or id is the given object.</summary>
         public static int Kill(object targetOrId, bool complete = false)
         {
@@ -105,16 +91,6 @@ namespace DG.Tweening
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
         {
             return Add(new Tweener<float>(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t));
-        }
-
-        public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
-        {
-            return Add(new Tweener<Vector3>(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t));
-        }
-
-        public static Tweener To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)
-        {
-            return Add(new Tweener<Vector2>(getter, setter, endValue, duration, (a, b, t) => new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t)));
         }
 
         public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)

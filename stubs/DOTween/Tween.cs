@@ -18,7 +18,6 @@ namespace DG.Tweening
         internal Ease _ease = DOTween.defaultEaseType;
         internal int _loops = 1;
         internal LoopType _loopType = LoopType.Restart;
-        internal bool _playing = true;
         internal Sequence _sequence;
 
         private float _elapsedDelay;
@@ -41,7 +40,7 @@ namespace DG.Tweening
 
         internal void Advance(float deltaTime)
         {
-            if (!active || !_playing)
+            if (!active)
             {
                 return;
             }
@@ -139,19 +138,6 @@ namespace DG.Tweening
             active = false;
             DOTween.Remove(this);
         }
-
-        public void Complete()
-        {
-            Kill(true);
-        }
-
-        public bool IsActive() => active;
-
-        public bool IsPlaying() => active && _playing && !_completed;
-
-        public void Pause() => _playing = false;
-
-        public void Play() => _playing = true;
 
         internal float Eased(float fraction) => EaseFunctions.Evaluate(_ease, fraction);
     }

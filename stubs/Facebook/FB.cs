@@ -12,17 +12,12 @@ namespace Facebook.Unity
 
     public enum HttpMethod
     {
-        GET,
-        POST,
-        DELETE
+        GET
     }
 
     public enum ShareDialogMode
     {
-        AUTOMATIC,
-        NATIVE,
-        WEB,
-        FEED
+        WEB
     }
 
     public interface IResult

@@ -73,11 +73,8 @@ namespace GooglePlayGames.BasicApi
 {
     public enum CommonStatusCodes
     {
-        SuccessCached = -1,
         Success = 0,
-        SignInRequired = 4,
-        NetworkError = 7,
-        InternalError = 8
+        SignInRequired = 4
     }
 
     public class PlayerStats

@@ -20,11 +20,6 @@ namespace JsonSubTypes
         {
         }
 
-        public JsonSubtypes(string typeMappingPropertyName)
-        {
-            _typeMappingPropertyName = typeMappingPropertyName;
-        }
-
         /// <summary>Discriminator value to concrete type, for the base type being read.</summary>
         protected virtual Dictionary<object, Type> GetSubTypeCustomMapping(Type type)
         {

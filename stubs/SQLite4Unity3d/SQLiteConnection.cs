@@ -13,7 +13,6 @@ namespace SQLite4Unity3d
     [Flags]
     public enum SQLiteOpenFlags
     {
-        ReadOnly = 1,
         ReadWrite = 2,
         Create = 4
     }
@@ -72,11 +71,6 @@ namespace SQLite4Unity3d
                 }
             }
             return result;
-        }
-
-        public void Close()
-        {
-            _connection.Close();
         }
 
         public void Dispose()

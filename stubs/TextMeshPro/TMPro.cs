@@ -8,8 +8,6 @@ namespace TMPro
     {
         public virtual string text { get; set; } = string.Empty;
 
-        public float fontSize { get; set; } = 36f;
-
         public Color32 faceColor { get; set; } = new Color32(255, 255, 255, 255);
 
         /// <summary>The last layout of the text, as ForceMeshUpdate made it.</summary>

@@ -5,9 +5,7 @@ namespace UnityEngine.Analytics
 {
     public enum AnalyticsResult
     {
-        Ok,
-        NotInitialized,
-        AnalyticsDisabled
+        Ok
     }
 
     public static class Analytics

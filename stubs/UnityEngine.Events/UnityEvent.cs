@@ -10,23 +10,14 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-
-    public abstract class UnityEventBase
-    {
-        public abstract void RemoveAllListeners();
-    }
-
     [System.Serializable]
-    public class UnityEvent : UnityEventBase
+    public class UnityEvent
     {
         private readonly List<UnityAction> _listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => _listeners.Add(call);
 
         public void RemoveListener(UnityAction call) => _listeners.Remove(call);
-
-        public override void RemoveAllListeners() => _listeners.Clear();
 
         public void Invoke()
         {
@@ -38,15 +29,11 @@ namespace UnityEngine.Events
     }
 
     [System.Serializable]
-    public class UnityEvent<T0> : UnityEventBase
+    public class UnityEvent<T0>
     {
         private readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => _listeners.Add(call);
-
-        public void RemoveListener(UnityAction<T0> call) => _listeners.Remove(call);
-
-        public override void RemoveAllListeners() => _listeners.Clear();
 
         public void Invoke(T0 arg0)
         {

@@ -29,7 +29,6 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public bool isNetworkError { get; private set; }
         public bool isHttpError => responseCode >= 400;
-        public bool isDone => _operation != null && _operation.isDone;
 
         public static UnityWebRequest Get(string uri)
         {

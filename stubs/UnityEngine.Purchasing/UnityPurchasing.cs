@@ -22,26 +22,16 @@ namespace UnityEngine.Purchasing
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown
+        PurchasingUnavailable
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        ExistingPurchasePending,
-        ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
-        PaymentDeclined,
-        DuplicateTransaction,
-        Unknown
+        PaymentDeclined
     }
 
     public enum PurchaseProcessingResult
     {
-        Complete,
         Pending
     }
 
@@ -74,7 +64,6 @@ namespace UnityEngine.Purchasing
     {
         public decimal localizedPrice { get; internal set; }
         public string isoCurrencyCode { get; internal set; } = string.Empty;
-        public string localizedPriceString => localizedPrice.ToString();
     }
 
     public class Product

@@ -26,8 +26,6 @@ namespace UnityEngine.SceneManagement
 
         public string name => _name;
 
-        public int buildIndex => SceneManager.IndexOf(_name);
-
         public bool isLoaded => _name != null && SceneManager.IsLoaded(_name);
 
         public bool IsValid() => _name != null && SceneManager.IndexOf(_name) >= 0;
@@ -44,8 +42,6 @@ namespace UnityEngine.SceneManagement
             }
             return roots.ToArray();
         }
-
-        public int rootCount => GetRootGameObjects().Length;
     }
 
     public static class SceneManager
@@ -83,17 +79,11 @@ namespace UnityEngine.SceneManagement
             _registered.Add(new KeyValuePair<string, SceneObject[]>(sceneName, roots));
         }
 
-        public static int sceneCount => _loaded.Count;
-
-        public static int sceneCountInBuildSettings => _registered.Count;
-
         internal static int IndexOf(string sceneName) => _registered.FindIndex(pair => pair.Key == sceneName);
 
         internal static bool IsLoaded(string sceneName) => _loaded.Contains(sceneName);
 
         public static Scene GetActiveScene() => new Scene(_active);
-
-        public static Scene GetSceneAt(int index) => new Scene(_loaded[index]);
 
         public static Scene GetSceneByName(string name) => _loaded.Contains(name) ? new Scene(name) : default(Scene);
 
@@ -120,11 +110,6 @@ namespace UnityEngine.SceneManagement
             Queue(sceneName, mode, false);
         }
 
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            return LoadSceneAsync(NameAt(sceneBuildIndex), mode);
-        }
-
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
             return Queue(sceneName, mode, false);
@@ -133,11 +118,6 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
             return Queue(sceneName, LoadSceneMode.Additive, true);
-        }
-
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            return UnloadSceneAsync(scene.name);
         }
 
         private static string NameAt(int index)

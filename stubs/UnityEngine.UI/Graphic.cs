@@ -8,8 +8,6 @@ namespace UnityEngine.UI
     {
         public Color color { get; set; } = Color.white;
 
-        public bool raycastTarget { get; set; } = true;
-
         /// <summary>A graphic lives on a RectTransform; one is added if the object has a plain Transform.</summary>
         public RectTransform rectTransform => transform as RectTransform ?? gameObject.AddComponent<RectTransform>();
 

@@ -10,8 +10,7 @@ namespace UnityEngine.UI
         public enum MovementType
         {
             Unrestricted,
-            Elastic,
-            Clamped
+            Elastic
         }
 
         [SerializeField] private MovementType m_MovementType = MovementType.Elastic;

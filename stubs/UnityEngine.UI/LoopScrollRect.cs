@@ -163,8 +163,7 @@ namespace UnityEngine.UI
         public enum Constraint
         {
             Flexible,
-            FixedColumnCount,
-            FixedRowCount
+            FixedColumnCount
         }
 
         public Vector2 cellSize { get; set; } = new Vector2(100, 100);

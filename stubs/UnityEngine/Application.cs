@@ -15,15 +15,10 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor,
         OSXPlayer,
-        WindowsPlayer,
-        WindowsEditor,
         IPhonePlayer,
         Android,
         LinuxPlayer,
-        LinuxEditor,
-        WebGLPlayer,
         tvOS
     }
 
@@ -34,7 +29,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad => time;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
@@ -52,25 +46,11 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild => true;
-
         public static void Log(object message) => Write(LogType.Log, message);
-
-        public static void Log(object message, Object context) => Write(LogType.Log, message);
-
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
 
         public static void LogWarning(object message) => Write(LogType.Warning, message);
 
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
-
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
-
         public static void LogError(object message) => Write(LogType.Error, message);
-
-        public static void LogError(object message, Object context) => Write(LogType.Error, message);
-
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
 
         /// <summary>Pauses the editor; a player ignores it.</summary>
         public static void Break()
@@ -78,14 +58,6 @@ namespace UnityEngine
         }
 
         public static void LogException(Exception exception) => Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace);
-
-        public static void Assert(bool condition)
-        {
-            if (!condition)
-            {
-                Write(LogType.Assert, "Assertion failed");
-            }
-        }
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color)
         {
@@ -116,13 +88,7 @@ namespace UnityEngine
 
         public static string streamingAssetsPath => System.IO.Path.Combine(dataPath, "StreamingAssets");
 
-        public static string temporaryCachePath => System.IO.Path.GetTempPath();
-
         public static bool isEditor => false;
-
-        public static bool isPlaying => true;
-
-        public static bool isMobilePlatform => false;
 
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
 
@@ -130,15 +96,11 @@ namespace UnityEngine
 
         public static string identifier { get; set; } = string.Empty;
 
-        public static string productName { get; set; } = string.Empty;
-
         public static int targetFrameRate { get; set; } = 30;
 
         public static bool runInBackground { get; set; }
 
         public static SystemLanguage systemLanguage => SystemLanguage.English;
-
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static void Quit()
         {
@@ -167,15 +129,7 @@ namespace UnityEngine
 
     public enum SystemLanguage
     {
-        English = 10,
-        Unknown = 42
-    }
-
-    public enum NetworkReachability
-    {
-        NotReachable,
-        ReachableViaCarrierDataNetwork,
-        ReachableViaLocalAreaNetwork
+        English = 10
     }
 
     public static class SystemInfo

@@ -6,13 +6,7 @@ namespace UnityEngine
     {
         UpperLeft,
         UpperCenter,
-        UpperRight,
-        MiddleLeft,
-        MiddleCenter,
-        MiddleRight,
-        LowerLeft,
-        LowerCenter,
-        LowerRight
+        UpperRight
     }
 
     public class GUIStyleState

@@ -224,17 +224,6 @@ namespace UnityEngine
             return null;
         }
 
-        public void SendMessage(string methodName, object value = null)
-        {
-            foreach (Component c in _components.ToArray())
-            {
-                if (c is MonoBehaviour mb)
-                {
-                    Runtime.Invoke(mb, methodName, value);
-                }
-            }
-        }
-
         internal override void OnDestroyed()
         {
             // The transform is destroyed with the other components, so it is kept aside to
@@ -265,12 +254,6 @@ namespace UnityEngine
 
         public Transform transform => _gameObject?.transform;
 
-        public string tag
-        {
-            get { return _gameObject.tag; }
-            set { _gameObject.tag = value; }
-        }
-
         public override string name
         {
             get { return _gameObject != null ? _gameObject.name : base.name; }
@@ -289,17 +272,11 @@ namespace UnityEngine
 
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
 
-        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
-
-        public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
-
         public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
 
         public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
-
-        public void SendMessage(string methodName, object value = null) => _gameObject.SendMessage(methodName, value);
 
         internal override void OnDestroyed()
         {
@@ -352,22 +329,6 @@ namespace UnityEngine
 
         public Transform GetChild(int index) => _children[index];
 
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
-
-        public void SetSiblingIndex(int index)
-        {
-            if (_parent == null)
-            {
-                return;
-            }
-            _parent._children.Remove(this);
-            _parent._children.Insert(Math.Max(0, Math.Min(index, _parent._children.Count)), this);
-        }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
         public Transform Find(string path)
         {
             Transform current = this;
@@ -389,28 +350,6 @@ namespace UnityEngine
                 current = next;
             }
             return current;
-        }
-
-        public Transform FindChild(string name) => Find(name);
-
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t._parent)
-            {
-                if (t == other)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in _children.ToArray())
-            {
-                child.SetParent(null);
-            }
         }
 
         public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
@@ -469,20 +408,6 @@ namespace UnityEngine
             return new Vector3(scale.x == 0 ? 0 : d.x / scale.x, scale.y == 0 ? 0 : d.y / scale.y, scale.z == 0 ? 0 : d.z / scale.z);
         }
 
-        public Vector3 up => rotation * Vector3.up;
-
-        public Vector3 right => rotation * Vector3.right;
-
-        public Vector3 forward => rotation * Vector3.forward;
-
-        public void Translate(Vector3 translation) => position += translation;
-
-        public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
-
-        public void LookAt(Transform target)
-        {
-        }
-
         internal void TakeOver(Transform old)
         {
             _parent = old._parent;
@@ -514,11 +439,6 @@ namespace UnityEngine
         public Vector3 anchoredPosition3D { get; set; }
         public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
 
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-        }
-
         public void GetWorldCorners(Vector3[] fourCornersArray)
         {
             Rect r = rect;
@@ -527,12 +447,6 @@ namespace UnityEngine
             fourCornersArray[1] = p + new Vector3(r.xMin, r.yMax, 0);
             fourCornersArray[2] = p + new Vector3(r.xMax, r.yMax, 0);
             fourCornersArray[3] = p + new Vector3(r.xMax, r.yMin, 0);
-        }
-
-        public enum Axis
-        {
-            Horizontal,
-            Vertical
         }
     }
 }

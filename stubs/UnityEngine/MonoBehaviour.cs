@@ -18,37 +18,9 @@ namespace UnityEngine
 
         public bool isActiveAndEnabled => _enabled && gameObject != null && gameObject.activeInHierarchy;
 
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             return Runtime.StartCoroutine(this, routine);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            routine?.Stop();
-        }
-
-        public void StopAllCoroutines()
-        {
-            Runtime.StopCoroutines(this);
-        }
-
-        public void Invoke(string methodName, float time)
-        {
-            Runtime.StartCoroutine(this, InvokeLater(methodName, time));
-        }
-
-        private IEnumerator InvokeLater(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Runtime.Invoke(this, methodName, null);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 
@@ -161,18 +133,6 @@ namespace UnityEngine
         internal override bool Waiting => Time.time < _until;
     }
 
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float _until;
-
-        public WaitForSecondsRealtime(float seconds)
-        {
-            _until = Time.realtimeSinceStartup + seconds;
-        }
-
-        public override bool keepWaiting => Time.realtimeSinceStartup < _until;
-    }
-
     public sealed class WaitForEndOfFrame : YieldInstruction
     {
     }
@@ -192,30 +152,6 @@ namespace UnityEngine
         public virtual void Reset()
         {
         }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting => !_predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting => _predicate();
     }
 
     public class AsyncOperation : YieldInstruction

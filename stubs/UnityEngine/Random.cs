@@ -1,14 +1,9 @@
-// Stand-in for the Unity engine's UnityEngine.Random: a seeded generator shared by the game.
+// Stand-in for the Unity engine's UnityEngine.Random: one generator shared by the game.
 namespace UnityEngine
 {
     public static class Random
     {
         private static System.Random _random = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            _random = new System.Random(seed);
-        }
 
         /// <summary>Int overload: max is excluded, as in the engine.</summary>
         public static int Range(int min, int max)

@@ -62,10 +62,6 @@ namespace UnityEngine
             return request;
         }
 
-        public static void UnloadAsset(Object assetToUnload)
-        {
-        }
-
         private static Object LoadUncached(string path, Type type)
         {
             string basePath = Path.Combine(Root, path);

@@ -131,17 +131,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (Coroutine c in _coroutines)
-            {
-                if (c.Owner == (object)owner)
-                {
-                    c.Stop();
-                }
-            }
-        }
-
         internal static void ScheduleDestroy(Object obj, float delay)
         {
             _pendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));

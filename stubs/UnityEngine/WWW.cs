@@ -18,11 +18,6 @@ namespace UnityEngine
             _body.Append(System.Uri.EscapeDataString(fieldName)).Append('=').Append(System.Uri.EscapeDataString(value ?? string.Empty));
         }
 
-        public void AddField(string fieldName, int i)
-        {
-            AddField(fieldName, i.ToString());
-        }
-
         public byte[] data => Encoding.UTF8.GetBytes(_body.ToString());
     }
 
@@ -62,8 +57,6 @@ namespace UnityEngine
         public override bool keepWaiting => !isDone;
 
         public string text => isDone ? _request.downloadHandler.text : string.Empty;
-
-        public byte[] bytes => isDone ? _request.downloadHandler.data : new byte[0];
 
         public string error => isDone ? _request.error : null;
 
