@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Runtime.CompilerServices;
 using DalleMex.CatsApplication;
@@ -9,7 +10,7 @@ using Xunit;
 
 namespace DalleMex.Tests.Game
 {
-    public class ProgressStoreTests
+    public class ProgressStoreTests : IDisposable
     {
         /// <summary>
         /// The two contexts that own progress, started as the application starts them.
@@ -29,12 +30,16 @@ namespace DalleMex.Tests.Game
             Application.persistentDataPath = folder;
             // As the player does for one build: the Resources beside it, with the preset written in.
             Resources.Root = Path.Combine(folder, "Resources");
-            CopyFolder(Path.Combine(FindRepositoryRoot(), "001_DalleMex", "Resources"), Resources.Root);
-            Directory.CreateDirectory(Path.Combine(Resources.Root, "Configs"));
-            File.WriteAllText(Path.Combine(Resources.Root, "Configs", "Preset.txt"), "Local");
+            Player.CopyResources(Resources.Root, "Local");
             GameObject root = new GameObject("ApplicationContext");
             root.SetActive(false);
             ApplicationContextComponent.RootBehaviour = root.AddComponent<ApplicationContextComponent>();
+        }
+
+        public void Dispose()
+        {
+            UnityEngine.Object.DestroyImmediate(ApplicationContextComponent.RootBehaviour.gameObject);
+            ApplicationContextComponent.RootBehaviour = null;
         }
 
         [Fact]
@@ -70,31 +75,6 @@ namespace DalleMex.Tests.Game
             GameContext game = new OfflineApplication().GetContext<GameContext>();
             game.OnAllContextsAdded();
             return game;
-        }
-
-        private static void CopyFolder(string source, string target)
-        {
-            Directory.CreateDirectory(target);
-            foreach (string file in Directory.GetFiles(source))
-            {
-                File.Copy(file, Path.Combine(target, Path.GetFileName(file)));
-            }
-
-            foreach (string folder in Directory.GetDirectories(source))
-            {
-                CopyFolder(folder, Path.Combine(target, Path.GetFileName(folder)));
-            }
-        }
-
-        private static string FindRepositoryRoot([CallerFilePath] string sourceFile = "")
-        {
-            DirectoryInfo directory = new DirectoryInfo(Path.GetDirectoryName(sourceFile));
-            while (!File.Exists(Path.Combine(directory.FullName, "DalleMex.sln")))
-            {
-                directory = directory.Parent;
-            }
-
-            return directory.FullName;
         }
     }
 }

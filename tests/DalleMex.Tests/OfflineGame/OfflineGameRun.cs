@@ -30,8 +30,7 @@ namespace DalleMex.Tests.OfflineGame
             Application.persistentDataPath = persistentDataPath ?? Path.Combine(folder, "PersistentData");
             Directory.CreateDirectory(Application.persistentDataPath);
             Resources.Root = Path.Combine(folder, "Resources");
-            CopyFolder(Path.Combine(FindRepositoryRoot(), "001_DalleMex", "Resources"), Resources.Root);
-            File.WriteAllText(Path.Combine(Resources.Root, "Configs", "Preset.txt"), "Local");
+            Player.CopyResources(Resources.Root, "Local");
             Application.logMessageReceived += OnLog;
             EndApplication();
             Program.RegisterScenes();
@@ -153,29 +152,6 @@ namespace DalleMex.Tests.OfflineGame
             {
                 Exceptions.Add(condition + "\n" + stackTrace);
             }
-        }
-
-        private static void CopyFolder(string source, string target)
-        {
-            Directory.CreateDirectory(target);
-            foreach (string file in Directory.GetFiles(source))
-            {
-                File.Copy(file, Path.Combine(target, Path.GetFileName(file)));
-            }
-            foreach (string folder in Directory.GetDirectories(source))
-            {
-                CopyFolder(folder, Path.Combine(target, Path.GetFileName(folder)));
-            }
-        }
-
-        private static string FindRepositoryRoot([CallerFilePath] string sourceFile = "")
-        {
-            DirectoryInfo directory = new DirectoryInfo(Path.GetDirectoryName(sourceFile));
-            while (!File.Exists(Path.Combine(directory.FullName, "DalleMex.sln")))
-            {
-                directory = directory.Parent;
-            }
-            return directory.FullName;
         }
     }
 }

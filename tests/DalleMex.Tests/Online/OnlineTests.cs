@@ -21,7 +21,7 @@ namespace DalleMex.Tests.Online
     /// free loopback port: the game's Main, Game and Multiplayer contexts are one player, bare
     /// BackendFacades are the other players.
     /// </summary>
-    public class OnlineTests
+    public class OnlineTests : IDisposable
     {
         private static readonly GameServer Server = StartServer();
 
@@ -57,14 +57,7 @@ namespace DalleMex.Tests.Online
             string folder = Directory.CreateTempSubdirectory("dallemex-online").FullName;
             Application.persistentDataPath = folder;
             Resources.Root = Path.Combine(folder, "Resources");
-            string source = Path.Combine(Root(), "001_DalleMex", "Resources");
-            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(Resources.Root, Path.GetRelativePath(source, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target);
-            }
-            File.WriteAllText(Path.Combine(Resources.Root, "Configs", "Preset.txt"), "Dev");
+            Player.CopyResources(Resources.Root, "Dev");
             string preset = Path.Combine(Resources.Root, "Presets", "Dev.json");
             File.WriteAllText(preset, File.ReadAllText(preset).Replace("http://127.0.0.1:5080", Server.BaseUrl));
             GameObject root = new GameObject("ApplicationContext");
@@ -78,6 +71,13 @@ namespace DalleMex.Tests.Online
             _main = _app.GetContext<MainContext>();
             _multiplayer = _app.GetContext<MultiplayerContext>();
             _backends.Add(_main.Backend);
+        }
+
+        /// <summary>The root goes, so the next test's application is the only one, as after a restart.</summary>
+        public void Dispose()
+        {
+            UnityEngine.Object.DestroyImmediate(ApplicationContextComponent.RootBehaviour.gameObject);
+            ApplicationContextComponent.RootBehaviour = null;
         }
 
         [Fact]
@@ -279,19 +279,9 @@ namespace DalleMex.Tests.Online
             probe.Start();
             int port = ((IPEndPoint) probe.LocalEndpoint).Port;
             probe.Stop();
-            GameServer server = new GameServer(port, Path.Combine(Root(), "001_DalleMex", "Resources", "Definitions"));
+            GameServer server = new GameServer(port, Path.Combine(Player.RepositoryRoot, "001_DalleMex", "Resources", "Definitions"));
             server.Start();
             return server;
-        }
-
-        private static string Root([System.Runtime.CompilerServices.CallerFilePath] string source = "")
-        {
-            string dir = Path.GetDirectoryName(source);
-            while (!File.Exists(Path.Combine(dir, "DalleMex.sln")))
-            {
-                dir = Path.GetDirectoryName(dir);
-            }
-            return dir;
         }
 
         private static void Send(string path, JObject body)

@@ -18,7 +18,7 @@ namespace DalleMex.Tests.Server
 
         private static JObject Calculate(string input)
         {
-            var (exitCode, output) = Player.Run("OfflineCampaign", 20000, input, Definitions);
+            var (exitCode, output) = Player.Run(Player.Prepare("OfflineCampaign"), 20000, input, Definitions);
             Match result = Regex.Match(output, "#{19}(.*)#{19}");
             Assert.True(exitCode == 0 && result.Success, output);
             return JObject.Parse(result.Groups[1].Value);
@@ -71,8 +71,8 @@ namespace DalleMex.Tests.Server
         [Fact]
         public void TestAndEmptyInputsGiveTheirLines()
         {
-            Assert.Contains("test ok", Player.Run("OfflineCampaign", 300, "test", Definitions).Output);
-            Assert.Contains("Wrong input", Player.Run("OfflineCampaign", 300, "", Definitions).Output);
+            Assert.Contains("test ok", Player.Run(Player.Prepare("OfflineCampaign"), 300, "test", Definitions).Output);
+            Assert.Contains("Wrong input", Player.Run(Player.Prepare("OfflineCampaign"), 300, "", Definitions).Output);
         }
     }
 }

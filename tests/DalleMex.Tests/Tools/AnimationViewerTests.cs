@@ -15,7 +15,7 @@ namespace DalleMex.Tests.Tools
         public void TheViewerListsThePrefabsAndAnimatesTheHeroPlacedInASlot()
         {
             // The player's start, in this process: the buttons are clicked from here.
-            string folder = ToolPlayer.Prepare("AnimationViewer", new Dictionary<string, string>());
+            string folder = Player.Prepare("AnimationViewer");
             Resources.Root = Path.Combine(folder, "Build", "Resources");
             Application.dataPath = Path.Combine(folder, "Build");
             Application.persistentDataPath = Path.Combine(folder, "Build", "PersistentData");

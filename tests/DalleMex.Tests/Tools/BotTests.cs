@@ -9,10 +9,10 @@ namespace DalleMex.Tests.Tools
         [Fact]
         public void TheBotWritesAHeaderAndOneRowPerGeneratedFight()
         {
-            string settings = File.ReadAllText(Path.Combine(ToolPlayer.RepositoryRoot, "examples", "bot", "BotSettings.json"));
-            string folder = ToolPlayer.Prepare("Bot", new Dictionary<string, string> { { "BotSettings.json", settings } });
+            string settings = File.ReadAllText(Path.Combine(Player.RepositoryRoot, "examples", "bot", "BotSettings.json"));
+            string folder = Player.Prepare("Bot", new Dictionary<string, string> { { "BotSettings.json", settings } });
 
-            var run = ToolPlayer.Run(folder, 150);
+            var run = Player.Run(folder, 150);
 
             string[] fights = File.ReadAllLines(Path.Combine(folder, "fight.csv"));
             string[] cats = File.ReadAllLines(Path.Combine(folder, "cats.csv"));

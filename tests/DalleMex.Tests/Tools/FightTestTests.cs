@@ -11,8 +11,8 @@ namespace DalleMex.Tests.Tools
         [Fact]
         public void EachScriptedWaveGetsAResultFile()
         {
-            string settings = File.ReadAllText(Path.Combine(ToolPlayer.RepositoryRoot, "examples", "fighttest", "TestSettings.json"));
-            string folder = ToolPlayer.Prepare("FightTest", new Dictionary<string, string> { { "TestSettings.json", settings } });
+            string settings = File.ReadAllText(Path.Combine(Player.RepositoryRoot, "examples", "fighttest", "TestSettings.json"));
+            string folder = Player.Prepare("FightTest", new Dictionary<string, string> { { "TestSettings.json", settings } });
             // Test 1 has two enemy waves that level 5 heroes win, test 2 one wave.
             File.WriteAllText(Path.Combine(folder, "Build", "Resources", "Definitions", "Test.json"), "{\"Test\":["
                 + "{\"id\":\"1\",\"heroes\":\"knight,archer,wizard\",\"enemies\":\"knight\",\"enemies2\":\"ogre\",\"heroes_level\":5,"
@@ -21,7 +21,7 @@ namespace DalleMex.Tests.Tools
                 + "\"enemies_level\":3,\"heroes_stars\":1,\"enemies_stars\":1,\"random_seed\":11,\"backgrounds\":\"forest\",\"fight_offset\":\"1\"}]}");
 
             // More frames than the fights take; the game quits after the last test.
-            var run = ToolPlayer.Run(folder, 20000);
+            var run = Player.Run(folder, 20000);
 
             Assert.True(run.ExitCode == 0, run.Output);
             string results = Path.Combine(folder, "TestResults");

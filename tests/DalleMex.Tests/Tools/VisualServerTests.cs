@@ -22,8 +22,8 @@ namespace DalleMex.Tests.Tools
         {
             var files = new Dictionary<string, string> { { "input.json", Input }, { "definitions.json", Definitions() } };
 
-            var server = ToolPlayer.Run(ToolPlayer.Prepare("OfflineCampaign", files), 5000, "input.json", "definitions.json");
-            var visual = ToolPlayer.Run(ToolPlayer.Prepare("OfflineCampaignVisualTest", files), 20000, "input.json", "definitions.json");
+            var server = Player.Run(Player.Prepare("OfflineCampaign", files), 5000, "input.json", "definitions.json");
+            var visual = Player.Run(Player.Prepare("OfflineCampaignVisualTest", files), 20000, "input.json", "definitions.json");
 
             Assert.True(visual.ExitCode == 0, visual.Output);
             string expected = Result(server.Output);
@@ -42,7 +42,7 @@ namespace DalleMex.Tests.Tools
         private static string Definitions()
         {
             var sheets = new JObject();
-            foreach (string file in Directory.GetFiles(Path.Combine(ToolPlayer.RepositoryRoot, "001_DalleMex", "Resources", "Definitions"), "*.json"))
+            foreach (string file in Directory.GetFiles(Path.Combine(Player.RepositoryRoot, "001_DalleMex", "Resources", "Definitions"), "*.json"))
             {
                 sheets.Merge(JObject.Parse(File.ReadAllText(file)));
             }
