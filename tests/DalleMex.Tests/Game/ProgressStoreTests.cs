@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.CompilerServices;
 using DalleMex.CatsApplication;
 using DalleMex.Common;
 using DalleMex.Game;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.CompilerServices;
 using DalleMex.CatsApplication;
 using DalleMex.Common;
 using DalleMex.Game;
