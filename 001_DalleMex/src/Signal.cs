@@ -1,93 +1,15 @@
 using System;
-using System.Collections.Generic;
 
 /// <summary>
-/// Listeners called by Dispatch. A handler is held once, however often it is added. Dispatch calls
-/// the listeners held when it starts, newest first; one removed meanwhile is skipped, one added
-/// meanwhile waits for the next dispatch.
+/// Listeners called by Dispatch; see SignalBase.
 /// </summary>
-public class Signal
+public class Signal : SignalBase<Action>
 {
-    private class Listener
-    {
-        public Action Handler;
-        public bool Once;
-        public bool Removed;
-    }
-
-    private readonly List<Listener> _listeners = new List<Listener>();
-
-    public void Add(Action handler)
-    {
-        Add(handler, false);
-    }
-
-    /// <summary>
-    /// The handler is removed before its first call.
-    /// </summary>
-    public void AddOnce(Action handler)
-    {
-        Add(handler, true);
-    }
-
-    public void Remove(Action handler)
-    {
-        for (int i = 0; i < _listeners.Count; i++)
-        {
-            if (_listeners[i].Handler == handler)
-            {
-                _listeners[i].Removed = true;
-                _listeners.RemoveAt(i);
-                return;
-            }
-        }
-    }
-
-    public void RemoveAll()
-    {
-        foreach (var listener in _listeners)
-        {
-            listener.Removed = true;
-        }
-
-        _listeners.Clear();
-    }
-
     public void Dispatch()
     {
-        if (_listeners.Count == 0)
+        foreach (var handler in Handlers())
         {
-            return;
+            handler();
         }
-
-        var listeners = _listeners.ToArray();
-        for (int i = listeners.Length - 1; i >= 0; i--)
-        {
-            var listener = listeners[i];
-            if (listener.Removed)
-            {
-                continue;
-            }
-
-            if (listener.Once)
-            {
-                Remove(listener.Handler);
-            }
-
-            listener.Handler();
-        }
-    }
-
-    private void Add(Action handler, bool once)
-    {
-        foreach (var listener in _listeners)
-        {
-            if (listener.Handler == handler)
-            {
-                return;
-            }
-        }
-
-        _listeners.Add(new Listener {Handler = handler, Once = once});
     }
 }

@@ -1,93 +1,15 @@
 using System;
-using System.Collections.Generic;
 
 /// <summary>
-/// Listeners called by Dispatch with 4 arguments. A handler is held once, however often it is
-/// added. Dispatch calls the listeners held when it starts, newest first; one removed meanwhile is
-/// skipped, one added meanwhile waits for the next dispatch.
+/// Listeners called by Dispatch with 4 arguments; see SignalBase.
 /// </summary>
-public class Signal<T1, T2, T3, T4>
+public class Signal<T1, T2, T3, T4> : SignalBase<Action<T1, T2, T3, T4>>
 {
-    private class Listener
-    {
-        public Action<T1, T2, T3, T4> Handler;
-        public bool Once;
-        public bool Removed;
-    }
-
-    private readonly List<Listener> _listeners = new List<Listener>();
-
-    public void Add(Action<T1, T2, T3, T4> handler)
-    {
-        Add(handler, false);
-    }
-
-    /// <summary>
-    /// The handler is removed before its first call.
-    /// </summary>
-    public void AddOnce(Action<T1, T2, T3, T4> handler)
-    {
-        Add(handler, true);
-    }
-
-    public void Remove(Action<T1, T2, T3, T4> handler)
-    {
-        for (int i = 0; i < _listeners.Count; i++)
-        {
-            if (_listeners[i].Handler == handler)
-            {
-                _listeners[i].Removed = true;
-                _listeners.RemoveAt(i);
-                return;
-            }
-        }
-    }
-
-    public void RemoveAll()
-    {
-        foreach (var listener in _listeners)
-        {
-            listener.Removed = true;
-        }
-
-        _listeners.Clear();
-    }
-
     public void Dispatch(T1 arg1, T2 arg2, T3 arg3, T4 arg4)
     {
-        if (_listeners.Count == 0)
+        foreach (var handler in Handlers())
         {
-            return;
+            handler(arg1, arg2, arg3, arg4);
         }
-
-        var listeners = _listeners.ToArray();
-        for (int i = listeners.Length - 1; i >= 0; i--)
-        {
-            var listener = listeners[i];
-            if (listener.Removed)
-            {
-                continue;
-            }
-
-            if (listener.Once)
-            {
-                Remove(listener.Handler);
-            }
-
-            listener.Handler(arg1, arg2, arg3, arg4);
-        }
-    }
-
-    private void Add(Action<T1, T2, T3, T4> handler, bool once)
-    {
-        foreach (var listener in _listeners)
-        {
-            if (listener.Handler == handler)
-            {
-                return;
-            }
-        }
-
-        _listeners.Add(new Listener {Handler = handler, Once = once});
     }
 }

@@ -7,28 +7,14 @@ namespace DalleMex.Presentation
     /// </summary>
     public class FadeInState : FightStateBase
     {
-        private float _timeLeft;
-        private bool _isWaiting;
-
         public override void Enter()
         {
-            _timeLeft = Constants.Instance.fight_fade_in_duration;
-            _isWaiting = true;
+            Wait(Constants.Instance.fight_fade_in_duration);
         }
 
-        public override void Update(float deltaTime)
+        protected override void OnWaited()
         {
-            if (!_isWaiting)
-            {
-                return;
-            }
-
-            _timeLeft -= deltaTime;
-            if (_timeLeft <= 0)
-            {
-                _isWaiting = false;
-                ApplyTransition(FightStateEvent.FadedIn);
-            }
+            ApplyTransition(FightStateEvent.FadedIn);
         }
     }
 }

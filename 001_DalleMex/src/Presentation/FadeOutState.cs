@@ -7,29 +7,15 @@ namespace DalleMex.Presentation
     /// </summary>
     public class FadeOutState : FightStateBase
     {
-        private float _timeLeft;
-        private bool _isWaiting;
-
         public override void Enter()
         {
-            _timeLeft = Constants.Instance.fight_fade_out_duration;
-            _isWaiting = true;
+            Wait(Constants.Instance.fight_fade_out_duration);
         }
 
-        public override void Update(float deltaTime)
+        protected override void OnWaited()
         {
-            if (!_isWaiting)
-            {
-                return;
-            }
-
-            _timeLeft -= deltaTime;
-            if (_timeLeft <= 0)
-            {
-                _isWaiting = false;
-                EventAggregator.Trigger(new DisposeFightBackgroundRequestedEvent { CoreLoop = CoreLoop });
-                ApplyTransition(FightStateEvent.FadedOut);
-            }
+            EventAggregator.Trigger(new DisposeFightBackgroundRequestedEvent { CoreLoop = CoreLoop });
+            ApplyTransition(FightStateEvent.FadedOut);
         }
     }
 }

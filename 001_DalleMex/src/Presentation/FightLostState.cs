@@ -7,30 +7,16 @@ namespace DalleMex.Presentation
     /// </summary>
     public class FightLostState : FightStateBase
     {
-        private float _timeLeft;
-        private bool _isWaiting;
-
         public override void Enter()
         {
             FightViewDataProvider.LastWaveWon = false;
             EventAggregator.Trigger(new FightLostEvent { CoreLoop = CoreLoop });
-            _timeLeft = Constants.Instance.fight_lost_delay;
-            _isWaiting = true;
+            Wait(Constants.Instance.fight_lost_delay);
         }
 
-        public override void Update(float deltaTime)
+        protected override void OnWaited()
         {
-            if (!_isWaiting)
-            {
-                return;
-            }
-
-            _timeLeft -= deltaTime;
-            if (_timeLeft <= 0)
-            {
-                _isWaiting = false;
-                ApplyTransition(FightStateEvent.FightLostCompleted);
-            }
+            ApplyTransition(FightStateEvent.FightLostCompleted);
         }
     }
 }

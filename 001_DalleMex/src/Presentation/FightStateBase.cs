@@ -54,9 +54,36 @@ namespace DalleMex.Presentation
         {
         }
 
+        /// <summary>
+        /// Counts the wait down; OnWaited runs once when it is over.
+        /// </summary>
         public virtual void Update(float deltaTime)
         {
+            if (!_isWaiting)
+            {
+                return;
+            }
+
+            _waitLeft -= deltaTime;
+            if (_waitLeft <= 0)
+            {
+                _isWaiting = false;
+                OnWaited();
+            }
         }
+
+        protected void Wait(float seconds)
+        {
+            _waitLeft = seconds;
+            _isWaiting = true;
+        }
+
+        protected virtual void OnWaited()
+        {
+        }
+
+        private float _waitLeft;
+        private bool _isWaiting;
 
         protected void ApplyTransition(FightStateEvent evt)
         {

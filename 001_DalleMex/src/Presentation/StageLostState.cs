@@ -7,31 +7,17 @@ namespace DalleMex.Presentation
     /// </summary>
     public class StageLostState : FightStateBase
     {
-        private float _timeLeft;
-        private bool _isWaiting;
-
         public override void Enter()
         {
             FightViewDataProvider.LastStageFinished = true;
             FightViewDataProvider.LastStageWon = false;
             EventAggregator.Trigger(new StageLostEvent { CoreLoop = CoreLoop, StageId = FightViewDataProvider.CurrentStageId });
-            _timeLeft = Constants.Instance.stage_lost_delay;
-            _isWaiting = true;
+            Wait(Constants.Instance.stage_lost_delay);
         }
 
-        public override void Update(float deltaTime)
+        protected override void OnWaited()
         {
-            if (!_isWaiting)
-            {
-                return;
-            }
-
-            _timeLeft -= deltaTime;
-            if (_timeLeft <= 0)
-            {
-                _isWaiting = false;
-                ApplyTransition(FightStateEvent.StageLostCompleted);
-            }
+            ApplyTransition(FightStateEvent.StageLostCompleted);
         }
     }
 }

@@ -7,31 +7,17 @@ namespace DalleMex.Presentation
     /// </summary>
     public class StageWonState : FightStateBase
     {
-        private float _timeLeft;
-        private bool _isWaiting;
-
         public override void Enter()
         {
             FightViewDataProvider.LastStageFinished = true;
             FightViewDataProvider.LastStageWon = true;
             EventAggregator.Trigger(new StageWonEvent { CoreLoop = CoreLoop, StageId = FightViewDataProvider.CurrentStageId });
-            _timeLeft = Constants.Instance.stage_won_delay;
-            _isWaiting = true;
+            Wait(Constants.Instance.stage_won_delay);
         }
 
-        public override void Update(float deltaTime)
+        protected override void OnWaited()
         {
-            if (!_isWaiting)
-            {
-                return;
-            }
-
-            _timeLeft -= deltaTime;
-            if (_timeLeft <= 0)
-            {
-                _isWaiting = false;
-                ApplyTransition(FightStateEvent.StageWonCompleted);
-            }
+            ApplyTransition(FightStateEvent.StageWonCompleted);
         }
     }
 }

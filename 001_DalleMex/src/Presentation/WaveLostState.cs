@@ -8,31 +8,17 @@ namespace DalleMex.Presentation
     /// </summary>
     public class WaveLostState : FightStateBase
     {
-        private float _timeLeft;
-        private bool _isWaiting;
-
         public override void Enter()
         {
             EventAggregator.Trigger(new WaveLostEvent { CoreLoop = CoreLoop });
-            _timeLeft = Constants.Instance.wave_lost_delay;
-            _isWaiting = true;
+            Wait(Constants.Instance.wave_lost_delay);
         }
 
-        public override void Update(float deltaTime)
+        protected override void OnWaited()
         {
-            if (!_isWaiting)
-            {
-                return;
-            }
-
-            _timeLeft -= deltaTime;
-            if (_timeLeft <= 0)
-            {
-                _isWaiting = false;
-                ApplyTransition(FightViewDataProvider.CurrentWaveLeft >= FightViewDataProvider.TotalWavesLeft
-                    ? FightStateEvent.LastWaveLost
-                    : FightStateEvent.GoToNextLeftWave);
-            }
+            ApplyTransition(FightViewDataProvider.CurrentWaveLeft >= FightViewDataProvider.TotalWavesLeft
+                ? FightStateEvent.LastWaveLost
+                : FightStateEvent.GoToNextLeftWave);
         }
     }
 }

@@ -8,31 +8,17 @@ namespace DalleMex.Presentation
     /// </summary>
     public class WaveWonState : FightStateBase
     {
-        private float _timeLeft;
-        private bool _isWaiting;
-
         public override void Enter()
         {
             EventAggregator.Trigger(new WaveWonEvent { CoreLoop = CoreLoop, Wave = FightViewDataProvider.CurrentWaveRight });
-            _timeLeft = Constants.Instance.wave_won_delay;
-            _isWaiting = true;
+            Wait(Constants.Instance.wave_won_delay);
         }
 
-        public override void Update(float deltaTime)
+        protected override void OnWaited()
         {
-            if (!_isWaiting)
-            {
-                return;
-            }
-
-            _timeLeft -= deltaTime;
-            if (_timeLeft <= 0)
-            {
-                _isWaiting = false;
-                ApplyTransition(FightViewDataProvider.CurrentWaveRight >= FightViewDataProvider.TotalWavesRight
-                    ? FightStateEvent.LastWaveWon
-                    : FightStateEvent.GoToNextRightWave);
-            }
+            ApplyTransition(FightViewDataProvider.CurrentWaveRight >= FightViewDataProvider.TotalWavesRight
+                ? FightStateEvent.LastWaveWon
+                : FightStateEvent.GoToNextRightWave);
         }
     }
 }
