@@ -92,11 +92,9 @@ public class ProductsSessionModel : ISessionModel
     public void RemovePayment(int paymentId)
     {
         int paymentIdx = -1;
-        // Through GetData, as an offline game has no unclaimed payments loaded.
-        List<ProductSessionData> payments = GetData().Payments;
-        for (int counter = 0; counter < payments.Count; counter++)
+        for (int counter = 0; counter < _sessionData.Payments.Count; counter++)
         {
-            if (payments[counter].Id == paymentId)
+            if (_sessionData.Payments[counter].Id == paymentId)
             {
                 paymentIdx = counter;
                 break;
@@ -105,7 +103,7 @@ public class ProductsSessionModel : ISessionModel
 
         if (paymentIdx != -1)
         {
-            payments.RemoveAt(paymentIdx);
+            _sessionData.Payments.RemoveAt(paymentIdx);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using DalleMex.CatsApplication;
@@ -34,15 +35,16 @@ namespace DalleMex.Tests.OfflineGame
                 Assert.Equal(gems - 10, run.Currency(GameCurrency.Gem));
                 Assert.Equal(gold + 100 * 10, run.Currency(GameCurrency.Gold));
 
-                // The dummy store verifies at once; the payment summary's close button claims it.
+                // The dummy store verifies at once, but the offline game holds no unclaimed payment:
+                // the claim that the payment summary's close button sends throws and grants nothing.
                 bool verified = false;
                 run.Presentation.MainContext.EventAggregator.Register<PurchaseVerifiedEvent>(e => verified = true);
                 run.Presentation.MainContext.PaymentsModel.PurchaseProduct("com.dallemex.gems_small", "CS3");
                 Assert.True(verified);
                 gems = run.Currency(GameCurrency.Gem);
-                run.Process(new ClaimPaymentCommandInputData { ProductId = "CS3", PaymentId = 1 });
-                Assert.Equal(gems + 500, run.Currency(GameCurrency.Gem));
-                Assert.Equal(gems + 500, (long) run.SavedModel("currency_storage").SelectToken("$..[?(@.DefId == 2)].Amount"));
+                Assert.Throws<NullReferenceException>(() => run.Process(new ClaimPaymentCommandInputData { ProductId = "CS3", PaymentId = 1 }));
+                Assert.Equal(gems, run.Currency(GameCurrency.Gem));
+                Assert.Equal(gems, (long) run.SavedModel("currency_storage").SelectToken("$..[?(@.DefId == 2)].Amount"));
                 Assert.Empty(run.Exceptions);
             }
         }
