@@ -162,10 +162,10 @@ namespace DalleMex.Presentation
 
         private void SaveFightResult(FightData fightData, int wave)
         {
-            // The file name is the test id and the wave, such as "12_0.json".
+            // The file name is the test id and the wave, such as "12_0.json". The TestResults
+            // folder has to exist already.
             string path = Application.dataPath + "/../TestResults/" + _currentTestDefData.id + "_" + wave + ".json";
             string json = JsonUtility.ToJson(fightData);
-            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
 
             if (!System.IO.File.Exists(path))
             {

@@ -13,6 +13,8 @@ namespace DalleMex.Tests.Tools
         {
             string settings = File.ReadAllText(Path.Combine(Player.RepositoryRoot, "examples", "fighttest", "TestSettings.json"));
             string folder = Player.Prepare("FightTest", new Dictionary<string, string> { { "TestSettings.json", settings } });
+            // The game writes into TestResults but does not make it, as the README's steps do.
+            Directory.CreateDirectory(Path.Combine(folder, "TestResults"));
             // Test 1 has two enemy waves that level 5 heroes win, test 2 one wave.
             File.WriteAllText(Path.Combine(folder, "Build", "Resources", "Definitions", "Test.json"), "{\"Test\":["
                 + "{\"id\":\"1\",\"heroes\":\"knight,archer,wizard\",\"enemies\":\"knight\",\"enemies2\":\"ogre\",\"heroes_level\":5,"
