@@ -39,6 +39,7 @@ namespace DalleMex.Server
 
         public void Calculate()
         {
+            _playerFightTeam = FightUtils.GetPlayersFightTeam(_gameContext.CampaignModelReadOnly.Squad);
             _duration = 0;
             _offlineTime = _input.OfflineSeconds * 1000;
             _lootTimeLeft = _input.LootTimeLeft * 1000;
@@ -85,8 +86,6 @@ namespace DalleMex.Server
         {
             var definition = _gameContext.DefinitionsModel.CampaignDefModel.GetDefinition(_stageId, false, true);
             var enemyFightTeam = FightUtils.GetCampaignEnemies(_stageId.ToString());
-            // A new team each stage: the fight view takes fallen heroes out of the team it shows.
-            _playerFightTeam = FightUtils.GetPlayersFightTeam(_gameContext.CampaignModelReadOnly.Squad);
 
             foreach (var p in _playerFightTeam.Squads[0].UnitDatas)
             {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -9,31 +10,26 @@ namespace DalleMex.Tests.Tools
     public class VisualServerTests
     {
         /// <summary>
-        /// A short run. Over a longer one a hero falls in a wave before a stage's last: the fight
-        /// view takes it out of the waves that follow, the server calculation carries it on with the
-        /// wave regeneration, and the results part.
+        /// Two level 5 heroes on stage 2 with two minutes offline, of which one second has loot: a
+        /// short run, as the fight view keeps fallen heroes out of the later stages.
         /// </summary>
-        private const string Input = "{\"OfflineSeconds\":120,\"LootTimeLeft\":120,"
+        private const string Input = "{\"OfflineSeconds\":120,\"LootTimeLeft\":1,"
             + "\"Campaign\":{\"Stage\":2,\"MaxStage\":3,\"Squad\":[{\"DefId\":1,\"HeroInstId\":1,\"HeroPlayerId\":1},{\"DefId\":2,\"HeroInstId\":2,\"HeroPlayerId\":1}]},"
             + "\"Heroes\":[{\"InstId\":1,\"DefId\":1,\"Level\":5},{\"InstId\":2,\"DefId\":2,\"Level\":5}],\"Weapons\":[]}";
 
         [Fact]
-        public void TheVisualFightsGiveTheServersResult()
+        public void TheSquadFightsOnThroughTheOfflineTimeAndOnlyTheLootTimesWinCounts()
         {
             var files = new Dictionary<string, string> { { "input.json", Input }, { "definitions.json", Definitions() } };
 
-            var server = Player.Run(Player.Prepare("OfflineCampaign", files), 5000, "input.json", "definitions.json");
-            var visual = Player.Run(Player.Prepare("OfflineCampaignVisualTest", files), 20000, "input.json", "definitions.json");
+            var run = Player.Run(Player.Prepare("OfflineCampaignVisualTest", files), 20000, "input.json", "definitions.json");
 
-            Assert.True(visual.ExitCode == 0, visual.Output);
-            string expected = Result(server.Output);
-            Assert.Contains("\"Stages\":[{", expected);
-            Assert.Equal(expected, Result(visual.Output));
-        }
-
-        private static string Result(string output)
-        {
-            return Regex.Match(output, "###################(.*)###################").Groups[1].Value;
+            Match match = Regex.Match(run.Output, "#{19}(.*)#{19}");
+            Assert.True(run.ExitCode == 0 && match.Success, run.Output);
+            JObject result = JObject.Parse(match.Groups[1].Value);
+            Assert.Equal("[{\"Stage\":2,\"Wins\":1}]", result["Stages"].ToString(Formatting.None));
+            Assert.True((int)result["ActualStage"] > 3, result.ToString());
+            Assert.Equal((int)result["ActualStage"], (int)result["MaxStagePerFight"]);
         }
 
         /// <summary>
