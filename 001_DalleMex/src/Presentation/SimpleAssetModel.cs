@@ -37,11 +37,6 @@ namespace DalleMex.Presentation {
             _sprites.Clear();
             _animators.Clear();
             _materials.Clear();
-            // Loads still pending when the application restarts must not call back into this model.
-            foreach (ResourceRequest request in _requests.Keys)
-            {
-                request.completed -= OnSpriteLoadCompleted;
-            }
             _requests.Clear();
             Context.EventAggregator.Unregister<AnimatorAssetRequestEvent>(OnAnimatorAssetRequestEvent);
         }

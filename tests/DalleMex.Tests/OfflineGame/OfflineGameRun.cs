@@ -131,6 +131,9 @@ namespace DalleMex.Tests.OfflineGame
 
         public void Dispose()
         {
+            // One more frame first: the loads that the screens started on the last one end while
+            // the game that asked for them is still there.
+            Runtime.Step(1f / 30f);
             Application.logMessageReceived -= OnLog;
             EndApplication();
         }
