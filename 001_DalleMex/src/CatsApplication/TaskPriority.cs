@@ -3,8 +3,8 @@ namespace DalleMex.CatsApplication
     /// <summary>
     /// How soon a backend request is wanted.
     /// </summary>
-    public enum TaskPriority
+    public static class TaskPriority
     {
-        Immediate = 0
+        public const int Immediate = 0;
     }
 }

@@ -20,7 +20,7 @@ namespace DalleMex.Multiplayer
         public void OnNewPayments()
         {
             Context.EventAggregator.RegisterOnce<PaymentsGetRequest.PaymentsObtainedEvent>(OnPaymentsObtained, HandlerPriority.BEFORE_NORMAL);
-            Context.BackendRequestsModel.SendGetRequest<PaymentsGetRequest>((int)TaskPriority.Immediate);
+            Context.BackendRequestsModel.SendGetRequest<PaymentsGetRequest>(TaskPriority.Immediate);
         }
 
         public override void Dispose()
