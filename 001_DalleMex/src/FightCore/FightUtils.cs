@@ -1,6 +1,7 @@
 using System;
 using DalleMex.FightCore;
 using DalleMex.Game;
+using DalleMex.Presentation;
 using Shared.Utils;
 
 namespace DalleMex.FightCore

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using DalleMex.CatsApplication;
 using DalleMex.Common;
 using DalleMex.Game;
+using DalleMex.Presentation;
 using Shared.Utils;
 
 namespace DalleMex.Multiplayer
