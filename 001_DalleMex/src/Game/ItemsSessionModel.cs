@@ -45,12 +45,6 @@ namespace DalleMex.Game
             return null;
         }
 
-        public long GetItemAmount(int itemId)
-        {
-            ItemSessionData item = GetItemSessionData(itemId);
-            return item != null ? item.Amount : 0;
-        }
-
         /// <summary>
         /// An unknown item gets an entry first. A spend larger than the amount held is dropped, so
         /// amounts never go negative.

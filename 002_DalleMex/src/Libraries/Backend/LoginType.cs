@@ -8,7 +8,6 @@ namespace DalleMex.Libraries.Backend
         guest,
         login_token,
         New,
-        Username,
         GoogleCode
     }
 }

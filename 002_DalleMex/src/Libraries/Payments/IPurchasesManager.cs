@@ -26,8 +26,6 @@ namespace DalleMex.Libraries.Payments
         ProductInfo GetProductInfo(string productId);
 
         void ConfirmPendingPurchase(string productId);
-
-        ProductDefinition GetIAPProductById(string productId);
     }
 
     /// <summary>
