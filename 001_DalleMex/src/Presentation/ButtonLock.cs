@@ -13,10 +13,12 @@ namespace DalleMex.Presentation
         public TextMeshProUGUI Text;
 
         /// <summary>
-        /// Camera and canvas used to place the reason text; the button's own canvas when left
-        /// unset.
+        /// Camera used to place the reason text; without one, the camera of the lock's canvas.
         /// </summary>
         public Camera Camera;
+        /// <summary>
+        /// Set by the city locations with their camera; the placement does not read it.
+        /// </summary>
         public RectTransform CanvasRect;
 
         private string _reason;

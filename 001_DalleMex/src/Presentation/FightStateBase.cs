@@ -10,6 +10,8 @@ namespace DalleMex.Presentation
     public abstract class FightStateBase
     {
         private readonly Dictionary<FightStateEvent, FightState> _transitions = new Dictionary<FightStateEvent, FightState>();
+        private float _waitLeft;
+        private bool _isWaiting;
 
         protected FightBehaviourStateMachine StateMachine { get; private set; }
         protected FightBaseBehaviour FightBaseBehaviour { get; private set; }
@@ -81,9 +83,6 @@ namespace DalleMex.Presentation
         protected virtual void OnWaited()
         {
         }
-
-        private float _waitLeft;
-        private bool _isWaiting;
 
         protected void ApplyTransition(FightStateEvent evt)
         {

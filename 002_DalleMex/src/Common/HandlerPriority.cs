@@ -2,7 +2,7 @@ namespace DalleMex.Common
 {
     /// <summary>
     /// Handlers of a higher priority run first; handlers of one priority run in the order they
-    /// registered. The upper-case names are older spellings of the same values.
+    /// registered. NORMAL and DEFAULT are Normal, BEFORE_NORMAL is AboveNormal, HIGH is High.
     /// </summary>
     public enum HandlerPriority
     {
