@@ -320,7 +320,7 @@ namespace DalleMex.Presentation
                     // Rewards are read before ClaimMail changes the mail's state, so the popup
                     // lists what was just claimed.
                     List<Reward> rewards = MultiplayerContext.AppMails.GetRewards(appMailData.MailId);
-                    AddCommand(new ClaimMailCommandInputData { MailId = appMailData.MailId });
+                    AddCommand(new ClaimMailCommandInputData { MailId = appMailData.MailId, Rewards = rewards });
                     MultiplayerContext.AppMails.ClaimMail(appMailData.MailId);
                     allRewards.AddRewards(rewards);
                     claimedCount++;
@@ -343,7 +343,7 @@ namespace DalleMex.Presentation
             if (_selectedItemData != null)
             {
                 List<Reward> rewards = MultiplayerContext.AppMails.GetRewards(_selectedItemData.MailId);
-                AddCommand(new ClaimMailCommandInputData { MailId = _selectedItemData.MailId });
+                AddCommand(new ClaimMailCommandInputData { MailId = _selectedItemData.MailId, Rewards = rewards });
                 RewardsDictionary wrap = new RewardsDictionary();
                 wrap.AddRewards(rewards);
                 Context.PopupModel.OpenPopup(Popup.RewardsList, new RewardsListBehaviour.RewardsListProperties{Rewards = wrap, ReadOnly = false, ShowDoubleClaim= false});

@@ -72,6 +72,25 @@ namespace DalleMex.Tests.OfflineGame
             return null;
         }
 
+        /// <summary>
+        /// A screen's tab with its list, as the screen's prefab holds it: the references that no file
+        /// here fills get the stand-in's placeholders.
+        /// </summary>
+        public T Tab<T>() where T : TabBehaviour
+        {
+            string name = typeof(T).Name;
+            File.WriteAllText(Path.Combine(Resources.Root, name + ".prefab"), new JObject
+            {
+                ["name"] = name,
+                ["components"] = new JArray(typeof(LoopVerticalScrollRect).FullName, typeof(LoopScrollModel).FullName, typeof(T).FullName)
+            }.ToString());
+            T tab = UnityEngine.Object.Instantiate(Resources.Load<T>(name));
+            _tabs.Add(tab.gameObject);
+            return tab;
+        }
+
+        private readonly List<GameObject> _tabs = new List<GameObject>();
+
         public StartSelectorBehaviour Selector => UnityEngine.Object.FindObjectOfType<StartSelectorBehaviour>();
 
         /// <summary>Runs frames until the contexts are started or a new player's start selector is up.</summary>
@@ -132,6 +151,8 @@ namespace DalleMex.Tests.OfflineGame
         public void Dispose()
         {
             Application.logMessageReceived -= OnLog;
+            // The tabs go with the application they registered with, not with the next run's scene load.
+            _tabs.ForEach(tab => UnityEngine.Object.DestroyImmediate(tab));
             EndApplication();
         }
 

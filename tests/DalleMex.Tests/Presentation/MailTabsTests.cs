@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using DalleMex.Game;
+using DalleMex.Multiplayer;
+using DalleMex.Presentation;
+using DalleMex.Tests.OfflineGame;
+using Xunit;
+
+namespace DalleMex.Tests.Presentation
+{
+    public class MailTabsTests
+    {
+        [Fact]
+        public void ClaimAllGrantsTheRewardsTheTabShows()
+        {
+            using (var run = OfflineGameRun.Rich())
+            {
+                AppMailsTabBehaviour tab = run.Tab<AppMailsTabBehaviour>();
+                tab.Show();
+                // The tab lists the model's mails: the welcome mail of the AppMails sheet arrives.
+                run.Presentation.MultiplayerContext.AppMails.Load(new List<AppMailBackendData> { new AppMailBackendData { id = 1, def_id = 1 } });
+                long gems = run.Currency(GameCurrency.Gem);
+
+                tab.OnClaimAll();
+
+                Assert.Equal(gems + 50, run.Currency(GameCurrency.Gem));
+                Assert.True(run.Presentation.MultiplayerContext.AppMails.GetMails()[0].Claimed);
+                Assert.Empty(run.Exceptions);
+            }
+        }
+    }
+}
