@@ -309,6 +309,7 @@ namespace DalleMex.Game
 
             foreach (GameModel gameModel in GameModels)
             {
+                gameModel.RegisterEvents();
                 gameModel.Start();
 
                 List<string> toPreload = gameModel.GetAssetsToPreload();

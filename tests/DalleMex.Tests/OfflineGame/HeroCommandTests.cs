@@ -51,5 +51,18 @@ namespace DalleMex.Tests.OfflineGame
                 Assert.Empty(run.Exceptions);
             }
         }
+
+        [Fact]
+        public void ASummonedHeroGetsANotification()
+        {
+            using (var run = OfflineGameRun.Rich())
+            {
+                run.Process(new FreeGachaSummonCommandInputData { GachaDefId = 1 });
+
+                HeroData summoned = run.Game.HeroModel.PlayerHeroes.Last();
+                Assert.NotNull(run.Game.NotificationModel.GetNotification(NotificationType.Heroes, summoned.InstId));
+                Assert.Empty(run.Exceptions);
+            }
+        }
     }
 }
