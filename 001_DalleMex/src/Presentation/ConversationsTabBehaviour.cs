@@ -95,9 +95,9 @@ namespace DalleMex.Presentation
         protected override void RegisterEvents()
         {
             base.RegisterEvents();
-            EventAggregator.Register<Conversations.ConversationDeletedEvent>(OnDeleteConversation);
-            EventAggregator.Register<Conversations.ConversationChangedEvent>(OnConversationChanged);
-            EventAggregator.Register<Conversations.ConversationSeenEvent>(OnConversationSeenHandler);
+            EventAggregatorMultiplayer.Register<Conversations.ConversationDeletedEvent>(OnDeleteConversation);
+            EventAggregatorMultiplayer.Register<Conversations.ConversationChangedEvent>(OnConversationChanged);
+            EventAggregatorMultiplayer.Register<Conversations.ConversationSeenEvent>(OnConversationSeenHandler);
             EventAggregator.Register<ConversationBehaviour.OnConversationClickedEvent>(OnConversationIconClicked);
             LoopScrollModel loopScrollModel = this.GetComponent<LoopScrollModel>();
             loopScrollModel.UpdateCellEvent += OnUpdateCellEvent;
@@ -106,9 +106,9 @@ namespace DalleMex.Presentation
         protected override void UnregisterEvents()
         {
             base.UnregisterEvents();
-            EventAggregator.Unregister<Conversations.ConversationDeletedEvent>(OnDeleteConversation);
-            EventAggregator.Unregister<Conversations.ConversationChangedEvent>(OnConversationChanged);
-            EventAggregator.Unregister<Conversations.ConversationSeenEvent>(OnConversationSeenHandler);
+            EventAggregatorMultiplayer.Unregister<Conversations.ConversationDeletedEvent>(OnDeleteConversation);
+            EventAggregatorMultiplayer.Unregister<Conversations.ConversationChangedEvent>(OnConversationChanged);
+            EventAggregatorMultiplayer.Unregister<Conversations.ConversationSeenEvent>(OnConversationSeenHandler);
             EventAggregator.Unregister<ConversationBehaviour.OnConversationClickedEvent>(OnConversationIconClicked);
             LoopScrollModel loopScrollModel = this.GetComponent<LoopScrollModel>();
             loopScrollModel.UpdateCellEvent -= OnUpdateCellEvent;

@@ -27,5 +27,23 @@ namespace DalleMex.Tests.Presentation
                 Assert.Empty(run.Exceptions);
             }
         }
+
+        [Fact]
+        public void ADeletedConversationRedrawsTheConversationsTab()
+        {
+            using (var run = OfflineGameRun.Rich())
+            {
+                ConversationsTabBehaviour tab = run.Tab<ConversationsTabBehaviour>();
+                Conversations conversations = run.Presentation.MultiplayerContext.Conversations;
+                conversations.Load(new List<ConversationBackendData> { new ConversationBackendData { id = 1, name = "Tom", has_unread_mails = true } });
+                tab.OnActivateParent();
+                Assert.True(tab.NotificationIcon.gameObject.activeSelf);
+
+                conversations.DeleteConversation(1);
+
+                Assert.False(tab.NotificationIcon.gameObject.activeSelf);
+                Assert.Empty(run.Exceptions);
+            }
+        }
     }
 }
