@@ -69,6 +69,17 @@ namespace DalleMex.Tests.Server
         }
 
         [Fact]
+        public void AStageLedByTheKnightIsCalculated()
+        {
+            // Slot 2 leads the squad: the knight there brings his Rally aura into the fights.
+            JObject input = Input;
+            input["Campaign"]["Squad"][0]["HeroInstId"] = 2;
+            input["Campaign"]["Squad"][1]["HeroInstId"] = 1;
+
+            Assert.NotEmpty(Calculate(input.ToString())["Stages"]);
+        }
+
+        [Fact]
         public void TestAndEmptyInputsGiveTheirLines()
         {
             Assert.Contains("test ok", Player.Run(Player.Prepare("OfflineCampaign"), 300, "test", Definitions).Output);
