@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace DalleMex.Game
 {
-    public struct StoreCommandInputData : ICommandInputData
+    public class StoreCommandInputData : ICommandInputData
     {
         public ModelsEnvelope data;
 
@@ -27,8 +27,8 @@ namespace DalleMex.Game
 
             StoreCommandInputData inputData = (StoreCommandInputData)actionData;
             StoreCommandOutputData outputData = new StoreCommandOutputData();
-            // The envelope is only assigned to a local copy of the input struct, and the returned
-            // output stays empty.
+            // The envelope goes into the input, which is what is sent; the returned output stays
+            // empty.
             inputData.data = gameContext.GameModelsParser.GetProgressEnvelope();
             return outputData;
         }
