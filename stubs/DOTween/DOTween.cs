@@ -132,7 +132,15 @@ namespace DG.Tweening
                     tween.Stop();
                     continue;
                 }
-                tween.Advance(tween.isIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime);
+                try
+                {
+                    tween.Advance(tween.isIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime);
+                }
+                catch (Exception e)
+                {
+                    // The engine logs an exception from a callback and the other tweens go on.
+                    Debug.LogException(e);
+                }
             }
         }
     }

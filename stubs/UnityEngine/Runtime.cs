@@ -152,7 +152,18 @@ namespace UnityEngine
         public static void Step(float deltaTime)
         {
             Time.Advance(deltaTime);
-            FrameStarting?.Invoke();
+            // As with the messages, an exception from a callback is logged and the frame goes on.
+            foreach (Action work in FrameStarting?.GetInvocationList() ?? new Delegate[0])
+            {
+                try
+                {
+                    work();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
             MonoBehaviour[] behaviours = _behaviours.ToArray();
             foreach (MonoBehaviour b in behaviours)
             {
