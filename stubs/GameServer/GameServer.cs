@@ -1,7 +1,8 @@
 // Stand-in for the game's backend server: an HttpListener on 127.0.0.1 that answers what the client
 // calls: the URL list, login, initial data, definitions, command batches and single commands, the
 // social GETs and the payment messages. It keeps in memory what clients send, so every list read
-// back is built from what was sent before. Every answer carries Time and an Error object.
+// back is built from what was sent before. Every answer carries Time and an Error object. Billing
+// is not rebuilt: payment verification refuses every receipt.
 // Run: GameServer <port> [definitions folder, default 001_DalleMex/Resources/Definitions]
 using System;
 using System.Collections.Generic;
@@ -363,6 +364,9 @@ public sealed class GameServer : IDisposable
                     case "payments:claim":
                         player.Payments.RemoveAll(p => (int) p["Id"] == (int) parameters["PaymentId"]);
                         break;
+                    case "player:change_name":
+                        player.Name = (string) parameters["NewName"];
+                        break;
                 }
             }
         }
@@ -613,31 +617,37 @@ public sealed class GameServer : IDisposable
         return null;
     }
 
-    /// <summary>The store's create and verify messages; a verified purchase becomes an unclaimed payment.</summary>
+    /// <summary>
+    /// The store's create and verify messages. Billing is not rebuilt: it answers unpaid, so a verify
+    /// is refused whatever receipt it holds, and only a test's own call to Pay makes a payment.
+    /// </summary>
     private JObject Payment(JObject message)
     {
-        Player player = Find(int.TryParse((string) message["player_id"], out int id) ? id : 0);
-        bool known = player != null;
-        if (known && (string) message["message_type"] == "create")
+        bool known = Find(int.TryParse((string) message["player_id"], out int id) ? id : 0) != null;
+        bool created = known && (string) message["message_type"] == "create";
+        if (created)
         {
             _purchases.Add(message);
         }
-        else if (known && (string) message["message_type"] == "verify")
-        {
-            JObject created = _purchases.LastOrDefault(p => (string) p["player_id"] == (string) message["player_id"] && (string) p["store_id"] == (string) message["store_id"]);
-            known = created != null;
-            if (known)
-            {
-                _purchases.Remove(created);
-                player.Payments.Add(new JObject { ["Id"] = _nextId++, ["ReferenceId"] = created["reference_id"] });
-                Push(player, "payments:refresh");
-            }
-        }
-        JObject answer = Answer(known ? 0 : NotFound, known ? "" : "Unknown player or purchase");
-        answer["status"] = known;
-        answer["error"] = new JObject { ["message"] = known ? "" : "Unknown player or purchase", ["code"] = known ? 0 : NotFound };
+        string error = created ? "" : known ? "Receipt refused" : "Unknown player";
+        JObject answer = Answer(created ? 0 : NotFound, error);
+        answer["status"] = created;
+        answer["error"] = new JObject { ["message"] = error, ["code"] = created ? 0 : NotFound };
         answer.Remove("Error");
         return answer;
+    }
+
+    /// <summary>For tests only, no route reaches it: the store paid the player's last created purchase of that product, which becomes an unclaimed payment.</summary>
+    public void Pay(int playerId, string storeId)
+    {
+        lock (_lock)
+        {
+            JObject created = _purchases.Last(p => (string) p["player_id"] == playerId.ToString() && (string) p["store_id"] == storeId);
+            _purchases.Remove(created);
+            Player player = Find(playerId);
+            player.Payments.Add(new JObject { ["Id"] = _nextId++, ["ReferenceId"] = created["reference_id"] });
+            Push(player, "payments:refresh");
+        }
     }
 
     private IEnumerable<JToken> QuestSheet() => Definitions()["GuildQuests"] ?? new JArray();

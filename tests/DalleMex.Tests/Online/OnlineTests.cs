@@ -181,7 +181,7 @@ namespace DalleMex.Tests.Online
             Assert.Empty(Get<ConversationsGetRequest, ConversationsGetRequest.ConversationsObtainedEvent>().Conversations);
 
             // A system mail from the operator's tool.
-            Send("/operator/mail", new JObject { ["PlayerId"] = me, ["Name"] = "Welcome", ["RewardType"] = "Currencies", ["RewardId"] = "Gems", ["RewardAmount"] = 5 });
+            Send("/operator/mail", new JObject { ["PlayerId"] = me, ["Name"] = "Welcome", ["DefId"] = 1, ["RewardType"] = "Currencies", ["RewardId"] = "Gems", ["RewardAmount"] = 5 });
             NextBatch(() => newMails() == 1);
             _multiplayer.AppMails.Load(Get<AppMailsGetRequest, AppMailsGetRequest.AppMailsObtainedEvent>().AppMails);
             _multiplayer.AppMails.OnMailsDownloaded();
@@ -191,7 +191,7 @@ namespace DalleMex.Tests.Online
             new CustomNetworkProcessor(_main.Backend).Process(new ClaimMailCommandInputData { MailId = mail.MailId }, null);
             NextBatch(() => Server.ReceivedCommands(me).Contains("mails:claim"));
             AppMailBackendData stored = Get<AppMailsGetRequest, AppMailsGetRequest.AppMailsObtainedEvent>().AppMails.Single();
-            Assert.True(stored.seen && stored.claimed && stored.reward_amount == 5);
+            Assert.True(stored.seen && stored.claimed && stored.reward_amount == 5 && stored.def_id == 1);
             Assert.True(Post<MailDeletePostRequest>(new MailDeletePostRequestData { MailId = mail.MailId }).Success);
             _multiplayer.AppMails.DeleteMail(mail.MailId);
             Assert.Empty(Get<AppMailsGetRequest, AppMailsGetRequest.AppMailsObtainedEvent>().AppMails);
@@ -261,15 +261,32 @@ namespace DalleMex.Tests.Online
             Assert.Equal(0, verified);
             Assert.Empty(Get<PaymentsGetRequest, PaymentsGetRequest.PaymentsObtainedEvent>().Payments);
 
-            // A purchase that the store did pay: its verify message makes an unclaimed payment.
-            foreach (string type in new[] { "create", "verify" })
-            {
-                Send("/payments", new JObject { ["player_id"] = me.ToString(), ["message_type"] = type, ["store_id"] = products[0].google_id, ["reference_id"] = "CS" + products[0].def_id });
-            }
+            // Only a test may say that the store paid: the purchase that the client created becomes an unclaimed payment.
+            Server.Pay(me, products[0].google_id);
             PaymentBackendData payment = Get<PaymentsGetRequest, PaymentsGetRequest.PaymentsObtainedEvent>().Payments.Single();
             Assert.Equal("CS" + products[0].def_id, payment.ReferenceId);
             new CustomNetworkProcessor(_main.Backend).Process(new ClaimPaymentCommandInputData { PaymentId = payment.Id }, null);
             NextBatch(() => Server.ReceivedCommands(me).Contains("payments:claim"));
+            Assert.Empty(Get<PaymentsGetRequest, PaymentsGetRequest.PaymentsObtainedEvent>().Payments);
+        }
+
+        [Fact]
+        public void VerificationRefusesEveryReceiptSoNoPurchaseIsGranted()
+        {
+            string me = Me().ToString();
+            var messaging = new Libraries.Payments.PaymentsMessaging(ApplicationContextComponent.RootBehaviour);
+            messaging.Init(new Libraries.Payments.PaymentsConfig { ApiUrl = Server.BaseUrl + "/payments", TargetStore = Libraries.Payments.Store.GooglePlay });
+            int created = 0, verified = 0, failed = 0;
+            messaging.PurchaseCreatedEvent += (sender, e) => created++;
+            messaging.PurchaseVerifiedEvent += (sender, e) => verified++;
+            messaging.ErrorOccurredEvent += (sender, e) => failed++;
+
+            messaging.CreatePurchase(me, "gems_small", "CS1", 0.99m, "EUR");
+            Until(() => created == 1);
+            messaging.VerifyPurchase("{\"json\":\"{}\",\"signature\":\"signed\"}", me, "gems_small", 0.99m, "EUR");
+            Until(() => failed == 1);
+
+            Assert.Equal(0, verified);
             Assert.Empty(Get<PaymentsGetRequest, PaymentsGetRequest.PaymentsObtainedEvent>().Payments);
         }
 
