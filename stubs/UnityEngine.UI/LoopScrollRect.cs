@@ -1,13 +1,21 @@
 // Stand-in for the LoopScrollRect package (UnityEngine.UI), in the modified form that the game
 // extends: a recycling scroll list. With no layout here, RefillCells gives every one of totalCount
-// cells a child of content and asks the data source to fill it.
+// cells a child of content and asks the data source to fill it. A data source with CustomPool
+// gives the cells from its own pool and takes them back.
+using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    /// <summary>Fills one cell of a LoopScrollRect.</summary>
+    /// <summary>Fills one cell of a LoopScrollRect; with CustomPool it also gives the cells and takes them back.</summary>
     public interface LoopScrollDataSource
     {
+        bool CustomPool { get; }
+
+        GameObject GetObject(int index, Transform parent = null);
+
+        void ReturnObject(Transform oldItem);
+
         void ProvideData(Transform transform, int idx);
     }
 
@@ -28,6 +36,7 @@ namespace UnityEngine.UI
         private bool _dragging;
         private int _itemTypeStart;
         private int _itemTypeEnd;
+        private readonly List<Transform> _cells = new List<Transform>();
 
         protected abstract float GetSize(RectTransform item);
 
@@ -55,9 +64,8 @@ namespace UnityEngine.UI
 
         public void ClearCells()
         {
-            foreach (Transform child in content)
+            while (DeleteItemAtEnd() > 0)
             {
-                child.gameObject.SetActive(false);
             }
             _itemTypeStart = _itemTypeEnd = 0;
         }
@@ -76,7 +84,7 @@ namespace UnityEngine.UI
         {
             for (int i = _itemTypeStart; i < _itemTypeEnd; i++)
             {
-                ProvideData(content.GetChild(i - _itemTypeStart), i);
+                Source?.ProvideData(_cells[i - _itemTypeStart], i);
             }
         }
 
@@ -92,9 +100,10 @@ namespace UnityEngine.UI
                 return 0;
             }
             int slot = _itemTypeEnd - _itemTypeStart;
-            Transform cell = slot < content.childCount ? content.GetChild(slot) : CreateCell();
+            Transform cell = CustomPool ? Source.GetObject(_itemTypeEnd, content).transform : slot < content.childCount ? content.GetChild(slot) : CreateCell();
             cell.gameObject.SetActive(true);
-            ProvideData(cell, _itemTypeEnd);
+            _cells.Add(cell);
+            Source?.ProvideData(cell, _itemTypeEnd);
             _itemTypeEnd++;
             return 1;
         }
@@ -111,7 +120,16 @@ namespace UnityEngine.UI
                 return 0;
             }
             _itemTypeEnd--;
-            content.GetChild(_itemTypeEnd - _itemTypeStart).gameObject.SetActive(false);
+            Transform cell = _cells[_itemTypeEnd - _itemTypeStart];
+            _cells.RemoveAt(_itemTypeEnd - _itemTypeStart);
+            if (CustomPool)
+            {
+                Source.ReturnObject(cell);
+            }
+            else
+            {
+                cell.gameObject.SetActive(false);
+            }
             return 1;
         }
 
@@ -127,10 +145,9 @@ namespace UnityEngine.UI
             return cell.transform;
         }
 
-        private void ProvideData(Transform cell, int index)
-        {
-            (dataSource ?? GetComponent<LoopScrollDataSource>())?.ProvideData(cell, index);
-        }
+        private LoopScrollDataSource Source => dataSource ?? GetComponent<LoopScrollDataSource>();
+
+        private bool CustomPool => Source?.CustomPool == true;
 
         public virtual void OnBeginDrag(PointerEventData eventData)
         {

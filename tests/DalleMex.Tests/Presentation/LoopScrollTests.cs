@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Linq;
 using DalleMex.Presentation;
+using DalleMex.Tests.OfflineGame;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -51,6 +53,29 @@ namespace DalleMex.Tests.Presentation
             scroll.RefreshCells();
 
             Assert.Equal(new[] { 0, 1, 2 }, asked);
+        }
+
+        [Fact]
+        public void AListWithItsOwnPoolTakesItsCellsFromTheModelAndGivesThemBack()
+        {
+            using (OfflineGameRun run = OfflineGameRun.Rich())
+            {
+                var go = new GameObject("ItemList");
+                var model = go.AddComponent<ItemScrollModel>();
+                var scroll = go.AddComponent<LoopVerticalScrollRect>();
+                var slots = new List<ItemSlot>();
+                model.UpdateCellEvent += (cell, index) => slots.Add(cell.GetComponent<ItemSlot>());
+
+                scroll.totalCount = 3;
+                scroll.RefillCells();
+                var shownIn = slots.Select(s => s.transform.parent).ToList();
+                scroll.ClearCells();
+
+                Assert.Equal(3, slots.Distinct().Count());
+                Assert.All(shownIn, parent => Assert.Same(scroll.content, parent));
+                Assert.All(slots, s => Assert.False(s.gameObject.activeSelf));
+                Assert.All(slots, s => Assert.Same(run.Presentation.Pools.transform, s.transform.parent));
+            }
         }
 
         [Fact]
