@@ -2,8 +2,8 @@
 // children. The player describes the root objects of its scenes with it, and a prefab resource
 // is the same description in a plain JSON file (see Resources). A serialized reference to a
 // component type that the description holds is linked to it, as the scene file links it, and so
-// are the lists the description names; the other references that such a file would fill get
-// blank placeholders.
+// are the lists and values the description names; the other references that such a file would
+// fill get blank placeholders.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -50,6 +50,14 @@ namespace UnityEngine
             return this;
         }
 
+        /// <summary>A serialized value that the scene file sets on this object's components.</summary>
+        public SceneObject WithValue(string field, object value)
+        {
+            _values.Add(new KeyValuePair<string, object>(field, value));
+            return this;
+        }
+
+        private readonly List<KeyValuePair<string, object>> _values = new List<KeyValuePair<string, object>>();
         private readonly List<KeyValuePair<string, string>> _prefabLists = new List<KeyValuePair<string, string>>();
         private readonly List<string> _sceneLists = new List<string>();
         private static readonly List<KeyValuePair<GameObject, string>> _pendingSceneLists = new List<KeyValuePair<GameObject, string>>();
@@ -80,6 +88,19 @@ namespace UnityEngine
             foreach (Type type in description.Components)
             {
                 go.AddComponentInternal(type, true);
+            }
+            foreach (KeyValuePair<string, object> value in description._values)
+            {
+                foreach (Component component in go._components)
+                {
+                    foreach (FieldInfo field in Cloner.SerializedFields(component.GetType()))
+                    {
+                        if (field.Name == value.Key)
+                        {
+                            field.SetValue(component, value.Value);
+                        }
+                    }
+                }
             }
             foreach (KeyValuePair<string, string> list in description._prefabLists)
             {

@@ -74,7 +74,7 @@ public static class Program
             new SceneObject("CatsList", typeof(CatsList)), new SceneObject("WeaponsList", typeof(WeaponsList)),
             new SceneObject("SlotSelector", typeof(SlotSelector)).WithSceneList("HeroUiContainers").WithChildren(
                 new SceneObject("Slot1", typeof(HeroUIContainer)), new SceneObject("Slot2", typeof(HeroUIContainer))),
-            new SceneObject("ScalePanel", typeof(ScalePanel)), new SceneObject("AnimationPanel", typeof(AnimationPanel)),
+            new SceneObject("ScalePanel", typeof(ScalePanel)).WithValue("StepSize", 0.1f), new SceneObject("AnimationPanel", typeof(AnimationPanel)),
             new SceneObject("CatsPool", typeof(CatsPool)).WithPrefabs("CatPrefabs", "Cats"),
             new SceneObject("WeaponViewPool", typeof(WeaponViewPool)).WithPrefabs("WeaponViewPrefabs", "Weapons")));
     }

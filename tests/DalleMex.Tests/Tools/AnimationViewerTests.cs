@@ -47,6 +47,8 @@ namespace DalleMex.Tests.Tools
                 UnitAnimator knight = slots.SelectedHeroUiContainer.GetUnitAnimator();
                 Assert.StartsWith("knight", knight.name);
                 Assert.Equal(1f, slots.SelectedHeroUiContainer.GetScale());
+                // The scale panel's step of 0.1 covers scales up to 5.
+                Assert.Equal(50f, Object.FindObjectOfType<ScalePanel>().Slider.maxValue);
 
                 Object.FindObjectOfType<AnimationPanel>().PlayGotHit();
                 Assert.True(knight.GetComponent<Animator>().IsTriggerSet("gotHit"));
