@@ -233,6 +233,14 @@ namespace UnityEngine
             {
                 Runtime.DestroyNow(child.gameObject);
             }
+            // Each behaviour hears OnDestroy while the object's other components are still there.
+            foreach (Component c in _components.ToArray())
+            {
+                if (c is MonoBehaviour mb)
+                {
+                    Runtime.SendDestroy(mb);
+                }
+            }
             foreach (Component c in _components.ToArray())
             {
                 if (!c._destroyed)

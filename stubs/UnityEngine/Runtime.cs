@@ -103,11 +103,10 @@ namespace UnityEngine
 
         internal static void SendDestroy(MonoBehaviour behaviour)
         {
-            if (behaviour._awoken)
+            if (_behaviours.Remove(behaviour))
             {
                 Invoke(behaviour, "OnDestroy", null);
             }
-            _behaviours.Remove(behaviour);
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
