@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's UI controls (UnityEngine.UI): Selectable, Button, Toggle and
-// Slider hold their values; a click on an active, interactable Button calls its onClick listeners.
+// Slider hold their values; a click on an active, interactable Button calls its onClick listeners,
+// and a Slider whose value changes calls its onValueChanged listeners.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -59,11 +60,32 @@ namespace UnityEngine.UI
         [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] private float m_Value;
 
+        [Serializable]
+        public class SliderEvent : UnityEvent<float>
+        {
+        }
+
+        [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
+
+        public SliderEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
+        }
+
         /// <summary>Kept between the slider's minimum and maximum.</summary>
         public float value
         {
             get { return m_Value; }
-            set { m_Value = Mathf.Clamp(value, m_MinValue, m_MaxValue); }
+            set
+            {
+                float old = m_Value;
+                m_Value = Mathf.Clamp(value, m_MinValue, m_MaxValue);
+                if (m_Value != old)
+                {
+                    m_OnValueChanged.Invoke(m_Value);
+                }
+            }
         }
 
         public float maxValue

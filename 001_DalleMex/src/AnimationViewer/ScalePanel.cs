@@ -24,6 +24,7 @@ namespace DalleMex.AnimationViewer
             // This runs in Start, so SlotSelector.Start must already have picked a slot, or
             // SelectedHeroUiContainer may still be empty.
             OnValueChanged();
+            Slider.onValueChanged.AddListener(_ => OnValueChanged());
 
             SlotSelector.SignalSlotClicked.Add(OnSlotSelected);
         }

@@ -48,7 +48,12 @@ namespace DalleMex.Tests.Tools
                 Assert.StartsWith("knight", knight.name);
                 Assert.Equal(1f, slots.SelectedHeroUiContainer.GetScale());
                 // The scale panel's step of 0.1 covers scales up to 5.
-                Assert.Equal(50f, Object.FindObjectOfType<ScalePanel>().Slider.maxValue);
+                ScalePanel scalePanel = Object.FindObjectOfType<ScalePanel>();
+                Assert.Equal(50f, scalePanel.Slider.maxValue);
+                // Dragging the slider to 20 scales the hero to 2.
+                scalePanel.Slider.value = 20;
+                Assert.Equal(2f, slots.SelectedHeroUiContainer.GetScale(), 3);
+                Assert.Equal("Scale: 2", scalePanel.Text.text);
 
                 Object.FindObjectOfType<AnimationPanel>().PlayGotHit();
                 Assert.True(knight.GetComponent<Animator>().IsTriggerSet("gotHit"));
