@@ -37,13 +37,20 @@ public class BotFight
     public void Init(int index, BotCombination botCombination, DefinitionsModel definitionsModel,
         PresentationContext presentationContext, System.Collections.Generic.Dictionary<string, UnitData> unitDatas)
     {
+        int seed;
+        // Bot runs its fights on several threads, so the shared generator gives one seed at a time.
+        lock (RandomSeed)
+        {
+            seed = RandomSeed.Int(int.MinValue, int.MaxValue);
+        }
+
         FightData fd = new FightData()
         {
             GettingHitEnergyGain = Constants.Instance.getting_hit_energy_gain,
             StartingEnergy = Constants.Instance.starting_energy,
             FightEndLastSkillDelay = Constants.Instance.fight_end_last_skill_delay,
             Id = "Bot " + index,
-            Seed = RandomSeed.Int(int.MinValue, int.MaxValue),
+            Seed = seed,
         };
 
         //fill fd with data

@@ -1,5 +1,4 @@
 using System;
-using System.Threading.Tasks;
 using System.Collections.Generic;
 using DalleMex.FightCore;
 using DalleMex.Game;
@@ -45,11 +44,11 @@ public class BotGenerator : MonoBehaviour
 
 
         //start generation
-        //this should be parallel
-        Parallel.For(0, _totalCombinations, Generate);
+        //sequential so the seeded generator yields reproducible results
+        for (int i = 0; i < _totalCombinations; i++) Generate(i);
 
 
-        // Parallel.For returns only after every iteration finishes, so listeners receive fully
+        // The loop finishes every combination before dispatch, so listeners receive fully
         // generated combinations.
         CombinationsCreated.Dispatch(_combinations);
     }
