@@ -119,10 +119,8 @@ namespace DalleMex.CatsApplication
         /// </summary>
         public void Error<S>(S message, string uuid)
         {
-            // This early return fires when the Error flag is set, so the send below runs only when
-            // the flag is clear, where the following check is false; this method therefore never
-            // sends.
-            if ((LogLevel & LogLevel.Error) == LogLevel.Error)
+            // Error messages are sent only when the Error flag is set.
+            if ((LogLevel & LogLevel.Error) != LogLevel.Error)
             {
                 return;
             }
