@@ -56,7 +56,7 @@ namespace DalleMex.CatsApplication
         /// </summary>
         public List<P> GetDefinitions(string subId) {
             List<P> tempList = new List<P>();
-            if (_table.Data != null) {
+            if (_table != null && _table.Data != null) {
                 foreach (P i in _table.Data) {
                     if (i.Id == subId) {
                         tempList.Add(i);
