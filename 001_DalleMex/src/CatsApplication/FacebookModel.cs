@@ -148,8 +148,8 @@ namespace DalleMex.CatsApplication
 
 		private void LoginFailed(string message)
 		{
-			// Throws if Login never set a fail callback, for example after LoginForPublish alone.
-			OnLoginFailCallback();
+			// Skipped if Login never set a fail callback, for example after LoginForPublish alone.
+			OnLoginFailCallback?.Invoke();
 
 			Log.Debug("FacebookModel: login failed - " + message);
 		}
@@ -176,7 +176,7 @@ namespace DalleMex.CatsApplication
 				_deviceStore.SaveToLocalStore(FacebookModelEnvelope.Name);
 			}
 			
-			OnLoginSuccessCallback();
+			OnLoginSuccessCallback?.Invoke();
 		}
 		#endregion
 
