@@ -40,6 +40,22 @@ namespace DalleMex.CatsApplication {
 
 			for (; i < jsonString.Length; i++) {
 
+				// Inside a cached value a quoted string is copied as it is, so its brackets are not
+				// counted; an escaped character is copied with its backslash.
+				if (currentParseLevel == MaxParseLevel && cachedJsonValue.Length > 0 && (quoted || jsonString[i] == '"'))
+				{
+					cachedJsonValue.Append(jsonString[i]);
+					if (jsonString[i] == '\\' && i + 1 < jsonString.Length)
+					{
+						cachedJsonValue.Append(jsonString[++i]);
+					}
+					else if (jsonString[i] == '"')
+					{
+						quoted ^= quoteMode;
+					}
+					continue;
+				}
+
 				// Brackets of the cached kind are appended in their own cases, so they are skipped
 				// here to avoid doubling; caching only starts once the opening bracket is stored.
 				if (jsonString[i] != nestedBraceStart && jsonString[i] != nestedBraceEnd)
@@ -53,7 +69,7 @@ namespace DalleMex.CatsApplication {
 				switch (jsonString [i]) {
 
 				case '{':
-					if (currentParseLevel < MaxParseLevel) {
+					if (currentParseLevel < MaxParseLevel && !quoted) {
 						currentParseLevel++;
 						if (currentParseLevel == MaxParseLevel)
 						{
@@ -90,7 +106,7 @@ namespace DalleMex.CatsApplication {
 					break;
 
 				case '[':
-					if (currentParseLevel < MaxParseLevel) {
+					if (currentParseLevel < MaxParseLevel && !quoted) {
 						currentParseLevel++;
 						if (currentParseLevel == MaxParseLevel)
 						{
@@ -146,11 +162,11 @@ namespace DalleMex.CatsApplication {
 					{
 						break;
 					}
-					currentParseLevel--;
 					if (quoted) {
 						jsonValue.Append (jsonString [i]);
 						break;
 					}
+					currentParseLevel--;
 
 					if (stack.Count == 0) {
 						throw new Exception ("JSON Parse: Too many closing brackets");

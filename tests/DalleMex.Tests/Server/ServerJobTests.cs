@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
@@ -16,9 +17,10 @@ namespace DalleMex.Tests.Server
 
         private static JObject Input => JObject.Parse(File.ReadAllText(Path.Combine(Examples, "input.json")));
 
-        private static JObject Calculate(string input)
+        private static JObject Calculate(string input, string definitions = null)
         {
-            var (exitCode, output) = Player.Run(Player.Prepare("OfflineCampaign"), 20000, input, Definitions);
+            var files = new Dictionary<string, string> { ["definitions.json"] = definitions ?? File.ReadAllText(Definitions) };
+            var (exitCode, output) = Player.Run(Player.Prepare("OfflineCampaign", files), 20000, input, "definitions.json");
             Match result = Regex.Match(output, "#{19}(.*)#{19}");
             Assert.True(exitCode == 0 && result.Success, output);
             return JObject.Parse(result.Groups[1].Value);
@@ -41,6 +43,15 @@ namespace DalleMex.Tests.Server
             Assert.Equal(fromPath.ToString(), inline.ToString());
             Assert.True((int)fromPath["ActualStage"] > (int)Input["Campaign"]["Stage"]);
             Assert.NotEmpty(fromPath["Stages"]);
+        }
+
+        [Fact]
+        public void TextsWithBracketsAndQuotesInTheDefinitionsChangeNothing()
+        {
+            JObject definitions = JObject.Parse(File.ReadAllText(Definitions));
+            definitions["Heroes"][0]["name"] = "Knight :] \"the {first\"";
+
+            Assert.Equal(Calculate(Input.ToString()).ToString(), Calculate(Input.ToString(), definitions.ToString()).ToString());
         }
 
         [Fact]
