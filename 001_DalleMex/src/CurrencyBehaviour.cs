@@ -21,6 +21,10 @@ public partial class CurrencyBehaviour : DalleMex.Presentation.Behaviour
     /// can_buy flag and the per-call flag.
     /// </summary>
     private bool _isBuyVisible;
+    /// <summary>
+    /// Per-call buy flag passed to the last SetCurrencyData.
+    /// </summary>
+    private bool _isCallerBuyVisible = true;
 
     public GameCurrency Id
     {
@@ -81,6 +85,7 @@ public partial class CurrencyBehaviour : DalleMex.Presentation.Behaviour
     public void SetCurrencyData(CurrencyData currencyData, bool isBuyVisible = true)
     {
         _currencyData = currencyData;
+        _isCallerBuyVisible = isBuyVisible;
         Icon.sprite = AssetModel.GetSprite(_currencyData.Def.icon);
         SetAmount(_currencyData.GetAmount());
         // The button shows only when the currency can be bought, buying is globally enabled and
@@ -146,7 +151,7 @@ public partial class CurrencyBehaviour : DalleMex.Presentation.Behaviour
         // next SetCurrencyData.
         if (_currencyData.Def != null)
         {
-            RefreshButtons(_currencyData.Def.can_buy && _isBuyVisible);
+            RefreshButtons(_currencyData.Def.can_buy && _isBuyVisible && _isCallerBuyVisible);
         }
     }
 
