@@ -42,6 +42,7 @@ namespace DalleMex.FightCore
         public override void OnRemoved()
         {
             Unit.Fight.Events.UnitChangedTarget.Remove(OnUnitChangedTarget);
+            Unit.BuffManager.RemoveOneStack(_atkSpeedBuff);
             base.OnRemoved();
         }
 
