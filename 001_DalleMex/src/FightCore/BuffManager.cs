@@ -103,10 +103,9 @@ namespace DalleMex.FightCore
                 }
                 case BuffStackingType.Stack:
                 {
-                    // The result is ignored, so this case reports true even when the add was
-                    // vetoed.
-                    InternalAddBuff(buff);
-                    return true;
+                    // The add can still be vetoed, in which case this case reports false.
+                    var result = InternalAddBuff(buff);
+                    return result;
                 }
                 case BuffStackingType.StackWithLimit:
                 {
@@ -724,7 +723,7 @@ namespace DalleMex.FightCore
         /// Returns -1 or 1 but never 0, so equal buffs give an inconsistent order for List.Sort;
         /// only which one lands first matters here.
         /// </summary>
-        private static int SortByStrengthAscending(Buff a, Buff b)
+        private static int SortByStrengthDescending(Buff a, Buff b)
         {
             if (a.IsStrongerThan(b))
             {
@@ -734,7 +733,7 @@ namespace DalleMex.FightCore
             return 1;
         }
 
-        private static int SortByStrengthDescending(Buff a, Buff b)
+        private static int SortByStrengthAscending(Buff a, Buff b)
         {
             if (a.IsStrongerThan(b))
             {
