@@ -134,8 +134,10 @@ namespace DalleMex.FightCore
                     }
                 }
             } else {
+                _possibleJumpTargets.Remove(lastTarget);
                 if (_possibleJumpTargets.Count == 0) {
                     FillPossibleJumpTargets(lastTarget);
+                    _possibleJumpTargets.Remove(lastTarget);
                 }
             }
 
