@@ -33,8 +33,9 @@ namespace DalleMex.FightCore {
                 if (Unit.Status.CanUseSpecialSkills) {
                     StopMoving();
                     UseSkillOn(_forcedSkill, _forcedTarget);
-                    // This assumes a basic attack exists.
-                    _basicAttack.ResetCooldown();
+                    if (_basicAttack != null) {
+                        _basicAttack.ResetCooldown();
+                    }
                     Unit.Fight.Events.ForcedSkillUsed.Dispatch(Unit, _forcedSkill as Skill, _forcedTarget);
                     _forcedSkill = null;
                 }
@@ -61,7 +62,9 @@ namespace DalleMex.FightCore {
                         StopMoving();
                         UseSkillOn(_specialAttack, closestTarget);
                         // Using the special resets the basic attack's cooldown.
-                        _basicAttack.ResetCooldown();
+                        if (_basicAttack != null) {
+                            _basicAttack.ResetCooldown();
+                        }
                     } else {
                         MoveTowards(closestTarget);
                     }
@@ -113,9 +116,9 @@ namespace DalleMex.FightCore {
             if (!_specialAttack.IsReady) {
                 return false;
             }
-            // The special attack is also gated on the basic attack being ready, and this assumes a
-            // basic attack exists.
-            if (!_basicAttack.IsReady) {
+            // The special attack is also gated on the basic attack being ready, when a basic
+            // attack exists.
+            if (_basicAttack != null && !_basicAttack.IsReady) {
                 return false;
             }
             if (!Unit.Status.CanUseSpecialSkills) {

@@ -61,7 +61,9 @@ namespace DalleMex.Tests.FightCore
                     "BuffId", "CleanseOneNegative", "BuffValue", "0", "BuffDuration", "0", "Additive", "true",
                     "BuffValueIsPercentage", "false", "Chance", "1", "BuffTarget", "Self", "BuffTargetModifier", "All",
                     "BuffTargeting", "None", "TickRate", "0", "BuffValueSource", "BuffValue", "BuffValueStat", "None",
-                    "BuffStatSource", "Caster") + "]}");
+                    "BuffStatSource", "Caster") + ","
+                + Skill("Smash", 8, "DamageBasedOnStat", "EnergyCost", "10", "ActionTime", "300", "FinishTime", "500",
+                    "Target", "Enemy", "Targeting", "Nearest", "StatForValue", "Dps", "ValueCoef", "2") + "]}");
             yield return ("Heroes", "{\"Heroes\":[]}");
             yield return ("Weapons", "{\"Weapons\":[]}");
             yield return ("FightPositions", "{\"FightPositions\":[]}");

@@ -50,6 +50,18 @@ namespace DalleMex.Tests.FightCore
             Assert.All(fightData.UnitsAfterFight, u => Assert.Equal(u.Stats.HpMax, u.Stats.Hp));
         }
 
+        [Fact]
+        public void AUnitWithASpecialButNoBasicAttackCastsItsSpecial()
+        {
+            var caster = FightSetup.SureUnit("Fire", -3000, "Smash");
+            // Only the special is left, as for a weapon without a basic attack.
+            caster.Skills.RemoveAt(0);
+            var fightData = FightSetup.Run(FightSetup.NewFightData(15, new[] { caster }, new[] { FightSetup.SureUnit("Fire", 3000) }));
+
+            Assert.False(fightData.CalculateFailed);
+            Assert.True(fightData.UnitsAfterFight[1].Stats.Hp < 1000);
+        }
+
         /// <summary>
         /// The bonus part of each of the holder's hits, recorded as the hits land.
         /// </summary>
