@@ -455,7 +455,7 @@ namespace DalleMex.FightCore {
             var listLen = list.Count;
             
             for (int i = 0; i < arrayLen; i++) {
-                if (arrayLen < listLen) {
+                if (i < listLen) {
                     array[i] = list[i];
                 } else {
                     array[i] = null;
@@ -465,7 +465,7 @@ namespace DalleMex.FightCore {
             Temp.Unit = unit;
             // The comparer reads Temp.Unit, so the reference unit has to be set just before
             // sorting.
-            Array.Sort(array, SortUnitsByDistance);
+            Array.Sort(array, 0, Math.Min(arrayLen, listLen), Comparer<Unit>.Create(SortUnitsByDistance));
             return array;
         }
 
