@@ -31,7 +31,9 @@ namespace DalleMex.FightCore
         
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked {
+                return ((Id != null ? Id.GetHashCode() : 0) * 397) ^ Damage;
+            }
         }
     }
 }
