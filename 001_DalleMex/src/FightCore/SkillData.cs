@@ -39,7 +39,7 @@ namespace DalleMex.FightCore
         
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Id == null ? 0 : Id.GetHashCode();
         }
     }
 }
