@@ -129,6 +129,7 @@ namespace DalleMex.FightCore {
             }
             Stats.ActionTime = _data.ActionTime;
             IsReady = false;
+            IsFinished = false;
             SetEnergy(0);
         }
     }
