@@ -29,7 +29,6 @@ namespace DalleMex.FightCore
             }
 
             _list[targetingBuff.Priority].Add(targetingBuff);
-            targetingBuff.OnRemoved();
         }
 
 
