@@ -94,20 +94,20 @@ namespace DalleMex.FightCore {
         }
 
         private void OnUnitDodged(Unit unit, Projectile projectile, Skill skill) {
-            if (_trigger == Trigger.DodgeReceived) {
+            if ((_trigger == Trigger.DodgeReceived || _trigger == Trigger.DodgeDealt) && ValidateTrigger(skill.Unit, unit)) {
                 OnTrigger(skill);
             }
         }
 
         private void OnUnitReceivedBuff(Unit unit, Buff buff) {
-            if(_trigger == Trigger.BuffReceived)
+            if(_trigger == Trigger.BuffReceived && ValidateTrigger(buff.Skill.Unit, unit))
                 OnTrigger(buff.Skill);
         }
 
         private void OnUnitMissed(Unit unit, Projectile projectile, Skill skill) {
-            if(_trigger == Trigger.MissDealt)
+            if(_trigger == Trigger.MissDealt && ValidateTrigger(skill.Unit, unit))
                 OnTrigger(skill);
-            if(_trigger == Trigger.MissReceived)
+            if(_trigger == Trigger.MissReceived && ValidateTrigger(skill.Unit, unit))
                 OnTrigger(skill);
             
         }
@@ -122,10 +122,10 @@ namespace DalleMex.FightCore {
                 _triggerTarget == TriggerTarget.Target ? targetUnit == _unit.AI.Target : false ||
                 _triggerTarget == TriggerTarget.Enemy ? _fight.IsEnemy(_unit, targetUnit) : false ||
                 _triggerTarget == TriggerTarget.Friend ? _fight.IsFriend(_unit, targetUnit) : false) {
-                if (_triggerTarget == TriggerTarget.Self ? sourceUnit == _unit : false || 
-                    _triggerTarget == TriggerTarget.Target ? sourceUnit == _unit.AI.Target : false ||
-                    _triggerTarget == TriggerTarget.Enemy ? _fight.IsEnemy(_unit, sourceUnit) : false ||
-                    _triggerTarget == TriggerTarget.Friend ? _fight.IsFriend(_unit, sourceUnit) : false) {
+                if (_triggerSource == TriggerSource.Self ? sourceUnit == _unit : false || 
+                    _triggerSource == TriggerSource.Target ? sourceUnit == _unit.AI.Target : false ||
+                    _triggerSource == TriggerSource.Enemy ? _fight.IsEnemy(_unit, sourceUnit) : false ||
+                    _triggerSource == TriggerSource.Friend ? _fight.IsFriend(_unit, sourceUnit) : false) {
                     
                     // Both units must also match their configured status sets. An empty set, or
                     // one holding only None, always passes.
@@ -192,7 +192,7 @@ namespace DalleMex.FightCore {
             // the dead unit as target.
             _triggerResultSource = skill.Unit;
             _triggerResultTarget = unit;
-            if (ValidateTrigger(unit, skill.Unit)) {
+            if (ValidateTrigger(skill.Unit, unit)) {
                 OnTrigger(skill);
             }
         }
@@ -210,7 +210,7 @@ namespace DalleMex.FightCore {
             if (!skill.IsTriggerSkillType(_triggerData._triggerSkillType)) {
                 return;
             }
-            if(_triggerData._triggerLimit != 0)
+            if(_triggerData._triggerLimit == 0)
                 return;
             // The delay works as a cooldown. OnTriggerTriggered sets it and Update counts it down.
             if(_triggerDelay > 0) {

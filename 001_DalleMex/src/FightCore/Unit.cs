@@ -147,7 +147,7 @@ namespace DalleMex.FightCore
                 {
                     if (!damageParameters.IsTestOnly)
                     {
-                        Fight.Events.UnitMissed.Dispatch(caster, projectile, skill);
+                        Fight.Events.UnitMissed.Dispatch(this, projectile, skill);
                     }
 
                     _damageResult.IsMiss = true;

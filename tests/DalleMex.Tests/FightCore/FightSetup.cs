@@ -55,7 +55,7 @@ namespace DalleMex.Tests.FightCore
                 + Aura("ImmuneAura", 4, "Immune", "0", "-1", "Self") + ","
                 + Aura("FearAura", 5, "Fear", "0", "-1", "Enemy") + ","
                 + Aura("PushbackAura", 6, "Pushback", "6000", "1000", "Enemy") + ","
-                + Skill("CleanseAtStart", 7, "TriggerBuff", "Trigger", "Start", "TriggerSkillType", "Any", "TriggerLimit", "0",
+                + Skill("CleanseAtStart", 7, "TriggerBuff", "Trigger", "Start", "TriggerSkillType", "Any", "TriggerLimit", "1",
                     "TriggerValue", "0", "TriggerDelay", "0", "TriggerTarget", "Self", "TriggerSource", "Self",
                     "TriggerTargetStatus", "None", "TriggerSourceStatus", "None", "BuffDistribution", "All",
                     "BuffId", "CleanseOneNegative", "BuffValue", "0", "BuffDuration", "0", "Additive", "true",
