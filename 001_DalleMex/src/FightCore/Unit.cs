@@ -224,10 +224,18 @@ namespace DalleMex.FightCore
                 damage *= totalElementReduction;
                 
                 // checking elemental bonus
-                double bonusMultiplier = 1f + Fight.ElementBonuses[caster.ElementType][ElementType];
-                // A target whose element is None throws here whenever the hit is elemental.
+                // The table has no entry for None, so a hit from or on a unit whose element is None
+                // gets no table bonus.
+                double bonusMultiplier = 1f;
+                if (caster.ElementType != ElementType.None && ElementType != ElementType.None)
+                {
+                    bonusMultiplier += Fight.ElementBonuses[caster.ElementType][ElementType];
+                }
+                // A target whose element is None gets no stat-based bonus against its element.
                 switch (ElementType)
                 {
+                    case ElementType.None:
+                        break;
                     case ElementType.Water:
                         bonusMultiplier += caster.GetTotalStatValue(StatName.BonusDamageAgainstWater);
                         break;

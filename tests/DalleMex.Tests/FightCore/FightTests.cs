@@ -51,6 +51,18 @@ namespace DalleMex.Tests.FightCore
         }
 
         [Fact]
+        public void AUnitWithoutAnElementHitsAndIsHit()
+        {
+            var fightData = FightSetup.Run(FightSetup.NewFightData(7,
+                new[] { FightSetup.SureUnit("Fire", -3000) },
+                new[] { FightSetup.SureUnit("None", 3000) }));
+
+            Assert.True(fightData.IsFinished);
+            Assert.False(fightData.CalculateFailed);
+            Assert.All(fightData.UnitsAfterFight, u => Assert.True(u.Stats.Hp < u.Stats.HpMax));
+        }
+
+        [Fact]
         public void AUnitWithASpecialButNoBasicAttackCastsItsSpecial()
         {
             var caster = FightSetup.SureUnit("Fire", -3000, "Smash");
