@@ -82,7 +82,7 @@ namespace DalleMex.Game
 			_oneTimePerResetRewards = new List<RewardWithChance>();
 			for (int i = 0; i < rewardsNames.Count; i++)
 			{
-				if (i < rewardsTypes.Count && i < rewardsAmounts.Count && !string.IsNullOrEmpty(rewardsNames[i]))
+				if (i < rewardsTypes.Count && i < rewardsAmounts.Count && i < rewardsLevels.Count && i < rewardsChances.Count && !string.IsNullOrEmpty(rewardsNames[i]))
 				{
 					RewardType type = rewardsTypes[i].ToEnum<RewardType>();
 					int typeId = RewardsModel.GetRewardDefId(type, rewardsNames[i]);

@@ -152,7 +152,7 @@ namespace DalleMex.Game {
             //Add weighted rewards
             for (int i = 0; i < rewardArray.Count; i++)
             {
-                if (i < typeArray.Count && i < amountArray.Count && !string.IsNullOrEmpty(rewardArray[i]))
+                if (i < typeArray.Count && i < amountArray.Count && i < levelArray.Count && !string.IsNullOrEmpty(rewardArray[i]))
                 {
                     RewardType rewardType = FightUtils.ToEnum<RewardType>(typeArray[i]);
                     int typeId = RewardsModel.GetRewardDefId(rewardType, rewardArray[i]);
@@ -162,8 +162,7 @@ namespace DalleMex.Game {
                     {
                         Reward reward = new Reward { RewardType = rewardType, TypeId = typeId, Amount = int.Parse(amountArray[i]) };
 
-                        // Only the type and amount columns are bounds-checked; a shorter level or
-                        // weight list throws.
+                        // The weight column is not bounds-checked; a shorter weight list throws.
                         LevelRange levelRange = ParseLevelRange(levelArray[i]);
                         reward.Level = levelRange.MinLevel;
 
@@ -186,7 +185,7 @@ namespace DalleMex.Game {
             _oneTimeRewards = new List<RewardWithLevelRange>();
             for (int i = 0; i < rewardArray.Count; i++)
             {
-                if (i < typeArray.Count && i < amountArray.Count && !string.IsNullOrEmpty(rewardArray[i]))
+                if (i < typeArray.Count && i < amountArray.Count && i < levelArray.Count && !string.IsNullOrEmpty(rewardArray[i]))
                 {
                     RewardType rewardType = FightUtils.ToEnum<RewardType>(typeArray[i]);
                     int typeId = RewardsModel.GetRewardDefId(rewardType, rewardArray[i]);
