@@ -61,6 +61,7 @@ namespace DalleMex.Game
 				if(s.DefId == squadPosition)
 				{
 					s.HeroInstId = idInstance;
+					s.HeroPlayerId = playerId;
 					return;
 				}
 			}

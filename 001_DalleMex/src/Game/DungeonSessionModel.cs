@@ -56,8 +56,7 @@ namespace DalleMex.Game
         }
 
         /// <summary>
-        /// squadPosition is the slot key. An existing slot is reused and only its hero changes, and
-        /// HeroPlayerId keeps its first value.
+        /// squadPosition is the slot key. An existing slot is reused with the new hero and owner.
         /// </summary>
         public void AddHero(int idInstance, int squadPosition, int playerId)
         {
@@ -71,6 +70,7 @@ namespace DalleMex.Game
                 if (el.DefId == squadPosition)
                 {
                     el.HeroInstId = idInstance;
+                    el.HeroPlayerId = playerId;
                     return;
                 }
             }

@@ -25,8 +25,8 @@ namespace DalleMex.Game
         }
 
         /// <summary>
-        /// squadPosition is matched against the slot DefId. An existing slot keeps its old
-        /// HeroPlayerId, and only new slots get playerId.
+        /// squadPosition is matched against the slot DefId. An existing slot gets the new hero and
+        /// playerId.
         /// </summary>
         public void AddHero(int idInstance, int squadPosition, int playerId)
         {
@@ -40,6 +40,7 @@ namespace DalleMex.Game
                 if (squadSlot.DefId == squadPosition)
                 {
                     squadSlot.HeroInstId = idInstance;
+                    squadSlot.HeroPlayerId = playerId;
                     return;
                 }
             }
