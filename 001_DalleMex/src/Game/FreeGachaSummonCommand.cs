@@ -36,9 +36,13 @@ namespace DalleMex.Game
 
             if (gameContext.GachasModel.CheckFreeGacha(gacha))
             {
+                HeroDefData randomHero = gameContext.GachasModel.GetRandomHero(gacha);
+                if (randomHero == null)
+                {
+                    return commandOutputData;
+                }
                 gameContext.GachasModel.OnFreeGachaUsed(gacha);
                 List<int> newHeroes = new List<int>();
-                HeroDefData randomHero = gameContext.GachasModel.GetRandomHero(gacha);
                 newHeroes.Add(randomHero.def_id);
 
                 gameContext.HeroModel.AddNewHeroes(newHeroes);

@@ -87,7 +87,8 @@ namespace DalleMex.Game
 
         /// <summary>
         /// Two-step draw. First a star rank is chosen by chance weights, then a hero of that rank
-        /// by hero weights. Heroes whose definition is missing are skipped.
+        /// by hero weights. Heroes whose definition is missing are skipped. Returns null when the
+        /// drawn rank has no heroes.
         /// </summary>
         public HeroDefData GetRandomHero()
         {
@@ -126,9 +127,9 @@ namespace DalleMex.Game
 
             if (weights.Count == 0)
             {
-                // Logs the error only. The weighted pick and indexing below still run on the empty
-                // list.
+                // Logs the error and returns null, as there is no hero to pick.
                 Log.Error("Gacha model " + _gachaId + ", stars: " + rankId + " - ziadny kandidati!");
+                return null;
             }
             randomIndex = _randomGeneratorModel.RandomIndexByWeights(weights);
             HeroDefData heroDefinitionData = heroRankDefinitions[randomIndex];

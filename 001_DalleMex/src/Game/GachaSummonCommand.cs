@@ -46,15 +46,19 @@ namespace DalleMex.Game
 
             if (gameContext.PriceModel.CheckAmount(price))
             {
-                gameContext.PriceModel.Pay(price);
                 List<int> newHeroes = new List<int>();
                 int heroesCount = gachaSummonCommandInputData.IsTen ? 10 : 1;
                 for (int i = 1; i <= heroesCount; ++i)
                 {
                     HeroDefData randomHero = gameContext.GachasModel.GetRandomHero(gacha);
+                    if (randomHero == null)
+                    {
+                        return commandOutputData;
+                    }
                     newHeroes.Add(randomHero.def_id);
                 }
 
+                gameContext.PriceModel.Pay(price);
                 gameContext.HeroModel.AddNewHeroes(newHeroes);
                 commandOutputData.status = true;
             }
