@@ -87,8 +87,8 @@ namespace DalleMex.Game
                 {
                     try
                     {
-                        // Load errors are logged and swallowed, so envelopes after the failing one
-                        // are not loaded.
+                        // Load errors are logged per envelope, so envelopes after a failing one
+                        // are still loaded.
                         InitProgress(data.data);
                     }
                     catch (Exception e)
@@ -143,7 +143,14 @@ namespace DalleMex.Game
             {
                 foreach (ProgressModelEnvelope gameModelEnvelope in data)
                 {
-                    InitProgress(gameModelEnvelope);
+                    try
+                    {
+                        InitProgress(gameModelEnvelope);
+                    }
+                    catch (Exception e)
+                    {
+                        Log.Error("InitProgress error: " + e.Message);
+                    }
                 }
             }
         }
