@@ -150,8 +150,11 @@ public class PriceModel : GameModel, IPriceModel
             case PriceType.Currencies:
                 GameCurrency currency = (GameCurrency) price.Id;
                 long amount = _currencyModel.GetCurrencyAmount(currency);
-                // An Amount of 0 divides to infinity or NaN before the cast, so the result is not
-                // a count.
+                // An Amount of 0 costs nothing, so the count is unlimited.
+                if (price.Amount == 0)
+                {
+                    return long.MaxValue;
+                }
                 return (long) Math.Floor(amount / (double) price.Amount);
         }
 
