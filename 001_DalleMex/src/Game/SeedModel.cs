@@ -36,7 +36,7 @@ namespace DalleMex.Game
                 playerId = 1;
             }
 
-            int startSeed = ((playerId)* (typeId) * (intInitialSeed)) % (maxSeed);
+            int startSeed = (int) ((((long) playerId * typeId) % maxSeed) * intInitialSeed % maxSeed);
             return startSeed;
         }
 
