@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace DalleMex.FightCore
 {
@@ -260,10 +261,6 @@ namespace DalleMex.FightCore
             return array;
         }
 
-        /// <summary>
-        /// float.TryParse uses the current culture, so which character counts as the decimal point
-        /// depends on it.
-        /// </summary>
         public static float[] GetFloatArrayFromCommaString(string s)
         {
             if (s == null)
@@ -277,7 +274,7 @@ namespace DalleMex.FightCore
             {
                 string value = split[i];
                 float result;
-                if (!float.TryParse(value, out result))
+                if (!float.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result))
                 {
                     throw new Exception("Failed to parse float array, original: " + s);
                 }
@@ -301,7 +298,7 @@ namespace DalleMex.FightCore
             {
                 string value = split[i];
                 double result;
-                if (!double.TryParse(value, out result))
+                if (!double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result))
                 {
                     throw new Exception("Failed to parse double array, original: " + s);
                 }

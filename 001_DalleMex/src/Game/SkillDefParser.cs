@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Reflection;
 using DalleMex.FightCore;
 
@@ -109,7 +110,7 @@ namespace DalleMex.Game
                 {
                     try
                     {
-                        field.SetValue(src, Convert.ChangeType(value, fieldType) );
+                        field.SetValue(src, Convert.ChangeType(value, fieldType, CultureInfo.InvariantCulture) );
                     }
                     catch (Exception)
                     {
@@ -131,7 +132,7 @@ namespace DalleMex.Game
                     {
                         try
                         {
-                            prop.SetValue(src, Convert.ChangeType(value, propType), null);
+                            prop.SetValue(src, Convert.ChangeType(value, propType, CultureInfo.InvariantCulture), null);
                         }
                         catch (Exception)
                         {

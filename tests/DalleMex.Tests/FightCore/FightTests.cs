@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using DalleMex.FightCore;
 using DalleMex.Game;
@@ -105,6 +106,23 @@ namespace DalleMex.Tests.FightCore
             Assert.All(buffed.Bonuses, bonus => Assert.Equal(50, bonus, 6));
             Assert.True(buffed.Bonuses.Count < plain.Bonuses.Count);
             Assert.True(buffed.FightData.IsWon);
+        }
+
+        [Fact]
+        public void SkillValuesReadTheSameOnADeviceWithCommaDecimals()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.All(BonusDamageDealtByFirstUnit("BonusDamageAura").Bonuses, bonus => Assert.Equal(50, bonus, 6));
+                var smash = new SkillDefData { id = "Smash", code = "DamageBasedOnStat", p1 = "ValueCoef", v1 = "1.5" };
+                Assert.Equal(1.5f, ((DamageBasedOnStatSkillData) SkillDefParser.CreateSkillDataFromSkillDefData(smash)).ValueCoef);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         private static (int Dodges, Fight Fight) DodgesOfSecondUnit(params string[] skillIds)
