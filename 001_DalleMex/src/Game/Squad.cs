@@ -42,7 +42,8 @@ namespace DalleMex.Game {
                         Id = sourceDefinition.Id,
                         Position = sourceDefinition.Position,
                         SquadHeroType = sourceDefinition.SquadHeroType,
-                        SquadSlotType = sourceDefinition.SquadSlotType
+                        SquadSlotType = sourceDefinition.SquadSlotType,
+                        UnlockLevel = sourceDefinition.UnlockLevel
                     }
                 };
                 SquadSlots.Add(copySquadSlot);
