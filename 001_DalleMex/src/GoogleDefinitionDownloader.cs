@@ -77,8 +77,8 @@ public class GoogleDefinitionDownloader : IDefinitionDownloader
             yield break;
         }
         // Any other body that does not look like a JSON object is retried by nesting Run. Once the
-        // shared budget runs out, the sheet is dropped silently: no failure event fires and the
-        // sheet stays pending.
+        // shared budget runs out, the failure event fires and the sheet ends without being marked
+        // done.
         if (www.isDone && !www.text.StartsWith("{\""))
         {
             Log.Warning("Failed to download: " + sheetToDownload + " retrying");
@@ -86,6 +86,10 @@ public class GoogleDefinitionDownloader : IDefinitionDownloader
             if (_retryCountLeft > 0)
             {
                 yield return Run(sheetToDownload);
+            }
+            else
+            {
+                UpdateStatus(sheetToDownload, "[GoogleOnlineLoader] Error Retry limit reached, path: " + www.url);
             }
             yield break;
         }
