@@ -44,11 +44,11 @@ public class OfflineDefinitionDownloader : IDefinitionDownloader
             yield return null;
         }
 
-        // A missing asset only logs a warning here. The cast on the downloaded-event line then
-        // throws, so the sheet stays pending.
+        // A missing asset is reported as a failure and the coroutine ends, so the sheet stays pending.
         if (www.asset == null || (www.asset as TextAsset) == null)
         {
-           	Log.Warning("Failed to download definition for: " + sheetToDownload);
+           	UpdateStatus(sheetToDownload, "Failed to download definition for: " + sheetToDownload);
+           	yield break;
         }
 
         UpdateStatus(sheetToDownload);
