@@ -47,7 +47,7 @@ namespace DalleMex.Preloader
                 // The handler is registered before any request goes out, so a reply that comes
                 // back synchronously is still counted.
                 _eventAggregator.Register<SpriteLoadedEvent>(OnSpriteLoaded);
-                foreach (KeyValuePair<string, bool> kvp in _requests)
+                foreach (KeyValuePair<string, bool> kvp in new List<KeyValuePair<string, bool>>(_requests))
                 {
                     _eventAggregator.Trigger(new SpriteRequestedEvent {Id = kvp.Key});
                 }
