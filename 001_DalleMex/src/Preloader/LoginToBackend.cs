@@ -143,8 +143,8 @@ namespace DalleMex.Preloader
         }
 
         /// <summary>
-        /// PlayerLogged is attached before either branch, but when the token is missing no request
-        /// is sent, so the handler stays attached until a later response or Dispose.
+        /// PlayerLogged is attached before either branch; when the token is missing no request
+        /// is sent, so the handler is detached and a Google login failure is raised.
         /// </summary>
         private void SendLoginRequest()
         {
@@ -174,6 +174,11 @@ namespace DalleMex.Preloader
                 else
                 {
                     Log.Error("Google token missing!");
+                    _backend.PlayerLogged -= OnLoginResponse;
+                    _eventAggregator.Trigger(new GoogleLoginFailedEvent
+                    {
+                        Error = "Google token missing!"
+                    });
                 }
             }
         }
