@@ -65,8 +65,8 @@ namespace DalleMex.Presentation
             if (_secondsToFreeBasicSummon <= 0)
             {
                 ReleaseFreeButton.gameObject.SetActive(true);
-                // The notification is shown here but never hidden in this class once the free
-                // summon has been used.
+                // The notification is shown here and hidden again in the else branch once the
+                // free summon has been used.
                 NotificationIcon.gameObject.SetActive(true);
 
                 Release1Button.gameObject.SetActive(false);
@@ -75,6 +75,7 @@ namespace DalleMex.Presentation
             else
             {
                 ReleaseFreeButton.gameObject.SetActive(false);
+                NotificationIcon.gameObject.SetActive(false);
 
                 Release1Button.gameObject.SetActive(true);
                 FreeText.gameObject.SetActive(true);
