@@ -90,6 +90,8 @@ namespace DalleMex.Presentation
 			float x = FightUtils.LogicalUnitsToUnityUnits(fightOffset);
 			MoveCamera(x, transitionDuration);
 			float fightZoom = FightUtils.GetFightZoom(base.FightViewDataProvider.FightsOffsetId, base.FightViewDataProvider.CurrentFightPositionIndex);
+			// The sheet's zoom scales the default size: 1 keeps it, above 1 zooms in.
+			ZoomCamera(_defaultZoom / fightZoom, transitionDuration);
 		}
 
 		private void MoveCamera(float x, float transitionDuration)
@@ -150,13 +152,13 @@ namespace DalleMex.Presentation
 
 		private void OnRequestedMoveCompleted()
 		{
+			// Cleared before dispatch, so a listener that requests a new move from the signal keeps
+			// its tween.
+			_moveTween = null;
 			if (_requestedMoveCompletedSignal != null)
 			{
 				_requestedMoveCompletedSignal.Dispatch();
 			}
-			// Cleared after dispatch, so a listener that requests a new move from the signal has
-			// its tween overwritten by this null.
-			_moveTween = null;
 		}
 
 		private void OnCameraZoomRequested(CameraZoomRequestedEvent evt)
@@ -182,11 +184,11 @@ namespace DalleMex.Presentation
 
 		private void OnRequestedZoomCompleted()
 		{
+			_zoomTween = null;
 			if (_requestedZoomCompletedSignal != null)
 			{
 				_requestedZoomCompletedSignal.Dispatch();
 			}
-			_zoomTween = null;
 		}
 	}
 }
