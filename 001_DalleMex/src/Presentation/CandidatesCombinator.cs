@@ -33,8 +33,8 @@ namespace DalleMex.Presentation
             int numberOfRequirementCategories, int maxChecks = 0, bool fullSearch = false,
             bool shuffle = false)
         {
-            // The stored limit is one less than given, so with maxChecks = 0 it becomes -1 and the
-            // limit check always runs; the default does not mean unlimited.
+            // The stored limit is one less than given, so with maxChecks = 0 it becomes -1, which
+            // means no limit.
             _maxChecks = maxChecks-1;
             _resultList = new List<QuestCandidate>();
             _bestList = new List<QuestCandidate>();
@@ -142,7 +142,7 @@ namespace DalleMex.Presentation
             for (int i = 0; i < n; i++)
             {
                 // Stops once the number of checked full sets goes past the limit.
-                if (_maxChecks != 0 && _numberOfCheck > _maxChecks)
+                if (_maxChecks >= 0 && _numberOfCheck > _maxChecks)
                 {
                     return foundResult;
                 }
