@@ -25,6 +25,7 @@ public class CandidatesHeuristic
             // dictionary.
             for (int requirements = 0; requirements <= numberOfRequirementCategories; requirements++)
             {
+                topHeroes.Clear();
                 // Lists are sorted by power descending, so walking backwards gives the weakest
                 // heroes that still reach the minimum power.
                 var max = candidatesDict[requirements].Count - 1;
@@ -59,8 +60,7 @@ public class CandidatesHeuristic
                     }
                 }
 
-                // topHeroes is never cleared, so heroes picked for earlier codes are added again
-                // for later ones.
+                // topHeroes is cleared for each code, so only this code's heroes are added here.
                 foreach (var candidate in topHeroes)
                 {
                     _candidates.Add(candidate);
