@@ -23,6 +23,11 @@ namespace DalleMex.Presentation
 
         private List<ConversationData> _allData = null!;
         private ConversationData? _selectedItemData;
+        /// <summary>
+        /// The conversation whose mails are being fetched; one fetch at a time, since the reply
+        /// does not name its conversation.
+        /// </summary>
+        private ConversationData? _mailsTargetData;
         private bool _wasGet = false;
 
         public override void OnGameContextReady()
@@ -174,8 +179,13 @@ namespace DalleMex.Presentation
             // fetched and drawn when the reply arrives.
             if(_selectedItemData.Mails.Count == 0)
             {
-                EventAggregatorMultiplayer.RegisterOnce<ConversationMailsGetRequest.ConversationMailsObtainedEvent>(OnConversationMailsObtained);
-                MultiplayerContext.BackendRequestsModel.SendGetRequest<ConversationMailsGetRequest>(_selectedItemData.ConversationId);
+                // While another fetch is pending, this one is sent when that reply arrives.
+                if (_mailsTargetData == null)
+                {
+                    _mailsTargetData = _selectedItemData;
+                    EventAggregatorMultiplayer.RegisterOnce<ConversationMailsGetRequest.ConversationMailsObtainedEvent>(OnConversationMailsObtained);
+                    MultiplayerContext.BackendRequestsModel.SendGetRequest<ConversationMailsGetRequest>(_selectedItemData.ConversationId);
+                }
             }
             else
             {
@@ -186,17 +196,26 @@ namespace DalleMex.Presentation
         private void OnConversationMailsObtained(ConversationMailsGetRequest.ConversationMailsObtainedEvent evt)
         {
             // Clears before adding so a repeated response does not duplicate mails; the handler
-            // writes into whichever conversation is selected when the reply arrives.
-            _selectedItemData!.Mails.Clear();
+            // writes into the conversation the request was sent for.
+            ConversationData targetData = _mailsTargetData!;
+            _mailsTargetData = null;
+            targetData.Mails.Clear();
             foreach (ConversationMailBackendData mailBackendData in evt.Mails)
             {
                 // IsMe is the inverse of is_for_me: a mail not addressed to this player was sent
                 // by them.
                 MailData mailData = new MailData { MailId = mailBackendData.id, Body = mailBackendData.body, IsMe = !mailBackendData.is_for_me, SentAt = mailBackendData.sent_at};
-                _selectedItemData.Mails.Add(mailData);
+                targetData.Mails.Add(mailData);
             }
             
-            DrawDetail();
+            if (_selectedItemData == targetData)
+            {
+                DrawDetail();
+            }
+            else if (_selectedItemData != null && _selectedItemData.Mails.Count == 0)
+            {
+                ShowDetail(_selectedItemData);
+            }
         }
 
         private void DrawDetail()
