@@ -51,14 +51,14 @@ namespace DalleMex.Presentation
     public GameObject MinimalSquadPanel;
 
     /// <summary>
-    /// Name and description are stored only from the end-edit callbacks, not read from the fields
-    /// when submitting.
+    /// Name and description come from the end-edit callbacks, reset or filled when the form is
+    /// shown; they are not read from the fields when submitting.
     /// </summary>
     private string _guildName;
     private string _guildDesc;
     private Price _createPrice;
     /// <summary>
-    /// Emblem ids stay 0 until an emblem is accepted in the emblem popup.
+    /// Emblem ids are 0 on a new form until an emblem is accepted in the emblem popup.
     /// </summary>
     private int _emblemSymbolId;
     private int _emblemBorderId;
@@ -207,6 +207,11 @@ namespace DalleMex.Presentation
       RequirementPowerInputField.text = "0";
       
       HideEmblem();
+      _guildName = string.Empty;
+      _guildDesc = string.Empty;
+      _emblemSymbolId = 0;
+      _emblemBorderId = 0;
+      _emblemBackgroundId = 0;
 
       Dropdown.value = 0;
       DropdownRequirement.value = 0;
@@ -239,6 +244,12 @@ namespace DalleMex.Presentation
       DropdownMinimalLevel.value = guild.RequirementLevel;
       DropdownValueChanged();
       DropdownRequirementValueChanged();
+
+      _guildName = guild.Name;
+      _guildDesc = guild.Description;
+      _emblemSymbolId = guild.Emblem.SymbolId;
+      _emblemBorderId = guild.Emblem.BorderId;
+      _emblemBackgroundId = guild.Emblem.BackgroundId;
 
       DrawEmblem(guild.Emblem.SymbolId, guild.Emblem.BorderId, guild.Emblem.BackgroundId);
     }
