@@ -31,7 +31,10 @@ public class CoreLoopModel : SceneModel
 	public          CoreLoop ActivatedLoop;
 	private readonly EventAggregator _eventAggregator;
 
-	public bool ZoomingOut;
+	/// <summary>
+	/// False while the city zooms out and true once it is zoomed out; the city starts zoomed out.
+	/// </summary>
+	public bool ZoomingOut = true;
 
 	/// <summary>
 	/// Only loops listed here can be opened or queried by name; a name not in the list makes

@@ -172,7 +172,7 @@ namespace DalleMex.Presentation
         }
 
         /// <summary>
-        /// Opens the link only when no popup or loop is left open and the city is zooming out.
+        /// Opens the link only when no popup or loop is left open and the city is zoomed out.
         /// </summary>
         private void TryGoToLink()
         {
