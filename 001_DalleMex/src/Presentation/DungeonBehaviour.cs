@@ -126,6 +126,9 @@ namespace DalleMex.Presentation
                 int loseCount = 0;
 
                 List<List<FightData>> fightDatas = new List<List<FightData>>();
+                int shownRun = -1;
+                List<List<IHeroDataReadOnly>> shownLeftTeams = null;
+                List<List<IHeroDataReadOnly>> shownRightTeams = null;
 
                 for (int r = 0; r < runCount; r++)
                 {
@@ -134,6 +137,13 @@ namespace DalleMex.Presentation
                     // they hold the last run's teams.
                     List<FightData> fightData = FightUtils.CalculateStage("Dungeon " + definitionId, _runningStageDefinition.fights_offsets_id, leftTeam, rightTeam, out winner, out heroesOrder, out heroesOrder2);
                     fightDatas.Add(fightData);
+
+                    if (shownRun < 0 || (winner && winCount == 0))
+                    {
+                        shownRun = r;
+                        shownLeftTeams = heroesOrder;
+                        shownRightTeams = heroesOrder2;
+                    }
 
                     if (winner)
                     {
@@ -150,17 +160,17 @@ namespace DalleMex.Presentation
 
                 if (skip)
                 {
-                    // The skip path shows the full result screen for the first run. It counts as a
-                    // victory only when exactly one run was won.
-                    if (winCount == 1)
+                    // The skip path shows the full result screen for the first won run, or the first
+                    // run if none was won. It counts as a victory when any run was won.
+                    if (winCount > 0)
                     {
                         PopupModel.OpenPopup<VictoryBehaviour.VictoryPopupProperties>(Popup.Victory,
                             new VictoryBehaviour.VictoryPopupProperties
                             {
                                 Rewards = rewardsDictionary,
-                                FightsData = fightDatas[0],
-                                LeftTeams = heroesOrder,
-                                RightTeams = heroesOrder2,
+                                FightsData = fightDatas[shownRun],
+                                LeftTeams = shownLeftTeams,
+                                RightTeams = shownRightTeams,
                                 ShowDoubleClaim = true,
                                 Loop = Loop.Dungeon
                             });
@@ -170,9 +180,9 @@ namespace DalleMex.Presentation
                         PopupModel.OpenPopup<DefeatBehaviour.OpenProperties>(Popup.Defeat,
                             new DefeatBehaviour.OpenProperties
                             {
-                                FightsData = fightDatas[0],
-                                LeftTeams = heroesOrder,
-                                RightTeams = heroesOrder2
+                                FightsData = fightDatas[shownRun],
+                                LeftTeams = shownLeftTeams,
+                                RightTeams = shownRightTeams
                             });
                     }
                 }
