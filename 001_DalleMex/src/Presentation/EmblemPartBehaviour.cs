@@ -57,7 +57,7 @@ namespace DalleMex.Presentation
 			}
 			else
 			{
-				_currentID = 0;
+				_currentID = _data.Count > 0 ? 0 : -1;
 			}
 			
 			Refresh();
