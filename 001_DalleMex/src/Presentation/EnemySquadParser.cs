@@ -228,7 +228,7 @@ namespace DalleMex.Presentation
                 {
                     result = true;
                 }
-                else if (!tags.Contains(arg))
+                else if (!HeroNames.Contains(arg))
                 {
                     result = false;
                 }

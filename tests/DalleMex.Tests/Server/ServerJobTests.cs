@@ -91,6 +91,17 @@ namespace DalleMex.Tests.Server
         }
 
         [Fact]
+        public void AnEnemySlotNamingAHeroBesideItsProfessionIsCalculated()
+        {
+            JObject definitions = JObject.Parse(File.ReadAllText(Definitions));
+            definitions["Squads"][0]["slot_1"] = "Ranger,archer";
+            string folder = Player.Prepare("OfflineCampaign", new Dictionary<string, string> { ["definitions.json"] = definitions.ToString() });
+            var (exitCode, output) = Player.Run(folder, 20000, Path.Combine(Examples, "input.json"), "definitions.json");
+
+            Assert.True(exitCode == 0 && Regex.IsMatch(output, "#{19}(.*)#{19}"), output);
+        }
+
+        [Fact]
         public void TestAndEmptyInputsGiveTheirLines()
         {
             Assert.Contains("test ok", Player.Run(Player.Prepare("OfflineCampaign"), 300, "test", Definitions).Output);
