@@ -84,11 +84,10 @@ namespace DalleMex.Presentation
                 CreateSlots();
             }
 
-            // Jewerly is skipped even though it has a slot entry, so that slot is never refreshed
-            // here; None has no slot at all.
+            // None is skipped since it has no slot at all.
             foreach (ItemType itemType in Enum.GetValues(typeof(ItemType)))
             {
-                if (itemType == ItemType.None || itemType == ItemType.Jewerly)
+                if (itemType == ItemType.None)
                 {
                     continue;
                 }
@@ -214,7 +213,7 @@ namespace DalleMex.Presentation
             };
 
             // Gathers one best item per type that beats the equipped one by level; an equipped
-            // item of equal or higher level is kept. Unlike Draw, Jewerly is included here.
+            // item of equal or higher level is kept. As in Draw, Jewerly is included here.
             foreach (ItemType itemType in Enum.GetValues(typeof(ItemType)))
             {
                 if (itemType == ItemType.None) continue;
