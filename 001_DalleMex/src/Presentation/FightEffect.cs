@@ -24,6 +24,7 @@ namespace DalleMex.Presentation
         private Animator _animator;
         private bool _isPlayingLoop = false;
         private UnitView _unitView;
+        private int _playId;
 
         private void Awake()
         {
@@ -81,7 +82,8 @@ namespace DalleMex.Presentation
             _animator.SetTrigger(PlayEffectTrigger);
             // The return is timed by the constant, not by the clip length, so the delay must cover
             // the longest one-shot clip.
-            DelayedCall.To(OnAnimationFinished, Constants.Instance.fight_effect_pool_delay);
+            int playId = ++_playId;
+            DelayedCall.To(() => { if (playId == _playId) OnAnimationFinished(); }, Constants.Instance.fight_effect_pool_delay);
         }
 
         private void PlayLoopEffect()
@@ -142,6 +144,7 @@ namespace DalleMex.Presentation
         {
             // Parks the instance far outside the scene, jittered within a 10-unit sphere so parked
             // instances do not share one exact point.
+            _playId++;
             transform.position = new Vector3(-10000, -10000, -10000) + UnityEngine.Random.insideUnitSphere * 10;
             PresentationContext.Pools.FightEffectsPool.Return(this);
         }
