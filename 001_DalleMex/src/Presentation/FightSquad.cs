@@ -15,7 +15,9 @@ namespace DalleMex.Presentation {
         private void RemoveAt(int index) {
             HeroDatas.RemoveAt(index);
             UnitDatas.RemoveAt(index);
-            UnitViews.RemoveAt(index);
+            if (index < UnitViews.Count) {
+                UnitViews.RemoveAt(index);
+            }
         }
 
         /// <summary>
@@ -35,8 +37,7 @@ namespace DalleMex.Presentation {
             }
 
             if (index >= 0) {
-                // RemoveAt assumes UnitViews is as long as HeroDatas; before spawning it is empty
-                // and this call throws.
+                // Before spawning UnitViews is empty; RemoveAt then only touches the data lists.
                 RemoveAt(index);
             } else {
                 Log.Error("Trying to remove HeroData from squad that is not there!");
