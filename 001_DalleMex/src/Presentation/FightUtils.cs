@@ -239,6 +239,7 @@ namespace DalleMex.Presentation
             if (weightSum == 0)
             {
                 weightSum = waveStrings.Length;
+                enemyWeights = new float[0];
             }
 
             for (int i = 0; i < waveStrings.Length; i++)
@@ -389,11 +390,11 @@ namespace DalleMex.Presentation
         public static FightTeam GetFightTeamFromSessionDatas(List<HeroesSessionData> heroesSessionDatas)
         {
             FightTeam fightTeam = new FightTeam();
-            // A single FightSquad instance is created outside the loop, so every Squads entry
-            // refers to the same squad, which accumulates all heroes.
-            FightSquad fightSquad = new FightSquad();
+            // Each session entry gets its own FightSquad instance, so every Squads entry holds
+            // only that entry's heroes.
             foreach (var heroesSessionData in heroesSessionDatas)
             {
+                FightSquad fightSquad = new FightSquad();
                 List<HeroSessionData> heroSessionDatas = heroesSessionData.Heroes;
                 
                 for (var index = 0; index < heroSessionDatas.Count; index++)

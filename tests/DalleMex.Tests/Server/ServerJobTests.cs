@@ -95,10 +95,20 @@ namespace DalleMex.Tests.Server
         {
             JObject definitions = JObject.Parse(File.ReadAllText(Definitions));
             definitions["Squads"][0]["slot_1"] = "Ranger,archer";
-            string folder = Player.Prepare("OfflineCampaign", new Dictionary<string, string> { ["definitions.json"] = definitions.ToString() });
-            var (exitCode, output) = Player.Run(folder, 20000, Path.Combine(Examples, "input.json"), "definitions.json");
 
-            Assert.True(exitCode == 0 && Regex.IsMatch(output, "#{19}(.*)#{19}"), output);
+            Assert.NotEmpty(Calculate(Input.ToString(), definitions.ToString())["Stages"]);
+        }
+
+        [Fact]
+        public void WaveWeightsThatSumToZeroCountAsOneEach()
+        {
+            JObject definitions = JObject.Parse(File.ReadAllText(Definitions));
+            foreach (JToken stage in definitions["Campaign"])
+            {
+                stage["wave_weights"] = "0,0";
+            }
+
+            Assert.Equal(Calculate(Input.ToString()).ToString(), Calculate(Input.ToString(), definitions.ToString()).ToString());
         }
 
         [Fact]
