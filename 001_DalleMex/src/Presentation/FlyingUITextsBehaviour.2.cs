@@ -62,9 +62,9 @@ namespace DalleMex.Presentation
             if (properties.ViewportPosition != null)
             {
                 Vector3 viewportPosition = properties.ViewportPosition.Value;
-                // Viewport 0..1 maps to pivot-relative canvas units; e.g. width 1080 with pivot
-                // 0.5 turns x 0.25 into 270 - 540 = -270.
-                properties.AnchoredPosition = new Vector2(viewportPosition.x * ScreenWidth - ScreenXOffset, viewportPosition.y * ScreenHeight - ScreenYOffset);
+                // Viewport 0..1 is passed on as a 0..1 fraction; ShowFlyingText maps it to
+                // pivot-relative canvas units.
+                properties.AnchoredPosition = new Vector2(viewportPosition.x, viewportPosition.y);
             }
 
             if (properties.Container != null)
@@ -103,8 +103,8 @@ namespace DalleMex.Presentation
 		}
 
         /// <summary>
-        /// The position is remapped again inside the delayed call, so both anchored and local
-        /// positions are treated as 0..1 fractions of the canvas.
+        /// The position is mapped to canvas units inside the delayed call, so both anchored and
+        /// local positions are given as 0..1 fractions of the canvas.
         /// </summary>
         private void ShowFlyingText(string id, string text, Vector2 position, float delay = 0f, bool isAnchored = false)
         {
