@@ -232,6 +232,15 @@ namespace DalleMex.Presentation
 				}
 			}
 			
+			foreach (var sendId in sendList)
+			{
+				MultiplayerContext.BackendRequestsModel.SendPostCommand<FriendSendGiftPostRequest>(new FriendSendGiftData()
+				{
+					FriendId = sendId
+				});
+				MultiplayerContext.Friends.SendGift(sendId, true);
+			}
+			
 			RefreshCells();
 		}
 
