@@ -58,6 +58,7 @@ namespace DalleMex.Presentation
       else
       {
         this.ReleaseFreeButton.gameObject.SetActive(false);
+        this.NotificationIcon.gameObject.SetActive(false);
         this.Release1Button.gameObject.SetActive(true);
         this.FreeText.gameObject.SetActive(true);
         this.InvalidateTime();
