@@ -38,9 +38,6 @@ namespace DalleMex.Presentation
 		
 		private void OnGuildApplicationsObtained(GuildApplicationsGetRequest.GuildApplicationsObtainedEvent evt)
 		{
-			//OnlyForTesting
-			evt.Applications.Add(new GuildApplicationBackendData(){ name = "Janko Hrasko", id = 666, level = 456});
-			
 			// The rows show the list the model returns after loading, not the raw response.
 			MultiplayerContext.GuildApplicationsModel.Load(evt.Applications);
 			_allData = MultiplayerContext.GuildApplicationsModel.GetApplications();
