@@ -152,10 +152,7 @@ namespace DalleMex.Presentation
             {
                 heroIcon.SetHeroData(null, PopupId, false);
                 heroIcon.HideLevelPanel();
-                if (index > _definition.slots)
-                {
-                    heroIcon.gameObject.SetActive(false);
-                }
+                heroIcon.gameObject.SetActive(index <= _definition.slots);
                 index++;
             }
 
@@ -347,6 +344,8 @@ namespace DalleMex.Presentation
                 if (!heroIcon.IsEmpty())
                 {
                     EventAggregator.Trigger(new QuestHeroListBehaviour.OnAddHeroRequestedEvent() { HeroData = heroIcon.HeroData });
+                    heroIcon.SetHeroData(null, PopupId, false);
+                    heroIcon.HideLevelPanel();
                 }
             }
 
@@ -393,12 +392,15 @@ namespace DalleMex.Presentation
             var heroes = new List<IHeroDataReadOnly>();
             _squad = new List<QuestSquadSlot>();
             int index = 0;
-            // Collects heroes from the first slot and stops at the first empty slot, so a hero
-            // placed after a gap is not sent.
+            int slot = 0;
+            // Collects heroes from every filled slot within the quest's slot count, skipping
+            // empty slots.
             foreach (var heroIcon in HeroIcons)
             {
-                if (index >= _definition.slots || heroIcon.IsEmpty())
+                if (slot++ >= _definition.slots)
                     break;
+                if (heroIcon.IsEmpty())
+                    continue;
                 _squad.Add(new QuestSquadSlot() { Id = index, HeroInstId = heroIcon.HeroData.InstId, PlayerId=GameContext.PlayerModelReadOnly.GetPlayerId() });
                 heroes.Add(heroIcon.HeroData);
 
