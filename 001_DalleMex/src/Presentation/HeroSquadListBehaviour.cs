@@ -94,8 +94,8 @@ namespace DalleMex.Presentation
 
         private void OnHeroRemoved(HeroModel.OnHeroRemovedEvent evt)
         {
-            // The removed hero is dropped from both the squad set and the panel's full list before
-            // the cells are refilled.
+            // The removed hero is dropped from the squad set and the panel's full and filtered lists
+            // before the cells are refilled.
             if (_squadData.Contains(evt.HeroData))
                 _squadData.Remove(evt.HeroData);
 
@@ -103,8 +103,9 @@ namespace DalleMex.Presentation
             var dataList = _scrollPanel.GetAllData();
             if (dataList.Contains(evt.HeroData))
                 dataList.Remove(evt.HeroData);
+            _scrollPanel.GetFilteredData().Remove(evt.HeroData);
 
-            ScrollView.RefillCells();
+            _scrollPanel.RefillCells();
         }
 
 
