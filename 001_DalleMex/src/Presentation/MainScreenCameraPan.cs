@@ -72,9 +72,9 @@ namespace DalleMex.Presentation
                 _currentDistance = 0;
                 _currentDuration = 0;
                 _isPanDispatched = false;
-                // The distance sum starts from the press point, so the first frame adds only the
-                // movement since the press.
-                _previousFrameMousePosition = _origin;
+                // The distance sum starts from the press point, taken relative to the camera as the
+                // pointer is below, so the first frame adds only the movement since the press.
+                _previousFrameMousePosition = _origin - _camera.transform.position;
             }
 
             if(_isDragging && Input.GetMouseButtonUp(0))
@@ -90,8 +90,10 @@ namespace DalleMex.Presentation
                 _diference = mousePosition - map_position;
 
                 // This is path length, not net offset, so moving back and forth still adds up
-                // toward the threshold.
-                _currentDistance += (_previousFrameMousePosition - mousePosition).magnitude;
+                // toward the threshold. It is measured relative to the camera, so the camera's own
+                // pan does not count.
+                _currentDistance += (_previousFrameMousePosition - _diference).magnitude;
+                _previousFrameMousePosition = _diference;
                 _currentDuration += Time.deltaTime;
 
                 // OnCameraPanDetected fires at most once per drag; for example, holding still for
