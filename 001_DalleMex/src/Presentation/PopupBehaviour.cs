@@ -25,6 +25,8 @@ namespace DalleMex.Presentation
 
     private bool _visibleCurrencies;
 
+    private int _closeRequest;
+
     public override bool IsInteractable
     {
       get => base.IsInteractable;
@@ -92,14 +94,15 @@ namespace DalleMex.Presentation
     }
 
     /// <summary>
-    /// A repeat open while active only re-runs OnActivateStarted with the new properties; state,
-    /// animation and events are not repeated.
+    /// A repeat open while active and not closing only re-runs OnActivateStarted with the new
+    /// properties; state, animation and events are not repeated.
     /// </summary>
     protected void ActivateView(T properties)
     {
       _openProperties = properties;
-      if (!IsActive)
+      if (!IsActive || PopupState == PopupState.Closing)
       {
+        _closeRequest++;
         // Input stays off until ActivateCompleted, so nothing can be clicked during the open
         // animation.
         IsInteractable = false;
@@ -146,7 +149,14 @@ namespace DalleMex.Presentation
       if (withAnimation && _animator != null && _animator.isActiveAndEnabled)
       {
         _animator.SetTrigger("close");
-        DelayedCall.To(DeactivateCompleted, CLOSE_ANIMATION_DURATION);
+        int closeRequest = ++_closeRequest;
+        DelayedCall.To(() =>
+        {
+          if (closeRequest == _closeRequest)
+          {
+            DeactivateCompleted();
+          }
+        }, CLOSE_ANIMATION_DURATION);
       }
       else
       {
@@ -160,8 +170,8 @@ namespace DalleMex.Presentation
       {
         PopupId = PopupId
       });
-      // Interaction is disabled after 0.1 s rather than at once, and this happens regardless of
-      // animation.
+      // Interaction is disabled after 0.1 s rather than at once, regardless of animation, unless
+      // the popup has opened again by then.
       DelayedCall.To(DisableInteractable, .1f);
       PopupState = PopupState.Closing;
       // The currency panel changes this popup made are undone as soon as closing starts.
@@ -204,7 +214,10 @@ namespace DalleMex.Presentation
 
     private void DisableInteractable()
     {
-      IsInteractable = false;
+      if (PopupState != PopupState.Active)
+      {
+        IsInteractable = false;
+      }
     }
 
     private void OnPopupCloseRequested(OnPopupCloseRequestedEvent evt)
