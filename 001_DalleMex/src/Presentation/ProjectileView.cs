@@ -118,11 +118,11 @@ namespace DalleMex.Presentation
             _fightBehaviour = fightSimulator;
             gameObject.SetLayer(fightSimulator.gameObject.layer);
 
-            // AddOnce: these hooks fire at most once per Init. A reused view must be Init'ed again
-            // to be notified again.
+            // AddOnce: the hit and end hooks fire at most once per Init. A reused view must be
+            // Init'ed again to be notified again.
             projectile.OnHit.AddOnce(OnProjectileHit);
             projectile.OnEnd.AddOnce(OnProjectileEnded);
-            projectile.TargetUnit.Fight.Events.UnitDied.AddOnce(OnUnitDied);
+            projectile.TargetUnit.Fight.Events.UnitDied.Add(OnUnitDied);
 
             // Baseline logical X. Each frame's visual step is measured from this value.
             _myLastLogicalX = Projectile.Mover.X;
@@ -457,6 +457,7 @@ namespace DalleMex.Presentation
             {
                 Projectile.OnEnd.Remove(OnProjectileEnded);
                 Projectile.OnHit.Remove(OnProjectileHit);
+                Projectile.TargetUnit?.Fight.Events.UnitDied.Remove(OnUnitDied);
             }
         }
 
