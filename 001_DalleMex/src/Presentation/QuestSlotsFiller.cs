@@ -116,9 +116,9 @@ namespace DalleMex.Presentation
 
             var bestResult = repeatablePowerResult;
             var listResult = repeatableResult;
-            // The greedy result replaces the repeatable one only when it is non-empty and its
-            // summed power is lower.
-            if (greedyPowerResult < bestResult && greedyResult.Count > 0)
+            // The greedy result replaces the repeatable one when it is non-empty and either the
+            // repeatable one is empty or the greedy summed power is lower.
+            if (greedyResult.Count > 0 && (repeatableResult.Count == 0 || greedyPowerResult < bestResult))
             {
                 listResult = greedyResult;
             }
