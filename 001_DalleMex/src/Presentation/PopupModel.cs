@@ -24,8 +24,8 @@ namespace DalleMex.Presentation
   public class PopupModel : SceneModel
   {
     /// <summary>
-    /// Maps each popup id to its view; RegisterPopup adds with Add, so registering the same id
-    /// twice throws.
+    /// Maps each popup id to its view; a popup whose scene is loaded again after an unload
+    /// replaces the view that went with the unloaded scene.
     /// </summary>
     private readonly Dictionary<Popup, IPopupBehaviour> _popups;
     private readonly List<Popup> _activePopups;
@@ -148,7 +148,7 @@ namespace DalleMex.Presentation
 
     public void RegisterPopup(Popup popupId, IPopupBehaviour popupBehaviour)
     {
-      _popups.Add(popupId, popupBehaviour);
+      _popups[popupId] = popupBehaviour;
     }
   }
 }

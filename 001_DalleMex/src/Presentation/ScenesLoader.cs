@@ -95,7 +95,7 @@ namespace DalleMex.Presentation
 		
 		private void OnSceneLoaderLoadedEvent(SceneLoader sceneLoader)
 		{
-			// A scene stays listed as loaded from this point on, even after Unload.
+			// A scene stays listed as loaded from this point on, until Unload.
 			_loadedScenes.Add(sceneLoader.SceneName);
 			if (OnSceneLoadedEvent != null)
 			{
@@ -124,7 +124,7 @@ namespace DalleMex.Presentation
 
 		public void Tick()
 		{
-			foreach (SceneLoader sceneLoader in _sceneLoaders)
+			foreach (SceneLoader sceneLoader in _sceneLoaders.ToArray())
 			{
 				sceneLoader.Tick();
 			}
@@ -133,6 +133,14 @@ namespace DalleMex.Presentation
 		public void Unload(string sceneName)
 		{
 			SceneManager.UnloadSceneAsync(sceneName);
+			_loadedScenes.Remove(sceneName);
+			SceneLoader sceneLoader = GetLoader(sceneName, true);
+			if (sceneLoader != null)
+			{
+				sceneLoader.LoadedEvent -= OnSceneLoaderLoadedEvent;
+				sceneLoader.DoneEvent -= OnSceneLoaderDone;
+				_sceneLoaders.Remove(sceneLoader);
+			}
 		}
 
 	}

@@ -32,5 +32,26 @@ namespace DalleMex.Tests.Presentation
                 Assert.False(SceneManager.GetSceneByName("Victory").isLoaded);
             }
         }
+
+        [Fact]
+        public void APopupWhoseSceneWasUnloadedLoadsItAgainOnTheNextOpen()
+        {
+            using (var run = OfflineGameRun.Rich())
+            {
+                var opened = new List<Popup>();
+                run.Presentation.EventAggregator.Register<PopupBehaviour<PopupProperties>.OnPopupOpenRequestedEvent>(e => opened.Add(e.PopupId));
+                run.Presentation.PopupModel.OpenPopup<PopupProperties>(Popup.CampaignResetAnimation);
+                run.Step(() => opened.Count == 1);
+
+                run.Presentation.ScenesLoader.Unload("CampaignResetAnimation");
+                run.Step(() => !SceneManager.GetSceneByName("CampaignResetAnimation").isLoaded);
+                run.Presentation.PopupModel.OpenPopup<PopupProperties>(Popup.CampaignResetAnimation);
+                bool openedBeforeLoad = opened.Count > 1;
+                run.Step(() => opened.Count > 1);
+
+                Assert.False(openedBeforeLoad);
+                Assert.True(SceneManager.GetSceneByName("CampaignResetAnimation").isLoaded);
+            }
+        }
     }
 }
