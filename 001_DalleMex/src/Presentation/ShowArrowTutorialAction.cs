@@ -65,6 +65,7 @@ namespace DalleMex.Presentation
             // Cleared so a repeat execution does not reuse the target of an earlier run.
             _button = null;
             _targetTransform = null;
+            _isRemoved = false;
 
             ButtonElement buttonElement = ButtonElement.Get(_scene, _buttonName);
 
@@ -113,6 +114,11 @@ namespace DalleMex.Presentation
         /// </summary>
         private void AddTo()
         {
+            if (_isRemoved)
+            {
+                return;
+            }
+
             if (_tutorialArrowPrefab == null)
             {
                 _tutorialArrowPrefab = Resources.Load<TutorialArrow>(TutorialArrowPrefabId);
