@@ -43,6 +43,8 @@ namespace DalleMex.Presentation
 			EventAggregatorGame.Register<CampaignModel.OnApplySquadEvent> (OnApplySquadHandler);
 			EventAggregatorGame.Register<HeroModel.OnHeroAddedEvent> (OnHeroAdded);
 			EventAggregatorGame.Register<HeroModel.OnHeroRemovedEvent> (OnHeroRemoved);
+			EventAggregator.Register<SquadSelectionBehaviour.LockSquadSlotsEvent> (OnLockSquadSlots);
+			EventAggregator.Register<SquadSelectionBehaviour.UnlockSquadSlotsEvent> (OnUnlockSquadSlots);
 		}
 
 		protected override void UnregisterEvents ()
@@ -51,6 +53,8 @@ namespace DalleMex.Presentation
 			EventAggregatorGame.Unregister<CampaignModel.OnApplySquadEvent> (OnApplySquadHandler);
 			EventAggregatorGame.Unregister<HeroModel.OnHeroAddedEvent> (OnHeroAdded);
 			EventAggregatorGame.Unregister<HeroModel.OnHeroRemovedEvent> (OnHeroRemoved);
+			EventAggregator.Unregister<SquadSelectionBehaviour.LockSquadSlotsEvent> (OnLockSquadSlots);
+			EventAggregator.Unregister<SquadSelectionBehaviour.UnlockSquadSlotsEvent> (OnUnlockSquadSlots);
 		}
 
 		#endregion
@@ -164,7 +168,7 @@ namespace DalleMex.Presentation
 
 		private void OnUnlockSquadSlots (SquadSelectionBehaviour.UnlockSquadSlotsEvent evt)
 		{
-			_lockedSlots.Clear ();
+			_lockedSlots?.Clear ();
 		}
 
 		/// <summary>
