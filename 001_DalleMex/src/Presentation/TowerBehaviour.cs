@@ -158,9 +158,10 @@ namespace DalleMex.Presentation
       else if (evt.TowerStageData.State == TowerButton.State.Beaten)
       {
         RewardsDictionary rewardsDictionary = new RewardsDictionary();
-        // The chest rewards come from the last stage started here, not from the clicked button's
-        // data.
-        List<Reward> rewards = this.GameContext.TowerModelReadOnly.GetChestRewardsForStage(this._runningStageDefinition.id);
+        // The chest rewards come from the last stage started here, or from the clicked button's
+        // stage when none has been started yet.
+        TowerDefData chestStageDefinition = this._runningStageDefinition ?? this.DefinitionsModel.TowerDefModel.GetDefinition(evt.TowerStageData.DefinitionId, false, true);
+        List<Reward> rewards = this.GameContext.TowerModelReadOnly.GetChestRewardsForStage(chestStageDefinition.id);
         rewardsDictionary.AddRewards(rewards);
 
         this.TowerChestPopup.SetData(evt.TowerStageData, rewardsDictionary);
