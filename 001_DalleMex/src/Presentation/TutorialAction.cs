@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using DG.Tweening;
 using DalleMex.Common;
 using DalleMex.Game;
@@ -96,7 +97,7 @@ namespace DalleMex.Presentation
             var parameter = _parameters[_parameterIndex++];
             // A blank entry reads as 0 rather than throwing. Other text goes to float.Parse, which
             // throws on a malformed value.
-            return string.IsNullOrWhiteSpace(parameter) ? 0.0f : float.Parse(parameter);
+            return string.IsNullOrWhiteSpace(parameter) ? 0.0f : float.Parse(parameter, CultureInfo.InvariantCulture);
         }
 
         protected string GetNextString()
@@ -254,7 +255,7 @@ namespace DalleMex.Presentation
         {
             // RelativeHp is compared with <=, so with a value of 0.5 every damage event at or
             // below half HP fires again until the count runs out.
-            if (evt.CoreLoop == FightCore.FightUtils.ToEnum<CoreLoop>(_triggerId) && evt.RelativeHp <= float.Parse(_triggerValue))
+            if (evt.CoreLoop == FightCore.FightUtils.ToEnum<CoreLoop>(_triggerId) && evt.RelativeHp <= float.Parse(_triggerValue, CultureInfo.InvariantCulture))
             {
                 OnTriggerTriggered();
             }
