@@ -46,6 +46,10 @@ namespace DalleMex.Presentation
             gameObject.SetLayer(transform.parent.gameObject.layer);
             _animator.SetTrigger("dragStart");
             transform.position = start.position + startOffset;
+            if (_dragDropSequence != null)
+            {
+                _dragDropSequence.Kill();
+            }
             _dragDropSequence = DOTween.Sequence();
             // A zero-length move resets the position at the start of every loop, since the set
             // position above applies only once.
@@ -61,8 +65,8 @@ namespace DalleMex.Presentation
                 _animator.SetTrigger("dragEnd");
             });
             _dragDropSequence.AppendInterval(0.8f);
-            // -1 loops indefinitely, so only Hide stops it. A second call without Hide starts
-            // another sequence, and the reference to the earlier one is overwritten.
+            // -1 loops indefinitely, so only Hide or a later call stops it. A second call without
+            // Hide kills the earlier sequence before starting another.
             _dragDropSequence.SetLoops(-1);
             
         }
