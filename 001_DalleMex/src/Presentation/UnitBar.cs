@@ -231,6 +231,17 @@ namespace DalleMex.Presentation
             }
             _buffIcons.Clear();
 
+            foreach (var effect in _buffEffects.Values)
+            {
+                effect.StopLoopEffect();
+                if (effect.UnitEffect != null)
+                {
+                    effect.UnitEffect.RemoveFromUnit();
+                    effect.UnitEffect = null;
+                }
+            }
+            _buffEffects.Clear();
+
             RemoveUnit();
             _specialSkill = null;
             _unitView = null;
@@ -426,9 +437,9 @@ namespace DalleMex.Presentation
 
                 if (buffIcon.StackCount <= 0)
                 {
-                    // Removed from the dictionary when stacks reach zero but not returned to the
-                    // pool here.
+                    // Removed from the dictionary and returned to the pool when stacks reach zero.
                     _buffIcons.Remove(buff.Id);
+                    PresentationContext.Pools.Return(buffIcon);
                 }
 
                 if (buff.IsPositive)
@@ -449,9 +460,14 @@ namespace DalleMex.Presentation
             {
                 effect.AddToUnitView(_unitView);
                 // Only the first looping effect per buff id is tracked; later ones for the same id
-                // are not stored and so are never stopped by RemoveBuffEffect.
-                if (effect.IsLooping && _buffEffects.ContainsKey(buff.Id) == false)
+                // are stopped at once so only the tracked one plays.
+                if (effect.IsLooping)
                 {
+                    if (_buffEffects.ContainsKey(buff.Id))
+                    {
+                        effect.StopLoopEffect();
+                        return;
+                    }
                     _buffEffects.Add(buff.Id, effect);
                 }
 
