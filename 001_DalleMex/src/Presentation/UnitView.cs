@@ -94,7 +94,7 @@ namespace DalleMex.Presentation
                 if (UnitAnimator != null)
                 {
                     UnitAnimator.transform.SetParent(transform);
-                    UnitAnimator.transform.localScale = Vector3.one;
+                    UnitAnimator.transform.localScale = new Vector3(_isLookingLeft ? -1f : 1f, 1f, 1f);
                     UnitAnimator.transform.localPosition = Vector3.zero;
                     // With an animator present the fallback sprite is hidden, so DoFade and
                     // DoColor then only touch the animator.
@@ -378,7 +378,7 @@ namespace DalleMex.Presentation
         }
 
         /// <summary>
-        /// Needs UnitAnimator, since PositionPivot is read without a null check. The global offset
+        /// Without an animator no pivot offset is added. The global offset
         /// is added to y, and z copies that y.
         /// </summary>
         public Vector3 GetUnityPosition(double logicalX, int line, bool addFightOffset, int squadPositionIndex)
@@ -391,7 +391,7 @@ namespace DalleMex.Presentation
             offsetY += offsetX;
 
             float z = offsetY;
-            Vector3 pivotOffset = UnitAnimator.PositionPivot.localPosition;
+            Vector3 pivotOffset = UnitAnimator != null ? UnitAnimator.PositionPivot.localPosition : Vector3.zero;
 
             if (addFightOffset)
             {
