@@ -16,7 +16,7 @@ namespace DalleMex.Presentation
         private void Start()
         {
             // AddOnce only catches the first assignment. After an unassign, the view is
-            // re-subscribed for the next one inside OnUnitAssigned.
+            // re-subscribed for the next one inside OnUnitUnassigned.
             GetComponent<UnitView>().OnUnitAssigned.AddOnce(OnUnitAssigned);
         }
 
@@ -30,6 +30,7 @@ namespace DalleMex.Presentation
         private void OnUnitUnassigned()
         {
             _hasUnit = false;
+            GetComponent<UnitView>().OnUnitAssigned.AddOnce(OnUnitAssigned);
         }
 
         private void Update()
