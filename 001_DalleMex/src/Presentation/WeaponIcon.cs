@@ -133,8 +133,7 @@ namespace DalleMex.Presentation
                 SetUnselected();
             }
 
-            // Runs before the empty check; for an empty weapon it changes nothing, so the equipped
-            // label keeps whatever state it had before.
+            // Runs before the empty check; for an empty weapon it clears the equipped label text.
             RedrawEquipped();
 
             // Common frame and background are the defaults, used for empty slots and for any
@@ -192,6 +191,10 @@ namespace DalleMex.Presentation
             {
                 Equipped.gameObject.SetActive(true);
                 Equipped.text = _weaponData.IsEquipped() ? "equipped" : string.Empty;
+            }
+            else if (IsEmpty())
+            {
+                Equipped.text = string.Empty;
             }
         }
 
@@ -253,8 +256,8 @@ namespace DalleMex.Presentation
             // and it keeps its current selection.
             if (!IsEmpty() && evt.WeaponData.InstId == _weaponData.InstId)
             {
-                // ParentPopup is reset to Popup.None here, because the event carries no popup.
-                SetWeaponData(evt.WeaponData, Popup.None, _selected);
+                // The event carries no popup, so the current ParentPopup is kept.
+                SetWeaponData(evt.WeaponData, ParentPopup, _selected);
             }
         }
 
