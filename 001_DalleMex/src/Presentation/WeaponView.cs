@@ -268,7 +268,7 @@ namespace DalleMex.Presentation
             else
             {
                 ProjectileView copy = queue.Dequeue();
-                projectilePrefab.AcquireFromEditorPool();
+                copy.AcquireFromEditorPool();
 
                 return copy;
             }
