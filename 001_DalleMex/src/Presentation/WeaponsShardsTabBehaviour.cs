@@ -130,7 +130,10 @@ namespace DalleMex.Presentation
 				if (evt.shardData.GetAmount() <= 0)
 				{
 					//remove
-					RemoveShardIcon(evt.shardData, true);
+					if (_shardIcons.ContainsKey(evt.shardData))
+					{
+						RemoveShardIcon(evt.shardData, true);
+					}
 				}
 				else if (_shardIcons.ContainsKey(evt.shardData))
 				{
