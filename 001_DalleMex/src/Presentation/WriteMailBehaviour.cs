@@ -41,6 +41,7 @@ namespace DalleMex.Presentation
             else
             {
                 RecipientNameText.text = properties.Conversation!.SenderName;
+                _recipientData = null;
                 _conversationData = properties.Conversation;
             }
         }

@@ -1,8 +1,11 @@
 using System.Collections.Generic;
+using System.IO;
 using DalleMex.Game;
 using DalleMex.Multiplayer;
 using DalleMex.Presentation;
 using DalleMex.Tests.OfflineGame;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace DalleMex.Tests.Presentation
@@ -42,6 +45,33 @@ namespace DalleMex.Tests.Presentation
                 conversations.DeleteConversation(1);
 
                 Assert.False(tab.NotificationIcon.gameObject.activeSelf);
+                Assert.Empty(run.Exceptions);
+            }
+        }
+
+        [Fact]
+        public void AReplyAfterADroppedNewMailGoesToItsConversation()
+        {
+            using (var run = OfflineGameRun.Rich())
+            {
+                File.WriteAllText(Path.Combine(Resources.Root, "WriteMail.prefab"),
+                    new JObject { ["name"] = "WriteMail", ["components"] = new JArray(typeof(WriteMailBehaviour).FullName) }.ToString());
+                WriteMailBehaviour popup = Object.Instantiate(Resources.Load<WriteMailBehaviour>("WriteMail"));
+                Conversations conversations = run.Presentation.MultiplayerContext.Conversations;
+                conversations.Load(new List<ConversationBackendData> { new ConversationBackendData { id = 1, name = "Tom" } });
+                PopupModel popups = run.Presentation.PopupModel;
+
+                popups.OpenPopup(Popup.WriteMail, new WriteMailBehaviour.OpenProperties { RecipientData = new PlayerDetailData { Id = 7, Name = "Ann" } });
+                run.Step(() => popup.IsActive);
+                popups.ClosePopup(Popup.WriteMail);
+                run.Step(() => !popup.IsActive);
+                popups.OpenPopup(Popup.WriteMail, new WriteMailBehaviour.OpenProperties { Conversation = conversations.GetConversations()[0] });
+                run.Step(() => popup.IsActive);
+                popup.BodyInputField.text = "hello";
+                popup.OnSendClicked();
+                Object.DestroyImmediate(popup.gameObject);
+
+                Assert.Equal(new[] { "hello" }, conversations.GetConversations()[0].Mails.ConvertAll(mail => mail.Body));
                 Assert.Empty(run.Exceptions);
             }
         }
