@@ -105,6 +105,7 @@ namespace DalleMex.AssetBundleLoader
 
                                 public void Clear(bool disposeLoader = true)
                                 {
+                                                _listOfNames.Clear();
                                                 if (disposeLoader)
                                                                 _loader.Dispose();
                                 }
