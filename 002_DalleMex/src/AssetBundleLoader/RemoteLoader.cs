@@ -38,8 +38,8 @@ namespace DalleMex.AssetBundleLoader
 												while (!Caching.ready)
 																yield return null;
 
-												// Dependencies are fetched only in the call that
-												// downloads the manifest.
+												// The manifest is downloaded once and reused; the
+												// dependencies are fetched for every name.
 												if (checkManifest && _manifest == null)
 												{
 																string manifestUri = _uri + "/" + _manifestName;
@@ -48,7 +48,7 @@ namespace DalleMex.AssetBundleLoader
 																				yield return manifestRequest.SendWebRequest();
 																				if (manifestRequest.isNetworkError || manifestRequest.isHttpError)
 																				{
-																								ErrorInvoke(manifestRequest.error, _manifestName);
+																								ErrorInvoke(manifestRequest.error, name);
 																								yield break;
 																				}
 
@@ -57,33 +57,36 @@ namespace DalleMex.AssetBundleLoader
 																				_manifest = assetBundle.LoadAsset<AssetBundleManifest>("AssetBundleManifest");
 
 																				assetBundle.Unload(false);
+																}
+												}
 
-																				string[] dependencies = _manifest.GetAllDependencies(name);
+												if (_manifest != null)
+												{
+																string[] dependencies = _manifest.GetAllDependencies(name);
 
-																				foreach (string dependency in dependencies)
+																foreach (string dependency in dependencies)
+																{
+																				Hash128 hash = _manifest.GetAssetBundleHash(dependency);
+																				// Clearing other versions when the current hash is
+																				// missing keeps at most one cached copy per bundle.
+																				if (!Caching.IsVersionCached(dependency, hash))
+																								Caching.ClearAllCachedVersions(dependency);
+
+																				string dependencyUri = _uri + "/" + dependency;
+																				// CRC 0 means the download is not CRC-checked; the
+																				// hash alone picks the cache entry.
+																				using (UnityWebRequest dependencyRequest = UnityWebRequestAssetBundle.GetAssetBundle(dependencyUri, hash, 0))
 																				{
-																								Hash128 hash = _manifest.GetAssetBundleHash(dependency);
-																								// Clearing other versions when the current hash is
-																								// missing keeps at most one cached copy per bundle.
-																								if (!Caching.IsVersionCached(dependency, hash))
-																												Caching.ClearAllCachedVersions(dependency);
-
-																								string dependencyUri = _uri + "/" + dependency;
-																								// CRC 0 means the download is not CRC-checked; the
-																								// hash alone picks the cache entry.
-																								using (UnityWebRequest dependencyRequest = UnityWebRequestAssetBundle.GetAssetBundle(dependencyUri, hash, 0))
+																								yield return dependencyRequest.SendWebRequest();
+																								if (dependencyRequest.isNetworkError || dependencyRequest.isHttpError)
 																								{
-																												yield return dependencyRequest.SendWebRequest();
-																												if (dependencyRequest.isNetworkError || dependencyRequest.isHttpError)
-																												{
-																																ErrorInvoke(dependencyRequest.error, dependency);
-																																yield break;
-																												}
-
-																												AssetBundle assetBundleDependency = DownloadHandlerAssetBundle.GetContent(dependencyRequest);
-
-																												assetBundleDependencies.Add(assetBundleDependency);
+																												ErrorInvoke(dependencyRequest.error, name);
+																												yield break;
 																								}
+
+																								AssetBundle assetBundleDependency = DownloadHandlerAssetBundle.GetContent(dependencyRequest);
+
+																								assetBundleDependencies.Add(assetBundleDependency);
 																				}
 																}
 												}
