@@ -59,19 +59,25 @@ namespace DalleMex.Common
             if (!_processing)
             {
                 _processing = true;
-                // The buffer is swapped before iterating, so that nested Process calls can append
-                // without changing the list being looped over.
-                while (_commandsBuffer.Count > 0)
+                try
                 {
-                    List<CommandPack> commandDatas = _commandsBuffer;
-                    _commandsBuffer = new List<CommandPack>();
-
-                    foreach (CommandPack data in commandDatas)
+                    // The buffer is swapped before iterating, so that nested Process calls can
+                    // append without changing the list being looped over.
+                    while (_commandsBuffer.Count > 0)
                     {
-                        ProcessCommand(data);
+                        List<CommandPack> commandDatas = _commandsBuffer;
+                        _commandsBuffer = new List<CommandPack>();
+
+                        foreach (CommandPack data in commandDatas)
+                        {
+                            ProcessCommand(data);
+                        }
                     }
                 }
-                _processing = false;
+                finally
+                {
+                    _processing = false;
+                }
             }
         }
 

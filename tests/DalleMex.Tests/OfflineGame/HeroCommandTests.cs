@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using DalleMex.Game;
@@ -40,6 +41,8 @@ namespace DalleMex.Tests.OfflineGame
                 Assert.NotEmpty(run.Process(new DisassembleHeroCommandInputData { HeroInstId = wizard.InstId }));
                 Assert.Empty(run.Heroes("wizard"));
                 Assert.True(run.Currency(GameCurrency.HeroStone) > stones);
+                // A level-up from a screen that still shows the gone hero fails; the next command runs.
+                Assert.Throws<NullReferenceException>(() => run.Process(new LevelUpHeroCommandInputData { HeroInstId = wizard.InstId }));
 
                 int capacity = run.Game.HeroModel.GetStorageCapacity();
                 run.Process(new UpgradeHeroesStorageCommandInputData());
