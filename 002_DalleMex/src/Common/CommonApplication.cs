@@ -90,7 +90,7 @@ namespace DalleMex.Common
                         chain.ChainPolicy.RevocationFlag = X509RevocationFlag.EntireChain;
                         chain.ChainPolicy.RevocationMode = X509RevocationMode.Online;
                         chain.ChainPolicy.UrlRetrievalTimeout = new TimeSpan(0, 1, 0);
-                        chain.ChainPolicy.VerificationFlags = X509VerificationFlags.AllFlags;
+                        chain.ChainPolicy.VerificationFlags = X509VerificationFlags.NoFlag;
                         // Build runs once per chain status that is not RevocationStatusUnknown.
                         // Any failed rebuild makes the result false.
                         bool chainIsValid = chain.Build((X509Certificate2) certificate);
