@@ -98,10 +98,14 @@ namespace DalleMex.Libraries.Backend
                 InitialDataParseFailed?.Invoke(this, new DataParseFailedEventArgs { Message = "LoadDataParser - parse problem: " + exception.Message, ResponseData = responseData});
             }
 
-            // A body that parses but reports Success false raises neither event.
+            // A body that parses but reports Success false raises the failed event with the server's error.
             if (response != null && response.Success)
             {
                 InitialDataParsed?.Invoke(this, new DataParsedEventArgs { Data = response.Data });
+            }
+            else if (response != null)
+            {
+                InitialDataParseFailed?.Invoke(this, new DataParseFailedEventArgs { Message = "LoadDataParser - response reported failure: " + response.Error?.Message, ResponseData = responseData, Hash = response.Error?.Hash});
             }
         }
         
