@@ -86,7 +86,14 @@ namespace DalleMex.Libraries.Backend
             // message and code 0.
             if (e.ResponseCode == 200 || e.ResponseCode == 500)
             {
-                response = _jsonParserPolymorph.DeserializeObject<LoginResponse>(e.ResponseData);
+                try
+                {
+                    response = _jsonParserPolymorph.DeserializeObject<LoginResponse>(e.ResponseData);
+                }
+                catch (Exception)
+                {
+                    response = null;
+                }
             }
             
             bool wasError = true;
