@@ -96,10 +96,11 @@ namespace DalleMex.Libraries.Backend
                     };
                 }
 
-                _onPostCommandRespondedHandler(this, new PostCommandRespondedEventArgs{ Response = response});
-                // The handler is cleared after the call, so a handler that starts a new command on
-                // this sender loses the callback it just set.
+                EventHandler<PostCommandRespondedEventArgs> handler = _onPostCommandRespondedHandler;
+                // The handler is cleared before the call, so a handler that starts a new command on
+                // this sender keeps the callback it just set.
                 _onPostCommandRespondedHandler = null;
+                handler(this, new PostCommandRespondedEventArgs{ Response = response});
             }
         }
 
