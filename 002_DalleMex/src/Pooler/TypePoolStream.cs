@@ -65,6 +65,10 @@ namespace DalleMex.Pooler
             {
                 pool.SetDependenciesPooler(this);
             }
+            else if (instance is GameObject go && go.GetComponent<ITypeDependencePool>() is ITypeDependencePool dependence)
+            {
+                dependence.SetDependenciesPooler(this);
+            }
             return instance;
         }
 
