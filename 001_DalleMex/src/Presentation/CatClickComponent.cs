@@ -126,7 +126,7 @@ namespace DalleMex.Presentation
 			if (list.Count > 0)
 			{
 				FightTextDefData fightTextDefData = list.Random();
-				EventAggregator.Trigger(new FightSmallTalkRequested2
+				EventAggregator.Trigger(new FightUnitSmallTalkRequested
 				{
 					CoreLoop = CoreLoop,
 					UnitView = nearest,

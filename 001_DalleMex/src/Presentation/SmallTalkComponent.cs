@@ -22,14 +22,14 @@ namespace DalleMex.Presentation
 		{
 			base.RegisterEvents ();
 			EventAggregator.Register<FightSmallTalkRequested> (OnSmallTalkRequested);
-			EventAggregator.Register<FightSmallTalkRequested2> (OnSmallTalkRequested2);
+			EventAggregator.Register<FightUnitSmallTalkRequested> (OnUnitSmallTalkRequested);
 		}
 
 		protected override void UnregisterEvents ()
 		{
 			base.UnregisterEvents ();
 			EventAggregator.Unregister<FightSmallTalkRequested> (OnSmallTalkRequested);
-			EventAggregator.Unregister<FightSmallTalkRequested2> (OnSmallTalkRequested2);
+			EventAggregator.Unregister<FightUnitSmallTalkRequested> (OnUnitSmallTalkRequested);
 		}
 
 		#endregion
@@ -53,7 +53,7 @@ namespace DalleMex.Presentation
 			});
 		}
 
-		private void OnSmallTalkRequested2 (FightSmallTalkRequested2 evt)
+		private void OnUnitSmallTalkRequested (FightUnitSmallTalkRequested evt)
 		{
 			if (evt.CoreLoop != CoreLoop) {
 				return;

@@ -5,7 +5,7 @@ namespace DalleMex.Presentation
 	/// <summary>
 	/// Same as FightSmallTalkRequested but the speaker is given by UnitView.
 	/// </summary>
-	public struct FightSmallTalkRequested2 : IEvent
+	public struct FightUnitSmallTalkRequested : IEvent
 	{
 		public CoreLoop CoreLoop;
 		public UnitView UnitView;
