@@ -189,12 +189,12 @@ public class Bot : Behaviour
         // together. If a write throws, the lock is never released.
         _lock.EnterWriteLock();
         
-        streamWriterFights.WriteLine( botFight.Result1 );
+        streamWriterFights.WriteLine( botFight.FightCsvLine );
         // Flushed on every write, so the CSV holds everything finished so far even if the run is
         // cut short.
         streamWriterFights.Flush();
 
-        var stringList = botFight.Result2;
+        var stringList = botFight.CatCsvLines;
         
         for ( int i = 0; i < stringList.Length; i++ )
         {

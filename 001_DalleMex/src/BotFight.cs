@@ -14,8 +14,8 @@ public class BotFight
     private Fight _fight;
     private FightData _fightData;
     private BotCombination _botCombination;
-    public string Result1;
-    public string[] Result2;
+    public string FightCsvLine;
+    public string[] CatCsvLines;
 
     /// <summary>
     /// This is shared by all instances and seeded once, so each fight's seed depends on how many
@@ -103,14 +103,14 @@ public class BotFight
 
     public void PrepareResults()
     {
-        Result1 = GetCsvResult1();
-        Result2 = GetCsvResult2();
+        FightCsvLine = GetFightCsvLine();
+        CatCsvLines = GetCatCsvLines();
     }
 
     /// <summary>
     /// Writes one line in the form Id,Seed,IsWon,UpdateCount.
     /// </summary>
-    private string GetCsvResult1()
+    private string GetFightCsvLine()
     {
         //long version
         FightData fd = _fight.FightData;
@@ -121,7 +121,7 @@ public class BotFight
         return s;
     }
 
-    private string[] GetCsvResult2()
+    private string[] GetCatCsvLines()
     {
         FightData fd = _fight.FightData;
         string mid = fd.Id + ",";
