@@ -66,7 +66,7 @@ public class GooglePlayGamesModel : IDisposable, IGooglePlayGamesModel
     }
     
     /// <summary>
-    /// Works through Social.localUser and completes in AuthCallback2. When the user is already
+    /// Works through Social.localUser and completes in SocialAuthCallback. When the user is already
     /// authenticated, success is reported at once and no token is read or saved.
     /// </summary>
     private void Authenticate()
@@ -74,7 +74,7 @@ public class GooglePlayGamesModel : IDisposable, IGooglePlayGamesModel
         if (!PlayGamesPlatform.Instance.localUser.authenticated)
         {
             ILocalUser localUser = UnityEngine.Social.localUser;
-            localUser.Authenticate(AuthCallback2);
+            localUser.Authenticate(SocialAuthCallback);
         }
         else
         {
@@ -92,7 +92,7 @@ public class GooglePlayGamesModel : IDisposable, IGooglePlayGamesModel
         PlayGamesPlatform.Instance.Authenticate((bool success, string error) => AuthCallback(success, error, silent), silent);
     }
 
-    private void AuthCallback2(bool success, string error)
+    private void SocialAuthCallback(bool success, string error)
     {
         if (!success)
         {
