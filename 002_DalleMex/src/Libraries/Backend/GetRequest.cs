@@ -20,11 +20,11 @@ namespace DalleMex.Libraries.Backend
             // Headers are rebuilt on every Send. Entries with a null value are skipped.
             _headers.Clear();
 
-            foreach (KeyValuePair<string, string> request in data.Headers)
+            foreach (KeyValuePair<string, string> header in data.Headers)
             {
-                if (request.Value != null)
+                if (header.Value != null)
                 {
-                    AddHeader(request.Key, request.Value);
+                    AddHeader(header.Key, header.Value);
                 }
             };
 

@@ -20,11 +20,11 @@ namespace DalleMex.Libraries.Backend
         {
             _headers.Clear();
 
-            foreach (KeyValuePair<string, string> request in data.Headers)
+            foreach (KeyValuePair<string, string> header in data.Headers)
             {
-                if (request.Value != null)
+                if (header.Value != null)
                 {
-                    AddHeader(request.Key, request.Value);
+                    AddHeader(header.Key, header.Value);
                 }
             };
 
@@ -36,9 +36,9 @@ namespace DalleMex.Libraries.Backend
         private UnityWebRequest CreateRequestWithFormData(string url, Dictionary<string, string> formData)
         {
             var form = new UnityEngine.WWWForm();
-            foreach (KeyValuePair<string, string> request in formData)
+            foreach (KeyValuePair<string, string> field in formData)
             {
-                form.AddField(request.Key, request.Value);
+                form.AddField(field.Key, field.Value);
             }
             
             // UnityWebRequest.Post with a form sets its own content type, so no Content-Type is

@@ -23,11 +23,11 @@ namespace DalleMex.Libraries.Backend
             }
             _headers.Clear();
 
-            foreach (KeyValuePair<string, string> request in data.Headers)
+            foreach (KeyValuePair<string, string> header in data.Headers)
             {
-                if (request.Value != null)
+                if (header.Value != null)
                 {
-                    AddHeader(request.Key, request.Value);
+                    AddHeader(header.Key, header.Value);
                 }
             };
 
@@ -48,11 +48,11 @@ namespace DalleMex.Libraries.Backend
             // downloadHandler.text could not be read.
             request.downloadHandler = new DownloadHandlerBuffer();
         
-            foreach (KeyValuePair<string, string> request1 in headers)
+            foreach (KeyValuePair<string, string> header in headers)
             {
-                if (request1.Value != null)
+                if (header.Value != null)
                 {
-                    request.SetRequestHeader(request1.Key, request1.Value);
+                    request.SetRequestHeader(header.Key, header.Value);
                 }
             }
         
