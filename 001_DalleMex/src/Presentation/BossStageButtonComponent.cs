@@ -78,8 +78,7 @@ namespace DalleMex.Presentation
 		private void ShowStartBossStageButtonIfValid()
 		{
 			ICampaignModel campaignModelReadOnly = GameContext.CampaignModelReadOnly;
-			bool flag = campaignModelReadOnly.IsMaxStageBoss();
-			bool flag2 = flag;
+			bool flag2 = campaignModelReadOnly.IsMaxStageBoss();
 			// Being on the maximum stage id hides the button even when IsMaxStageBoss is true.
 			if (campaignModelReadOnly.CurrentStage == campaignModelReadOnly.GetMaxStageId())
 			{

@@ -43,8 +43,7 @@ namespace DalleMex.Libraries.Backend
             
             // UnityWebRequest.Post with a form sets its own content type, so no Content-Type is
             // added here.
-            var request1 = UnityWebRequest.Post(url, form);
-            return request1;
+            return UnityWebRequest.Post(url, form);
         }
         
         private IEnumerator SendRequest(string url, Dictionary<string, string> headers, Dictionary<string, string> formData)
