@@ -58,8 +58,8 @@ namespace DalleMex.Presentation
             Reward1Icon.SetSprite(icon1);
 
             // Progress is shown as a whole percentage, so the slider runs from 0 to 100.
-            TimeSlider.maxValue = (float)100f;
-            TimeSlider.value = (float)0f;
+            TimeSlider.maxValue = 100f;
+            TimeSlider.value = 0f;
             TimeSlider.gameObject.SetActive(false);
 
             LockButton.gameObject.SetActive(!_data.Locked);
