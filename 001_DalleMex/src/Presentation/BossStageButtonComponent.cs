@@ -78,15 +78,15 @@ namespace DalleMex.Presentation
 		private void ShowStartBossStageButtonIfValid()
 		{
 			ICampaignModel campaignModelReadOnly = GameContext.CampaignModelReadOnly;
-			bool flag2 = campaignModelReadOnly.IsMaxStageBoss();
+			bool showButton = campaignModelReadOnly.IsMaxStageBoss();
 			// Being on the maximum stage id hides the button even when IsMaxStageBoss is true.
 			if (campaignModelReadOnly.CurrentStage == campaignModelReadOnly.GetMaxStageId())
 			{
-				flag2 = false;
+				showButton = false;
 			}
 			// Already visible and still valid means nothing happens, so repeated events do not
 			// retrigger the animation.
-			if (flag2 && !_isVisible)
+			if (showButton && !_isVisible)
 			{
 				_isVisible = true;
 				if (_stageId != campaignModelReadOnly.CurrentStage)
@@ -99,7 +99,7 @@ namespace DalleMex.Presentation
 					PlayWaiting();
 				}
 			}
-			else if (!flag2)
+			else if (!showButton)
 			{
 				Hide();
 			}
