@@ -19,7 +19,7 @@ namespace DalleMex.FightCore {
             base.AddToUnit(unit);
             // The distribution string is read only when the skill joins a unit, so the buff
             // component is initialised once per unit.
-            BuffDistribution buffDistribution = (BuffDistribution)FightUtils.ToEnum<BuffDistribution>(_data.BuffDistribution);
+            BuffDistribution buffDistribution = FightUtils.ToEnum<BuffDistribution>(_data.BuffDistribution);
             _buffComponent.Init(this, _data.BuffSkillDatas, buffDistribution);
         }
 

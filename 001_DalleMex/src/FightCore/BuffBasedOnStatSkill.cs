@@ -14,7 +14,7 @@ namespace DalleMex.FightCore {
             }
             // Unlike the heal variant, the buff component is initialised in SetData, so it is
             // ready before the skill is added to any unit.
-            BuffDistribution buffDistribution = (BuffDistribution)FightUtils.ToEnum<BuffDistribution>(_data.BuffDistribution);
+            BuffDistribution buffDistribution = FightUtils.ToEnum<BuffDistribution>(_data.BuffDistribution);
             _buffComponent.Init(this, _data.BuffSkillDatas, buffDistribution);
         }
 

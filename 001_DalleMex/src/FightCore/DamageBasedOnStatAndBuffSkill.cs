@@ -13,7 +13,7 @@ namespace DalleMex.FightCore {
             if (_data == null) {
                 throw new Exception("DamageBasedOnStatAndBuffSkill.SetData wrong data: " + data);
             }
-            BuffDistribution buffDistribution = (BuffDistribution)FightUtils.ToEnum<BuffDistribution>(_data.BuffDistribution);
+            BuffDistribution buffDistribution = FightUtils.ToEnum<BuffDistribution>(_data.BuffDistribution);
             _buffComponent.Init(this, _data.BuffSkillDatas, buffDistribution);
         }
 

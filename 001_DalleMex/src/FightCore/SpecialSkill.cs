@@ -14,8 +14,8 @@ namespace DalleMex.FightCore {
         public override void SetData(SkillData data) {
             base.SetData(data);
             _data = data as SpecialSkillData;
-            Targeting = (Targeting)FightUtils.ToEnum<Targeting>(_data.Targeting);
-            Target = (Target)FightUtils.ToEnum<Target>(_data.Target);
+            Targeting = FightUtils.ToEnum<Targeting>(_data.Targeting);
+            Target = FightUtils.ToEnum<Target>(_data.Target);
         }
 
         public override void AddToUnit(Unit unit) {

@@ -590,7 +590,7 @@ namespace DalleMex.Game
             // this hero's profession, then adds health scaled up by armour reduction as a
             // percentage. Example: ratio 10, dps 50, hp 1000, reduction 20 gives 50*10 + 1000*1.2
             // = 1700, floored.
-            double power = dps * (rangerLevelDefData.hp / (double) rangerLevelDefData.dps) + hp * (1d + armorReduction / 100d);
+            double power = dps * (rangerLevelDefData.hp / rangerLevelDefData.dps) + hp * (1d + armorReduction / 100d);
             return Math.Floor(power);
         }
 

@@ -100,7 +100,7 @@ namespace DalleMex.Presentation
                     ClaimButton.Hide();
                     CancelButton.Show();
                     TimeText.text = TimeUtils.FormatRemainingTime((int)timeRemain, true);
-                    TimeSlider.value = (float)progress;
+                    TimeSlider.value = progress;
                     TimeSlider.gameObject.SetActive(true);
                 }
             }

@@ -380,7 +380,7 @@ namespace DalleMex.Presentation
 
 			// The screen position is shifted by half the canvas size, which gives a local position
 			// measured from the canvas centre.
-			var halfRect = new Vector3 ((float)CanvasRect.sizeDelta.x / 2f, (float)CanvasRect.sizeDelta.y / 2f);
+			var halfRect = new Vector3 (CanvasRect.sizeDelta.x / 2f, CanvasRect.sizeDelta.y / 2f);
 			screenPosition -= halfRect;
 			flyingRewardBehaviour.transform.localPosition = screenPosition;
 			flyingRewardBehaviour.transform.rotation = Quaternion.identity;

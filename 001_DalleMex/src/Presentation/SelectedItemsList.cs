@@ -69,7 +69,7 @@ namespace DalleMex.Presentation
             else
             {
                 var existingItem = (_scrollPanel.GetDataAtIndex(oldIndex) as ItemData);
-                (existingItem as ItemData).SetAmount(amount + existingItem.GetAmount());
+                existingItem.SetAmount(amount + existingItem.GetAmount());
                 _scrollPanel.RefreshCells();
             }
         }

@@ -305,7 +305,7 @@ namespace DalleMex.Presentation
             }
 
             SpecialSkillImage.rectTransform.DOKill();
-            SpecialSkillImage.rectTransform.DOSizeDelta(new Vector2((float)(v * _fullEnergyWidth), (float)_fullEnergyHeight), 0.1f);
+            SpecialSkillImage.rectTransform.DOSizeDelta(new Vector2((float)(v * _fullEnergyWidth), _fullEnergyHeight), 0.1f);
             // 0.99 threshold shows the ready colour despite floating-point shortfall, e.g.
             // 59.99/60.
             if (v >= 0.99f)
