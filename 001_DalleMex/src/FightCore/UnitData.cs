@@ -62,7 +62,7 @@ namespace DalleMex.FightCore
         /// <summary>
         /// -1 means no line is assigned.
         /// </summary>
-        public int Line = -1;
+        public int Line = Fight.NO_LINE_SET;
         public double X;
         public bool IsLookingLeft;
         public string Sprite;

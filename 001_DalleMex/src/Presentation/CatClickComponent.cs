@@ -83,7 +83,7 @@ namespace DalleMex.Presentation
 				float num2 = Vector2.Distance(item.GetPivotTransform().position, worldClickPosition);
 				// Uses <=, so on equal distances the later unit in the list wins; right team units
 				// come after left team ones.
-				if (num2 <= num && num2 <= 3f)
+				if (num2 <= num && num2 <= MinDistanceToAcceptClick)
 				{
 					num = num2;
 					result = item;
