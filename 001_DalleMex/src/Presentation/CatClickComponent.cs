@@ -15,7 +15,7 @@ namespace DalleMex.Presentation
 	/// </summary>
 	public class CatClickComponent : FightComponentBehaviour
 	{
-		private const float MinDistanceToAcceptClick = 3f;
+		private const float MaxDistanceToAcceptClick = 3f;
 
 		protected override void RegisterEvents()
 		{
@@ -83,7 +83,7 @@ namespace DalleMex.Presentation
 				float num2 = Vector2.Distance(item.GetPivotTransform().position, worldClickPosition);
 				// Uses <=, so on equal distances the later unit in the list wins; right team units
 				// come after left team ones.
-				if (num2 <= num && num2 <= MinDistanceToAcceptClick)
+				if (num2 <= num && num2 <= MaxDistanceToAcceptClick)
 				{
 					num = num2;
 					result = item;
