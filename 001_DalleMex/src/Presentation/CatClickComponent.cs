@@ -74,18 +74,18 @@ namespace DalleMex.Presentation
 					}
 				}
 			}
-			float num = float.MaxValue;
+			float nearestDistance = float.MaxValue;
 			UnitView result = null;
 			foreach (UnitView item in list)
 			{
 				// Vector2.Distance drops z, so depth between the pointer's world point and the
 				// unit does not count.
-				float num2 = Vector2.Distance(item.GetPivotTransform().position, worldClickPosition);
+				float distance = Vector2.Distance(item.GetPivotTransform().position, worldClickPosition);
 				// Uses <=, so on equal distances the later unit in the list wins; right team units
 				// come after left team ones.
-				if (num2 <= num && num2 <= MaxDistanceToAcceptClick)
+				if (distance <= nearestDistance && distance <= MaxDistanceToAcceptClick)
 				{
-					num = num2;
+					nearestDistance = distance;
 					result = item;
 				}
 			}
