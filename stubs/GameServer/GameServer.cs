@@ -3,7 +3,7 @@
 // social GETs and the payment messages. It keeps in memory what clients send, so every list read
 // back is built from what was sent before. Every answer carries Time and an Error object. Billing
 // is not rebuilt: payment verification refuses every receipt.
-// Run: GameServer <port> [definitions folder, default 001_DalleMex/Resources/Definitions]
+// Run: GameServer <port> [definitions folder, default Resources/Definitions]
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -82,7 +82,7 @@ public sealed class GameServer : IDisposable
     public static int Main(string[] args)
     {
         int port = args.Length > 0 ? int.Parse(args[0]) : 5080;
-        string folder = args.Length > 1 ? args[1] : Path.Combine("001_DalleMex", "Resources", "Definitions");
+        string folder = args.Length > 1 ? args[1] : Path.Combine("Resources", "Definitions");
         using (GameServer server = new GameServer(port, folder))
         {
             ManualResetEventSlim stop = new ManualResetEventSlim();

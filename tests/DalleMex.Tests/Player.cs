@@ -20,7 +20,7 @@ namespace DalleMex.Tests
         /// <summary>The game's Resources copied to that folder, with Configs/Preset.txt naming the preset.</summary>
         public static void CopyResources(string target, string preset)
         {
-            string resources = Path.Combine(RepositoryRoot, "001_DalleMex", "Resources");
+            string resources = Path.Combine(RepositoryRoot, "Resources");
             foreach (string file in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
             {
                 string copy = Path.Combine(target, Path.GetRelativePath(resources, file));

@@ -296,7 +296,7 @@ namespace DalleMex.Tests.Online
             probe.Start();
             int port = ((IPEndPoint) probe.LocalEndpoint).Port;
             probe.Stop();
-            GameServer server = new GameServer(port, Path.Combine(Player.RepositoryRoot, "001_DalleMex", "Resources", "Definitions"));
+            GameServer server = new GameServer(port, Path.Combine(Player.RepositoryRoot, "Resources", "Definitions"));
             server.Start();
             return server;
         }

@@ -38,7 +38,7 @@ namespace DalleMex.Tests.Tools
         private static string Definitions()
         {
             var sheets = new JObject();
-            foreach (string file in Directory.GetFiles(Path.Combine(Player.RepositoryRoot, "001_DalleMex", "Resources", "Definitions"), "*.json"))
+            foreach (string file in Directory.GetFiles(Path.Combine(Player.RepositoryRoot, "Resources", "Definitions"), "*.json"))
             {
                 sheets.Merge(JObject.Parse(File.ReadAllText(file)));
             }
