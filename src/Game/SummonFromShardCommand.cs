@@ -74,6 +74,7 @@ namespace DalleMex.Game
                         newHeroes.Add(gameContext.ShardModel.GenerateHeroFromShard(shardDefinition));
                         break;
                     case ShardType.Weapon:
+                        gameContext.WeaponModel.AddNewWeaponFromShard(shardDefinition);
                         break;
                 }
             }

@@ -49,6 +49,12 @@ namespace DalleMex.Tests.OfflineGame
                 run.Process(new SummonFromShardCommandInputData { ShardDefId = 1, Amount = 2 });
                 Assert.Equal(shards - 20, run.Game.ShardModel.GetShardAmount(1));
                 Assert.Equal(2, run.Heroes("knight").Count - 2);
+                run.Game.ShardModel.AddAmount(3, 10);
+                long bowShards = run.Game.ShardModel.GetShardAmount(3);
+                int bows = weapons.PlayerWeapons.Count(w => w.DefId == "bow");
+                run.Process(new SummonFromShardCommandInputData { ShardDefId = 3, Amount = 1 });
+                Assert.Equal(bowShards - 10, run.Game.ShardModel.GetShardAmount(3));
+                Assert.Equal(bows + 1, weapons.PlayerWeapons.Count(w => w.DefId == "bow"));
                 gold = run.Currency(GameCurrency.Gold);
                 run.Process(new SellShardCommandInputData { ShardDefId = 1, Amount = 3 });
                 Assert.Equal(gold + 15, run.Currency(GameCurrency.Gold));
