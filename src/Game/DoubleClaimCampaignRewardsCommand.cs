@@ -20,7 +20,7 @@ namespace DalleMex.Game
             CommandOutputData commandOutputData = new CommandOutputData();
             DoubleClaimCampaignRewardsInput doubleClaimCampaignRewardsInput = (DoubleClaimCampaignRewardsInput)actionData;
             
-            gameContext.RewardsModel.Add(doubleClaimCampaignRewardsInput.Rewards, 1);
+            gameContext.RewardsModel.Add(gameContext.CampaignModel.GetPrevRewards(), 1);
             gameContext.CampaignModel.ClearPrevRewards();
             
             return commandOutputData;

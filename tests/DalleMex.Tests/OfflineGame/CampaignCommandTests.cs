@@ -33,9 +33,12 @@ namespace DalleMex.Tests.OfflineGame
                 run.Process(new ClaimCampaignRewardsInput { Rewards = campaign.GetRewards().ToList() });
                 Assert.Empty(campaign.GetRewards());
                 Assert.Equal(gold + 200, run.Currency(GameCurrency.Gold));
-                run.Process(new DoubleClaimCampaignRewardsInput { Rewards = campaign.GetPrevRewards().ToList() });
+                // The double claim pays the stored previous rewards, whatever list it carries, and only once.
+                run.Process(new DoubleClaimCampaignRewardsInput { Rewards = new List<Reward> { Reward.GetCurrencyReward(GameCurrency.Gold, 5000) } });
                 Assert.Equal(gold + 400, run.Currency(GameCurrency.Gold));
                 Assert.Empty(campaign.GetPrevRewards());
+                run.Process(new DoubleClaimCampaignRewardsInput { Rewards = Gold100 });
+                Assert.Equal(gold + 400, run.Currency(GameCurrency.Gold));
 
                 run.Process(new CampaignSetStageInput { Stage = 10 });
                 run.Process(new CampaignStageWonInput { Rewards = new List<Reward>() });
