@@ -121,12 +121,12 @@ namespace DalleMex.FightCore {
         
         public override void Use(Unit target) {
             base.Use(target);
-            _targetUnit = target;
-            // A still-pending earlier action is fired first, so a new Use never drops a queued
-            // attack.
+            // A still-pending earlier action is fired first, at its own target, so a new Use never
+            // drops a queued attack.
             if (Stats.ActionTime > 0) {
                 Execute(_targetUnit);
             }
+            _targetUnit = target;
             IsFinished = false;
             Stats.ActionTime = _data.ActionTime;
             ResetCooldown();

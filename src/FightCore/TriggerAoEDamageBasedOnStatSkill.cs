@@ -34,7 +34,14 @@ namespace DalleMex.FightCore
             // it is set up.
             _aoEComponent.UnitHit += AoEComponentOnUnitHit;
             _aoEComponent.Finished += AoEComponentOnFinished;
-            // Init takes Unit from SetData, which runs before AddToUnit in the other skills here.
+        }
+
+        /// <summary>
+        /// The AoE and trigger components need the owner unit, so they are set up here.
+        /// </summary>
+        public override void AddToUnit(Unit unit)
+        {
+            base.AddToUnit(unit);
             _aoEComponent.Init(Unit, _data.NumberOfLines, _data.AoERange, _data.AoECenter.ToEnum<AoECenter>());
 
             var triggerData = new TriggerData
@@ -51,6 +58,12 @@ namespace DalleMex.FightCore
             };
             _triggerComponent.Triggered += TriggerComponentOnTriggered;
             _triggerComponent.Init(this, triggerData);
+        }
+
+        public override void Update(double deltaTime)
+        {
+            base.Update(deltaTime);
+            _triggerComponent.Update(deltaTime);
         }
 
         /// <summary>

@@ -72,6 +72,12 @@ namespace DalleMex.FightCore
             _valueComponent.Init(this, _valueSource, _valueStat, _statSource);
         }
 
+        public override void Update(double deltaTime)
+        {
+            base.Update(deltaTime);
+            _triggerComponent.Update(deltaTime);
+        }
+
         private void OnTriggerTriggered(object sender, TriggerComponent.TriggeredEventArgs e)
         {
             // Skipped while the owner's status blocks passive skills, for example under a disable

@@ -63,7 +63,11 @@ namespace DalleMex.Tests.FightCore
                     "BuffTargeting", "None", "TickRate", "0", "BuffValueSource", "BuffValue", "BuffValueStat", "None",
                     "BuffStatSource", "Caster") + ","
                 + Skill("Smash", 8, "DamageBasedOnStat", "EnergyCost", "10", "ActionTime", "300", "FinishTime", "500",
-                    "Target", "Enemy", "Targeting", "Nearest", "StatForValue", "Dps", "ValueCoef", "2") + "]}");
+                    "Target", "Enemy", "Targeting", "Nearest", "StatForValue", "Dps", "ValueCoef", "2") + ","
+                + Skill("Shockwave", 9, "TriggerAoEDamageBasedOnStat", "Trigger", "DamageDealt", "TriggerSkillType", "Basic",
+                    "TriggerLimit", "-1", "TriggerValue", "0", "TriggerDelay", "1500", "TriggerTarget", "Enemy", "TriggerSource", "Self",
+                    "TriggerTargetStatus", "None", "TriggerSourceStatus", "None", "NumberOfLines", "1", "AoERange", "3000",
+                    "AoECenter", "OnTarget", "StatForValue", "Dps", "ValueCoef", "0.5") + "]}");
             yield return ("Heroes", "{\"Heroes\":[]}");
             yield return ("Weapons", "{\"Weapons\":[]}");
             yield return ("FightPositions", "{\"FightPositions\":[]}");

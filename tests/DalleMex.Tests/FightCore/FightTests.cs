@@ -174,6 +174,45 @@ namespace DalleMex.Tests.FightCore
             Assert.True(cleansed.FightData.UnitsAfterFight[1].Stats.Hp < 1000);
         }
 
+        [Fact]
+        public void ATriggeredAoEFiresOnEachHitOnceItsDelayIsOver()
+        {
+            var fight = new Fight(FightSetup.NewFightData(17, new[] { FightSetup.SureUnit("Fire", -3000, "Shockwave") }, new[] { FightSetup.SureUnit("Fire", 3000) }));
+            int shockwaves = 0;
+            fight.Events.UnitReceivedDamage.Add((unit, projectile, skill, result) => shockwaves += skill is TriggerAoEDamageBasedOnStatSkill ? 1 : 0);
+            fight.Calculate(Constants.Instance.fight_delta_time);
+
+            // Hits of 100 and blasts of 50 against 1000 Hp: the blast follows every other hit.
+            Assert.False(fight.FightData.CalculateFailed);
+            Assert.True(fight.FightData.IsWon);
+            Assert.Equal(4, shockwaves);
+        }
+
+        [Fact]
+        public void AnAttackStillInItsActionTimeLandsOnItsOwnTargetWhenTheNextOneStarts()
+        {
+            var fight = new Fight(FightSetup.NewFightData(19, new[] { FightSetup.SureUnit("Fire", -3000) },
+                new[] { FightSetup.SureUnit("Fire", 3000), FightSetup.SureUnit("Fire", 3600) }));
+            var hits = new List<Unit>();
+            fight.Events.UnitReceivedDamage.Add((unit, projectile, skill, result) =>
+            {
+                if (result.Caster == fight.Units[0])
+                {
+                    hits.Add(unit);
+                }
+            });
+            var basicAttack = fight.Units[0].SkillManager.GetSkill<BasicAttackSkill>();
+
+            basicAttack.Use(fight.Units[1]);
+            basicAttack.Use(fight.Units[2]);
+            for (int i = 0; i < 600 / Constants.Instance.fight_delta_time; i++)
+            {
+                fight.Update(Constants.Instance.fight_delta_time);
+            }
+
+            Assert.Equal(new[] { fight.Units[1], fight.Units[2] }, hits);
+        }
+
         private static (int Start, int After) EnemyXOverOneSecond(params string[] skillIds)
         {
             var fight = new Fight(FightSetup.NewFightData(13, new[] { FightSetup.SureUnit("Fire", -3000, skillIds) }, new[] { FightSetup.SureUnit("Fire", 3000) }));
