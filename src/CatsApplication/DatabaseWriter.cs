@@ -133,8 +133,8 @@ namespace DalleMex.CatsApplication
 
         public void Dispose()
         {
-            // After disposal, any further log call throws on the null starter; the writer stays
-            // registered with the logger.
+            // Leaves the logger first, so no later log call reaches the null starter.
+            Log.Logger.RemoveWriter(this);
             _coroutineStarter = null;
         }
         public DalleMex.Libraries.Logging.LogLevel LogLevel { get; set; }

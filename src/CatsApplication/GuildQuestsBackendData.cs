@@ -23,9 +23,6 @@ namespace DalleMex.CatsApplication
     public class GuildQuestBackendData
     {
         public int QuestId;
-        /// <summary>
-        /// JsonUtility fills neither nullable nor DateTime fields.
-        /// </summary>
         public DateTime? StartedAt;
         public int DonationLevel;
         public bool Locked;
@@ -39,9 +36,6 @@ namespace DalleMex.CatsApplication
     public class GuildQuestsBackendData
     {
         public List<GuildQuestBackendData> data;
-        /// <summary>
-        /// JsonUtility does not fill DateTime, so this is read as its default.
-        /// </summary>
         public DateTime ResetAt;
         public bool success;
     }

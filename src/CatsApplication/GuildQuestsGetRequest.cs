@@ -1,4 +1,5 @@
 using System;
+using Newtonsoft.Json;
 using UnityEngine;
 using DalleMex.Common;
 using DalleMex.Libraries.Backend;
@@ -25,7 +26,7 @@ namespace DalleMex.CatsApplication
         {
             try
             {
-                GuildQuestsBackendData data = JsonUtility.FromJson<GuildQuestsBackendData>(e.ResponseData);
+                GuildQuestsBackendData data = JsonConvert.DeserializeObject<GuildQuestsBackendData>(e.ResponseData);
 
                 // The quest list may be null if the response lacks "data".
                 _eventAggregator.Trigger(new GuildQuestsObtainedEvent {

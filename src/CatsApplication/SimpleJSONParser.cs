@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 
 namespace DalleMex.CatsApplication {
@@ -267,8 +268,8 @@ namespace DalleMex.CatsApplication {
 
 		/// <summary>
 		/// Quoted text stays a string. Otherwise it tries true/false in any case, then null, then a
-		/// number, and falls back to the raw text. double.TryParse follows the current culture's
-		/// decimal separator.
+		/// number, read with JSON's decimal point whatever the culture, and falls back to the raw
+		/// text.
 		/// </summary>
 		private static void ParseElement(JSONNode node, string token, string tokenName, bool quoted) {
 			if (quoted) {
@@ -288,7 +289,7 @@ namespace DalleMex.CatsApplication {
 			}
 
 			double d;
-			if (double.TryParse (token, out d)) {
+			if (double.TryParse (token, NumberStyles.Float, CultureInfo.InvariantCulture, out d)) {
 				node.Add (tokenName, d);
 				return;
 			}

@@ -1,5 +1,6 @@
 using DalleMex.CatsApplication;
 using DalleMex.Common;
+using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -95,7 +96,7 @@ namespace DalleMex.Multiplayer
         {
             try
             {
-                var result = JsonUtility.FromJson<ConversationMailsBackendData>(e.ResponseData);
+                var result = JsonConvert.DeserializeObject<ConversationMailsBackendData>(e.ResponseData);
                 _eventAggregator.Trigger(new ConversationMailsObtainedEvent() { Mails = result.data });
             }
             catch

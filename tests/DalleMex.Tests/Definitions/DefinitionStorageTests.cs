@@ -1,3 +1,4 @@
+using System.Globalization;
 using DalleMex.CatsApplication;
 using DalleMex.Game;
 using Xunit;
@@ -66,6 +67,21 @@ namespace DalleMex.Tests.Definitions
             Assert.Null(definitions.HeroEvolvingDefModel.GetDefinitionByStars(3, true));
 
             Assert.Equal(120d, definitions.RangerLevelsDefModel.GetDefinition(2).hp);
+        }
+
+        [Fact]
+        public void NumbersInADefinitionsFileReadTheSameOnADeviceWithCommaDecimals()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(1.5, SimpleJSONParser.Parse("{\"version\":1.5,\"Stats\":[]}").GetData()["version"]);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

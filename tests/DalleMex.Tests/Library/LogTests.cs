@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using DalleMex.CatsApplication;
+using DalleMex.Common;
 using DalleMex.Libraries.Logging;
 using UnityEngine;
 using Xunit;
@@ -54,6 +56,22 @@ namespace DalleMex.Tests.Library
             // The default Unity writer puts each message into the engine log, which every writer hears.
             Assert.Contains("Error ``broken", errors.EngineLines);
             Assert.DoesNotContain("Error ``after removal", errors.EngineLines);
+        }
+
+        [Fact]
+        public void ADisposedDatabaseWriterNoLongerHearsTheLog()
+        {
+            var writer = new DatabaseWriter(new GameObject("Starter").AddComponent<CoroutineMonoBehaviour>(), "test",
+                new Session(new DummyLocalStore()), LogLevel.Error, string.Empty);
+            writer.Dispose();
+            try
+            {
+                Log.Error("after dispose");
+            }
+            finally
+            {
+                Log.Logger.RemoveWriter(writer);
+            }
         }
     }
 }
