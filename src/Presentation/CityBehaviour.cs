@@ -105,6 +105,7 @@ namespace DalleMex.Presentation {
             // null.
             CityLocation campaignLocation = GetLocation(CoreLoop.Campaign);
             _coreLoopModel.ActivatedLoop = campaignLocation.CoreLoop;
+            _coreLoop = campaignLocation.CoreLoop;
             Camera.transform.DOMoveX(campaignLocation.transform.position.x, 0.9f)
                 .OnComplete(OnOnboardingLocationFocused);
             Camera.transform.DOMoveY(campaignLocation.transform.position.y, 0.9f);

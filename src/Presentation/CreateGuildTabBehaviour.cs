@@ -360,7 +360,8 @@ namespace DalleMex.Presentation
       // These are option indexes, not the numbers shown. For example, picking "100000" passes 1.
       var requirementPower = DropdownMinimalPower.value;
       var requirementLevel = DropdownMinimalLevel.value;
-      
+
+      MultiplayerContext.BackendRequestsModel.SendPostCommand<CreateGuildPostRequest>(input);
       MultiplayerContext.MyGuildModel.UpdateGuild(1, _guildName, _guildDesc, 1, _emblemSymbolId, _emblemBorderId, _emblemBackgroundId, 
         Dropdown.value, DropdownRequirement.value, requirementLevel, requirementPower);
       

@@ -43,13 +43,13 @@ namespace DalleMex.Presentation
                 PoolsBehaviour pools = PresentationContext.Pools;
 
                 FightBackground fb = pools.Acquire<FightBackground>(transform);
+                // Listed before Init, as a background may report its width during Init.
+                _backgrounds.Add(fb);
 
                 fb.OnHalfWidthCalculated.AddOnce(OnBackgroundHalfWidthCalculated);
                 fb.Init(id);
 
                 fb.gameObject.SetLayer(transform.gameObject.layer, true);
-
-                _backgrounds.Add(fb);
             }
         }
 

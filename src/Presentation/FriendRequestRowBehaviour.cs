@@ -44,7 +44,7 @@ namespace DalleMex.Presentation
 		{
 			_requestedData = requestData;
 			PlayerNameText.text = _requestedData.Friend.Name;
-			PowerText.text = _requestedData.Friend.Level.ToFormattedString();
+			PowerText.text = _requestedData.Friend.Power.ToFormattedString();
 			PlayerIcon.SetData(_requestedData.Friend.PlayerIcon,_requestedData.Friend.Level);
 			// Rows are reused for other requests, so every bind resets all fields, including the
 			// button state.
