@@ -202,5 +202,103 @@ public class BotGenerator : MonoBehaviour
                 }
             }
         }
+
+        //right weapon
+        team = 6;
+        for (int i = 0; i < team; i++)
+        {
+            List<string> weapons = _blueprint.RightWeapon[i];
+            string rightId = combination.Right[i];
+            HeroDefData heroDefData = _heroDefModel.GetDefinition(rightId);
+            ProfessionType professionType = heroDefData.ProfessionType;
+            List<string> weaponForProfession = _blueprint.WeaponsForProfession[professionType];
+            if (weapons.Count == 1)
+            {
+                if (weapons[0] == "Random")
+                {
+                    string randomWeapon = weaponForProfession[_random.Int(0, weaponForProfession.Count)];
+                    combination.RightWeapon[i] = randomWeapon;
+                }
+                else if (_botCombinator._allWeaponIds.Contains(weapons[0]))
+                {
+                    combination.RightWeapon[i] = weapons[0];
+                }
+                else
+                {
+                    //try parse quality
+                    QualityType qualityType = weapons[0].ToEnum<QualityType>();
+                    List<string> criteriaCoincidenceWeapons = new List<string>();
+                    for (int j = 0; j < weaponForProfession.Count; j++)
+                    {
+                        string weaponId = weaponForProfession[j];
+                        WeaponDefData weaponDefData = _botCombinator._weaponDefDatas[weaponId];
+                        if (weaponDefData.QualityType == qualityType)
+                        {
+                            criteriaCoincidenceWeapons.Add(weaponId);
+                        }
+                    }
+
+                    if (criteriaCoincidenceWeapons.Count == 0)
+                    {
+                        throw new Exception("No valid quality weapon");
+                    }
+
+                    combination.RightWeapon[i] =
+                        criteriaCoincidenceWeapons[_random.Int(0, criteriaCoincidenceWeapons.Count)];
+                }
+            }
+            else
+            {
+                //more than 1
+                if (_botCombinator._allWeaponIds.Contains(weapons[0]))
+                {
+                    //ids
+                    List<string> copiedWeapons = new List<string>();
+                    copiedWeapons.AddRange(weapons);
+                    string goodWeaponId = string.Empty;
+                    while (copiedWeapons.Count > 0)
+                    {
+                        string randomId = copiedWeapons[_random.Int(0, copiedWeapons.Count)];
+                        WeaponDefData weaponDefData = _botCombinator._weaponDefDatas[randomId];
+                        if (weaponDefData.ProfessionType == professionType)
+                        {
+                            goodWeaponId = randomId;
+                            break;
+                        }
+                        copiedWeapons.Remove(randomId);
+                    }
+
+                    if (string.IsNullOrEmpty(goodWeaponId))
+                    {
+                        throw new Exception("Invalid weapon profession");
+                    }
+                    combination.RightWeapon[i] = goodWeaponId;
+                }
+                else
+                {
+                    //qualities
+                    List<string> combineWeapons = new List<string>();
+                    foreach (var qualityString in weapons)
+                    {
+                        QualityType qualityType = qualityString.ToEnum<QualityType>();
+                        foreach (var weaponId in weaponForProfession)
+                        {
+                            WeaponDefData weaponDefData = _botCombinator._weaponDefDatas[weaponId];
+                            if (weaponDefData.QualityType == qualityType)
+                            {
+                                combineWeapons.Add(weaponId);
+                            }
+                        }
+                    }
+
+                    if (combineWeapons.Count == 0)
+                    {
+                        throw new Exception("No valid quality weapon");
+                    }
+
+                    combination.RightWeapon[i] = combineWeapons[_random.Int(0, combineWeapons.Count)];
+                }
+            }
+        }
     }
 }
